@@ -1,0 +1,13 @@
+namespace FenbeVex.AssetLoadingSystem
+{
+    /// <summary>
+    /// Target platforms for asset bundles.
+    /// </summary>
+    public enum Platform
+    {
+        iOS,
+        Android,
+        WebGL,
+        StandaloneWindows
+    }
+}

@@ -1,0 +1,13 @@
+namespace FenbeVex.BotSystem
+{
+    using FenbeVex.IoC.MCVS;
+    using NodeEditorFramework;
+
+    /// <summary>
+    /// Holds the node canvas the bot's behaviour tree is built from; it may be null.
+    /// </summary>
+    public class BotPlayerView : View
+    {
+        public LegacyNodeCanvas nodeCanvas;
+    }
+}

@@ -1,0 +1,10 @@
+namespace FenbeVex.Core.Migration
+{
+    /// <summary>
+    /// Builds a migration manager.
+    /// </summary>
+    public interface IMigrationManagerFactory
+    {
+        IMigrationManager Create();
+    }
+}

@@ -1,0 +1,35 @@
+using System;
+using UnityEngine;
+
+namespace FenbeVex.Core.Social.Common.Service
+{
+    /// <summary>
+    /// Service base with a one-shot ready flag; OnReady can only be set inside this class.
+    /// </summary>
+    public abstract class AbstractService : IService
+    {
+        public bool Ready { get; private set; }
+
+        public Action OnReady { get; private set; }
+
+        protected AbstractService() { }
+
+        protected void SetReady()
+        {
+            // A second call only logs, so OnReady runs at most once per service.
+            if (!Ready)
+            {
+                Ready = true;
+                Debug.Log("[" + GetType().Name + "] " + "Ready!");
+
+                if (OnReady != null)
+                    OnReady();
+                OnReady = null;
+            }
+            else
+            {
+                Debug.Log("[" + GetType().Name + "] " + "Already ready!");
+            }
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using FenbeVex.Core.Social.Common.Acts;
+using FenbeVex.Core.Social.Common.Utils;
+using FenbeVex.Core.Social.Facebook.Components.UserProfiles;
+using System;
+using System.Collections.Generic;
+
+namespace FenbeVex.Core.Social.Facebook.Acts
+{
+   /// <summary>
+   /// Service-level counterpart of IGetUsersProfilesFacebookAct.
+   /// </summary>
+   public interface IGetUsersProfilesFacebookServiceAct : IAct, IUninitable
+   {
+      event Action OnProgress;
+      List<IFacebookUserProfile> Profiles { get; }
+   }
+}

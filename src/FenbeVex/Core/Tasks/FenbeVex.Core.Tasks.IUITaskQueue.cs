@@ -1,0 +1,10 @@
+namespace FenbeVex.Core.Tasks
+{
+    /// <summary>
+    /// Serial queue for UI tasks; call Init before use.
+    /// </summary>
+    public interface IUITaskQueue : ISerialTaskQueue, ITaskQueue
+    {
+        void Init();
+    }
+}

@@ -1,0 +1,12 @@
+using FenbeVex.EventTriggerSystem;
+
+namespace FenbeVex.Core.UI
+{
+    /// <summary>
+    /// Sets up unlock UI from a trigger and a temporary trigger.
+    /// </summary>
+    public interface IEventTriggerUnlockUIUtility
+    {
+        void Init(EventTriggerConfig trigger, EventTriggerConfig tempTrigger);
+    }
+}

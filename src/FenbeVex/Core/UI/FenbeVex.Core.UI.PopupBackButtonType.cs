@@ -1,0 +1,12 @@
+namespace FenbeVex.Core.UI
+{
+    /// <summary>
+    /// Close hides the pop-up; NotCloseable keeps it open.
+    /// </summary>
+    public enum PopupBackButtonType
+    {
+        Close,
+        NoEffect,
+        NotCloseable
+    }
+}

@@ -1,0 +1,12 @@
+using FenbeVex.Patterns;
+
+namespace FenbeVex.FarmSystem
+{
+    /// <summary>
+    /// Creates pin states.
+    /// </summary>
+    public interface IFarmPinStateFactory : IFactory
+    {
+        IFarmPinState Create();
+    }
+}

@@ -1,0 +1,15 @@
+namespace FenbeVex.Game.Characters
+{
+    /// <summary>
+    /// Character state.
+    /// </summary>
+    public enum CharacterState
+    {
+        /// <summary>
+        /// Order matters if values are stored.
+        /// </summary>
+        Unlocked,
+        Locked,
+        Disabled
+    }
+}

@@ -1,0 +1,11 @@
+using FenbeVex.IoC.Events;
+namespace FenbeVex.Game.Events
+{
+    /// <summary>
+    /// Marker event with no payload; its type alone is the signal.
+    /// </summary>
+    public class RomanceLeaderboardTabViewEvent : GameEvent
+    {
+
+    }
+}

@@ -1,0 +1,19 @@
+using FenbeVex.IoC;
+using FenbeVex.UserSystem;
+using UnityEngine;
+using FenbeVex.Utilities;
+using Bav.Exceptions;
+using FenbeVex.Localization;
+using FenbeVex.FileIO;
+using FenbeVex.Game.Messaging.FileFormattingSystem;
+
+namespace FenbeVex.Game.Localization
+{
+    /// <summary>
+    /// Game localisation setup. Call Init once at startup.
+    /// </summary>
+    public interface IGameLocalizationManager : Injectable
+    {
+        void Init();
+    }
+}

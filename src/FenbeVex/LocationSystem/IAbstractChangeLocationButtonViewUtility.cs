@@ -1,0 +1,12 @@
+using FenbeVex.UserSystem;
+
+namespace FenbeVex.LocationSystem
+{
+    public interface IAbstractChangeLocationButtonViewUtility
+    {
+        /// <summary>
+        /// The temp location sits alongside the real location.
+        /// </summary>
+        void Init(LocationConfig location, LocationConfig tempLocation);
+    }
+}

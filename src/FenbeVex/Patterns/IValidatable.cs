@@ -1,0 +1,10 @@
+namespace FenbeVex.Patterns
+{
+    /// <summary>
+    /// Checks its own state.
+    /// </summary>
+    public interface IValidatable
+    {
+        void Validate();
+    }
+}

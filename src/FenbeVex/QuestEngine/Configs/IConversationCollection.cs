@@ -1,0 +1,12 @@
+using FenbeVex.Utilities;
+
+namespace FenbeVex.QuestEngine.Configs
+{
+    /// <summary>
+    /// Holds the quest conversations.
+    /// </summary>
+    public interface IConversationCollection
+    {
+        QuestConversationCollection ConversationCollection { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using FenbeVex.IoC;
+
+namespace FenbeVex.RelationshipSystem
+{
+    /// <summary>
+    /// Holds no members or logic.
+    /// </summary>
+    public class RomanticAppointmentsMediator : Injectable
+    {
+
+    }
+}

@@ -1,0 +1,32 @@
+using NodeCanvas.Framework;
+using ParadoxNotion.Design;
+using FenbeVex.Configs;
+
+namespace FenbeVex.RomanceSystem
+{
+    /// <summary>
+    /// Compares the character's current date state with the configured state; expects data for the
+    /// character to exist.
+    /// </summary>
+    public class IfRomanceCharacterInDateStateCondition : RomanceCondition
+    {
+        [BlackboardOnly]
+        public BBParameter<CharacterConfig> character;
+        public BBParameter<RomanceDateState> state;
+
+        protected override string info
+        {
+            get
+            {
+                return $"{this.character} in {this.state}";
+            }
+        }
+
+        protected override bool OnCheck()
+        {
+            RomanceCharacterData data = this.model.GetCharacterData(this.character.value.id);
+
+            return data.dateState == this.state.value;
+        }
+    }
+}

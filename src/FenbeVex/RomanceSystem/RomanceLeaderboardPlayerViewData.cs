@@ -1,0 +1,8 @@
+namespace FenbeVex.RomanceSystem
+{
+	public class RomanceLeaderboardPlayerViewData
+	{
+		public int rank;
+		public int points;
+	}
+}

@@ -1,0 +1,19 @@
+using FenbeVex.Game.Phone.Models;
+using FenbeVex.IoC;
+using FenbeVex.Game.ApplicationModels;
+
+namespace FenbeVex.StateMachines
+{
+	/// <summary>
+	/// Mirrors the view model's CanShowPhone flag.
+	/// </summary>
+	public class IfCanShowPhoneCondition : GameCondition
+	{
+		[Inject]
+		private GlobalViewModel globalViewModel;
+
+		protected override bool OnCheck() {
+			return globalViewModel.CanShowPhone;
+		}
+	}
+}

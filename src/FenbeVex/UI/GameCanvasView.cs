@@ -1,0 +1,7 @@
+using FenbeVex.IoC.MCVS;
+namespace FenbeVex.UI
+{
+    public class GameCanvasView : View
+    {
+    }
+}

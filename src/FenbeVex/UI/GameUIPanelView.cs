@@ -1,0 +1,8 @@
+using FenbeVex.IoC.MCVS;
+
+namespace FenbeVex.UI
+{
+    public class GameUIPanelView : View
+    {
+    }
+}

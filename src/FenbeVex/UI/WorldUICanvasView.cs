@@ -1,0 +1,17 @@
+using UnityEngine;
+
+using FenbeVex.Data;
+using FenbeVex.Characters;
+
+namespace FenbeVex.UI
+{
+	/// <summary>
+	/// Holds no state or behaviour of its own beyond the base view.
+	/// </summary>
+	public class WorldUICanvasView : IoC.MCVS.View
+	{
+		public WorldUICanvasView()
+		{
+		}
+	}
+}

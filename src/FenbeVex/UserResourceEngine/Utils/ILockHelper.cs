@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+using FenbeVex.Store;
+using FenbeVex.Utilities.StringProcessor;
+
+
+namespace FenbeVex.UserResourceEngine.Utils
+{
+    /// <summary>
+    /// Maps a purchase item's requirements to lock descriptions.
+    /// </summary>
+    public interface ILockHelper
+    {
+        IEnumerable<LockDescription> GetLockConditions(IList<PurchaseItemRequirement> requirements);
+    }
+}

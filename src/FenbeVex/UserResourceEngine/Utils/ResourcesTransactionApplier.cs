@@ -1,0 +1,15 @@
+using FenbeVex.Core.Models;
+using FenbeVex.IoC;
+using FenbeVex.ResourcesEngine;
+using FenbeVex.UserResourceEngine.Models;
+
+namespace FenbeVex.UserResourceEngine.Utils {
+	/// <summary>
+	/// Applier for plain resource transactions; subclasses supply Apply.
+	/// </summary>
+	public abstract class ResourcesTransactionApplier : BaseGameTransactionApplier<GameResourceTransaction> {
+
+		[Inject]
+		IGameResourceModel resModel;
+	}
+}

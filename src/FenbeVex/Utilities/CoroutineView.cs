@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace FenbeVex.Utilities {
+	public class CoroutineView : MonoBehaviour {
+		
+	}
+}

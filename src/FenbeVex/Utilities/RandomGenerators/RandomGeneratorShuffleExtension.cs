@@ -1,0 +1,29 @@
+using System.Collections.Generic;
+using FenbeVex.Utilities.RandomGenerators;
+
+namespace FenbeVex.Utilities.RandomGenerators
+{
+    public static class RandomGeneratorShuffleExtension
+    {
+        public static IList<T> Shuffle<T>(this IRandomGenerator random, IEnumerable<T> list)
+        {
+            // Works on a copy, so the input is left untouched.
+            var orderedList = new List<T>(list);
+            var n = orderedList.Count;
+
+            while (n > 1)
+            {
+                --n;
+                // Whether n itself can be picked depends on whether the generator treats max as
+                // inclusive.
+                var randomIndex = random.NextInt(0, n);
+
+                var value = orderedList[randomIndex];
+                orderedList[randomIndex] = orderedList[n];
+                orderedList[n] = value;
+            }
+
+            return orderedList;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Hollywood.Views.FTUE
+{
+    /// <summary>
+    /// Empty marker type for one particle effect variant.
+    /// </summary>
+    public class ParticlesViewSquared : ParticlesView
+    {
+    }
+}

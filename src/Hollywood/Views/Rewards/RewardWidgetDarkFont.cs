@@ -1,0 +1,9 @@
+namespace Hollywood.Views.Rewards
+{
+    /// <summary>
+    /// Type with no extra behaviour of its own.
+    /// </summary>
+    public class RewardWidgetDarkFont : RewardWidget
+    {
+    }
+}

@@ -1,0 +1,16 @@
+using FenbeVex.IoC;
+using FenbeVex.UI;
+using FenbeVex.UI.Pagination;
+using FenbeVex.Utilities;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Hollywood.Views.UI
+{
+    /// <summary>
+    /// UI view with no members of its own.
+    /// </summary>
+    public class PaginationToggleWidget : UIView
+    {
+    }
+}

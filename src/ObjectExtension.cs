@@ -1,0 +1,25 @@
+using System.Reflection;
+using FenbeVex.Utilities;
+
+public static class ObjectExtension
+{
+    public static string ToStringExt(this object obj)
+    {
+        return obj != null ? obj.ToString() : "null";
+    }
+
+    public static string ToStringExt(this object obj, string prop)
+    {
+        if (obj != null)
+        {
+            var property = obj.GetType().GetProperty(prop);
+            if (property != null)
+            {
+                // Returns the property's declaration text, e.g. "Int32 Count", not its value. A
+                // null obj or unknown name gives "null".
+                return property.ToString();
+            }
+        }
+        return "null";
+    }
+}

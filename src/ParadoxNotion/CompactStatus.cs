@@ -1,0 +1,11 @@
+namespace ParadoxNotion
+{
+	/// <summary>
+	/// Failure is 0, so an unset value reads as failure.
+	/// </summary>
+	public enum CompactStatus
+	{
+		Failure,
+		Success
+	}
+}
