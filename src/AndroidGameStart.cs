@@ -1,5 +1,4 @@
 using UnityEngine;
-using Hollywood.Core;
 
 using System;
 using FenbeVex.AndroidPermissionsSystem;
@@ -35,16 +34,14 @@ public class AndroidGameStart : MonoBehaviour
                     taskQueue.Add(new Task(() => { gameStart.LoadStartScene(); }));
                 }),
                 new Action<string>((deniedPermission) => {
-                    // A denial still loads the start scene, so the game also runs without storage
-                    // access.
-                    taskQueue.Add(new Task(() => { gameStart.LoadStartScene(); }));
+                    // A denial still starts the game, so it also runs without storage access.
+                    taskQueue.Add(new Task(() => { gameStart.StartGame(); }));
                 })));
         }
         else
         {
-            // This path calls StartGame, while the permission path calls LoadStartScene. The
-            // object is destroyed only here, because the permission path still needs Update to
-            // drain the queue.
+            // A granted permission reloads the start scene instead. The object is destroyed only
+            // here, because the permission path still needs Update to drain the queue.
             gameStart.StartGame();
             Destroy(gameObject);
         }  

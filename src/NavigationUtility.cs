@@ -1,5 +1,4 @@
 using FenbeVex.IoC;
-using FenbeVex.HintSystem;
 using Hollywood.Models;
 using System.Linq;
 using UnityEngine;
@@ -11,16 +10,10 @@ using FenbeVex.Game.CareerSystem;
 using System.Collections.Generic;
 using FenbeVex.Utilities;
 using FenbeVex.LocationSystem;
-using FenbeVex.ConfigsModels;
-using Hollywood.Models.Careers;
 using FenbeVex.Game.RomanceSystem.Models;
-using Hollywood.Models.RomanceModels;
-using Hollywood.Models.CareerModels;
-using FlatBuffers;
-using FenbeVex.Game.CareerSystem.Utils;
 using Assets.FenbeVex.Game.NavigationSystem;
 
-public class NavigationUtility : Injectable, FenbeVex.IoC.MCVS.IUtility
+public class NavigationUtility : Injectable, IUtility
 {
     /// <summary>
     /// Returns the first non-repeatable quest at the location that needs the player now: active,
@@ -267,13 +260,13 @@ public class NavigationUtility : Injectable, FenbeVex.IoC.MCVS.IUtility
     }
 
     /// <summary>
-    /// Just unlocked means still HARD_LOCKED in state and never opened by the player.
+    /// Just unlocked means still Locked in state and never opened by the player.
     /// </summary>
     public bool LocationJustUnlocked(LocationModel locationModel, LocationConfig location)
     {
         var locationState = locationModel.GetLocationState(location);
         var locationNavigated = locationModel.LocationOpened(location.id);
-        if (locationState.state == LocationStateEnum.HARD_LOCKED && !locationNavigated)
+        if (locationState.state == LocationState.Locked && !locationNavigated)
         {
             return true;
         }

@@ -5,15 +5,12 @@ using System;
 using System.Collections;
 using Newtonsoft.Json;
 using FenbeVex.Patterns;
-using Facebook.Unity;
 using System.Diagnostics;
 using FenbeVex.IoC;
 using FenbeVex.IoC.MCVS;
 using Debug = UnityEngine.Debug;
-using Debug2 = FenbeVex.Core.Debug2;
 using System.Collections.Generic;
 using FenbeVex.Utilities;
-using AssetBundleEncryption;
 using FenbeVex.DataStructures;
 using FenbeVex.Core.Network;
 
@@ -183,7 +180,7 @@ namespace FenbeVex.AssetLoadingSystem
 				else
 				{
 					if (appVersion.IsHigherThan(model.serverOtaConfig.version.Number) ||
-						 appVersion.Equals(model.serverOtaConfig.version.Number))
+						 appVersion.IsEqual(model.serverOtaConfig.version.Number))
 					{
 						view.AddDebugText("<< OTA Config file is outdated >> " + model.serverOtaConfig.version.Number);
 						model.serverOtaConfig = null; //this will show the continue but without going further

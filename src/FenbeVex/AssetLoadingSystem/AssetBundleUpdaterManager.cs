@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using FenbeVex.IoC;
 using FenbeVex.Utilities;
-using FenbeVex.Utilities.Contexts;
 using UnityEngine;
 
 namespace FenbeVex.AssetLoadingSystem

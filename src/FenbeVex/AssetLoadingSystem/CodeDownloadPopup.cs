@@ -1,4 +1,3 @@
-using FenbeVex.International;
 using FenbeVex.UI;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using FenbeVex.Game.RelationshipSystem.ValueObjects;
 using FenbeVex.Utilities;
 
 namespace FenbeVex.Configs

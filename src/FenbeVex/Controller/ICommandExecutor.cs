@@ -13,7 +13,7 @@ namespace FenbeVex.Controller
       /// Defaults to a buffer of 10 commands with logging off.
       /// </summary>
       void Init(IStateModel storageModel, int commandBuffersize = 10, bool logCommands = false);
-      void Execute(Command command, IContainer iocContainer = null);
+      bool Execute(Command command, IContainer iocContainer = null);
       /// <summary>
       /// Turns off flushing of model changes while it is disabled.
       /// </summary>

@@ -1,7 +1,6 @@
 using FenbeVex.Game.Characters;
 using UnityEngine;
 using UnityEngine.UI;
-using FenbeVex.DialogEngine.Scripts.Choices;
 using FenbeVex.DialogEngine.Scripts.Nodes;
 using FenbeVex.IoC;
 using FenbeVex.Configs;

@@ -33,7 +33,6 @@ using FenbeVex.UserResourceEngine.Models;
 using FenbeVex.UserResourceEngine.Utils;
 using FenbeVex.Utilities;
 using UnityEngine;
-using Cursor = UnityEngine.Cursor;
 using Random = UnityEngine.Random;
 
 namespace FenbeVex.DialogEngine

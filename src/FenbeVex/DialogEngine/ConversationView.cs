@@ -7,7 +7,6 @@ using FenbeVex.Game.Clues;
 using FenbeVex.IoC;
 using FenbeVex.Localization;
 using FenbeVex.UI;
-using FenbeVex.UI.Scripts;
 using FenbeVex.UserResourceEngine.Configs;
 using FenbeVex.Utilities;
 using TMPro;

@@ -1,29 +1,20 @@
 using System;
 using System.Collections;
-using FenbeVex.DoorSystem;
 using FenbeVex.Enums;
 using FenbeVex.IoC;
 using FenbeVex.IoC.MCVS;
 using FenbeVex.LocationSystem;
-using FenbeVex.Minigames.AssemblySystem;
 using FenbeVex.Patterns;
 using FenbeVex.ResourcesEngine;
 using FenbeVex.SceneSystem;
-using FenbeVex.Task;
 using FenbeVex.Utilities;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using FenbeVex.Common;
-using FenbeVex.Core.EventRelay;
 using FenbeVex.GameLifecycle;
-using FenbeVex.Platformer.Scripts;
-using FenbeVex.Utilities.CameraControl;
-using FenbeVex.Platform;
-using FenbeVex.ResoultionSystem;
 using System.Collections.Generic;
 using FenbeVex.UI;
 using FenbeVex.Game.ApplicationModels;
-using Assets.FenbeVex.Game.RaceSystem.Scripts.SceneObjects;
 
 namespace FenbeVex.Game
 {

@@ -1,6 +1,5 @@
 using FenbeVex.Game.ApplicationModels;
 using FenbeVex.Game;
-using FenbeVex.ResourcesEngine.h.Int;
 using FenbeVex.UI;
 using FenbeVex.IoC;
 using FenbeVex.IoC.MCVS;

@@ -9,7 +9,6 @@ using UnityEngine.Events;
 using FenbeVex.Localization;
 using FenbeVex.QuestEngine.Models;
 using FenbeVex.QuestEngine.Utilities;
-using FenbeVex.Game.GameResourceSystem.Utilities;
 using FenbeVex.Game.QuestSystem.Utilities;
 using FenbeVex.Game;
 using FenbeVex.IoC;

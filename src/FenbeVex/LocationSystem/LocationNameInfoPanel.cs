@@ -2,7 +2,6 @@ using FenbeVex.Game.ApplicationModels;
 using FenbeVex.IoC;
 using FenbeVex.IoC.MCVS;
 using FenbeVex.Localization;
-using FenbeVex.Navigation;
 using FenbeVex.SceneSystem;
 using FenbeVex.UI;
 using FenbeVex.UserSystem;

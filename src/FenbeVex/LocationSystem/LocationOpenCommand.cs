@@ -1,7 +1,6 @@
 using FenbeVex.Game.ApplicationModels;
 using FenbeVex.IoC;
 using FenbeVex.IoC.Commands;
-using FenbeVex.Navigation;
 
 namespace FenbeVex.LocationSystem
 {

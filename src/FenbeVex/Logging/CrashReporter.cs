@@ -12,7 +12,6 @@ using FenbeVex.IoC;
 using FenbeVex.IoC.MCVS;
 using FenbeVex.Patterns;
 using FenbeVex.Utilities;
-using FenbeVex.Utilities.CoroutineExecutor;
 using FenbeVex.Utilities.TimeUtils;
 using GarraNex.Services;
 using UnityEngine;

@@ -124,7 +124,7 @@ namespace FenbeVex.MapSystem
                     if (atTargetLocation)
                     {
                         // Quests at the door itself are listed only while the pin is Active.
-                        if (CurrentState == PinState.Active)
+                        if (CurrentState == PinState.Unlocked)
                             quests.Add(r);
                     }
                     else

@@ -281,7 +281,7 @@ namespace FenbeVex.NavigationSystem
 
                 // A hidden room is listed only when its state reports Visible.
                 var location = locationModel.GetLocationState(item);
-                if (location.visibilityState == VisibilityState.Visible)
+                if (location.visibilityState == LocationVisibilityState.Show)
                 {
                     locations.Add(item);
                 }
@@ -353,7 +353,7 @@ namespace FenbeVex.NavigationSystem
                         }
 
                         var _config = locationConfig.GetLocationConfig(locationModel.CurrentLocationId);
-                        var act = navigationUtility.HasActiveQuestAtLocation(questUtils, room, timeProvider);
+                        var act = navigationUtility.HasActiveQuestAtLocation(questUtils, room, timeProvider, false, false);
                         var inFrontOfHouse = QuestModelExtensions.IsQuestInfronOfHouse(act, room, _config.house);
                         // An outdoor room counts as having the quest only if the quest is in front
                         // of the current house; indoor rooms count it always.
@@ -363,7 +363,7 @@ namespace FenbeVex.NavigationSystem
                         // never gets both marks.
                         if (act == null)
                         {
-                            act = navigationUtility.GetActiveWaitQuestAtLocation(questUtils, room, timeProvider);
+                            act = navigationUtility.GetActiveWaitQuestAtLocation(questUtils, room, timeProvider, false, false);
                             inFrontOfHouse = QuestModelExtensions.IsQuestInfronOfHouse(act, room, _config.house);
                             hasActiveWaitQuest = act != null && (!room.outdoor || (room.outdoor && inFrontOfHouse));
                         }
@@ -384,13 +384,13 @@ namespace FenbeVex.NavigationSystem
                     //mark with romance icon or career icon
 
                     bool isMap = room == null;
-                    hasActiveRomance = navigationUtility.HasActiveRomanceAtLocationWithRooms(romanceModel, room);
+                    hasActiveRomance = navigationUtility.HasActiveRomanceAtLocationWithRooms(romanceModel, room, false, false);
                     if (hasActiveRomance && !romanceAtMap && room.outdoor)
                     {
                         romanceAtMap = true;
                     }
 
-                    hasActiveCareer = navigationUtility.HasActiveCareerJobAtLocationWithRooms(careerModel, room);
+                    hasActiveCareer = navigationUtility.HasActiveCareerJobAtLocationWithRooms(careerModel, room, false, false);
                     // Romance or career found at an outdoor entry suppresses the map button's own
                     // romance or career icon below, which avoids showing the same icon twice.
                     if (hasActiveCareer && room != null && room.outdoor)
@@ -423,7 +423,7 @@ namespace FenbeVex.NavigationSystem
                     mapButonViewModel.GetMapButtonNotificationState(
                         questUtils,
                         questsAtLocation,
-                        locationModel: locationModel,
+                        locationsModel: locationModel,
                         locationConfig: locationConfig,
                         timeProvider: timeProvider
                     );

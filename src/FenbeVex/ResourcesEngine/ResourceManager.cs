@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.Sprites;
 using UnityEngine.SceneManagement;
 using FenbeVex.Utilities;
 using FenbeVex.IoC;

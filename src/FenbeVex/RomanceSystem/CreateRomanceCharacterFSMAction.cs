@@ -1,6 +1,5 @@
 using FenbeVex.Configs;
 using FenbeVex.DialogEngine.Scripts;
-using FenbeVex.DialogEngine.Scripts.Conditions;
 using FenbeVex.IoC;
 using NodeCanvas.Framework;
 using NodeCanvas.StateMachines;
@@ -38,7 +37,7 @@ namespace FenbeVex.RomanceSystem
 
             createFSMTask.CharacterId = id;
             createFSMTask.CharacterData = charData;
-            createFSMTask.Run();
+            createFSMTask.Run(null);
 
             EndAction(true);
         }

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using FenbeVex.Game.Clothes;
 using FenbeVex.Game.DynamicPins;
+using FenbeVex.Game.DynamicPins.FinitePin;
 using FenbeVex.IoC;
 using FenbeVex.Utilities;
 using FenbeVex.Utilities.RandomGenerators;

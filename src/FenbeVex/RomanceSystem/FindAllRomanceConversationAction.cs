@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using FenbeVex.Configs;
-using FenbeVex.DialogEngine.Conversation.TopicProvider;
 using FenbeVex.DialogEngine.Scripts;
 using FenbeVex.IoC;
 using FenbeVex.LocationSystem;

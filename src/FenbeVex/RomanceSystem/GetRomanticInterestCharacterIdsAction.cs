@@ -24,7 +24,7 @@ namespace FenbeVex.RomanceSystem
             foreach (var character in model.RomanceCharacters)
             {
                 var romanceData = character.Value;
-                var isRomanticInterest = romanceData.dateState != RomanceDateState.NotSelectedForRomance;
+                var isRomanticInterest = romanceData.dateState != RomanceDateState.None;
                 if (isRomanticInterest)
                 {
                     var id = character.Key;

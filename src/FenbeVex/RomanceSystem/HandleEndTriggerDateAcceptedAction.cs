@@ -3,7 +3,6 @@ namespace FenbeVex.RomanceSystem
     using FenbeVex.Controller;
     using FenbeVex.Configs;
     using FenbeVex.IoC;
-    using FenbeVex.TimerSystem;
     using NodeCanvas.Framework;
 
     /// <summary>

@@ -1,6 +1,5 @@
 namespace FenbeVex.RomanceSystem
 {
-    using FenbeVex.Game.Managers;
     using FenbeVex.GameResourceSystem;
     using FenbeVex.Controller;
     using FenbeVex.Enums;

@@ -2,12 +2,10 @@ namespace FenbeVex.RomanceSystem
 {
     using FenbeVex.Enums;
     using FenbeVex.IoC;
-    using FenbeVex.PlatformSystem.UI;
     using FenbeVex.UI;
     using UI = UnityEngine.UI;
     using Hollywood.Views.RomanceViews;
     using NodeCanvas.Framework;
-    using FenbeVex.TutorialSystem.Actions;
 
     /// <summary>
     /// Hides the stored romance popup, if there is one, and then every popup managed by

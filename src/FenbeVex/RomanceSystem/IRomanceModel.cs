@@ -1,7 +1,6 @@
 using Assets.FenbeVex.Game.NavigationSystem;
 using FenbeVex.Configs;
 using FenbeVex.DialogEngine.Scripts;
-using FenbeVex.ForcedWaveRuleEngine;
 using FenbeVex.IoC;
 using FenbeVex.IoC.MCVS;
 using FenbeVex.ResourcesEngine;

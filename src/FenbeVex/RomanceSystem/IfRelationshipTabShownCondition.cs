@@ -1,4 +1,3 @@
-using Hollywood.Events;
 using ParadoxNotion.Design;
 using FenbeVex.Game.Events;
 using FenbeVex.IoC;

@@ -1,5 +1,4 @@
 using ParadoxNotion.Design;
-using FenbeVex.Game.Utilities;
 using FenbeVex.IoC;
 using FenbeVex.Utilities;
 

@@ -1,6 +1,5 @@
 using NodeCanvas.Framework;
 using ParadoxNotion.Design;
-using FenbeVex.Core.Service;
 using FenbeVex.Utilities;
 using FenbeVex.Configs;
 

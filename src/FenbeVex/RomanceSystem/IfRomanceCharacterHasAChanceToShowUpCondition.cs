@@ -1,11 +1,9 @@
 using ParadoxNotion.Design;
 using UnityEngine;
 using Random = UnityEngine.Random;
-using FenbeVex.Game.Scripts;
 using NodeCanvas.Framework;
 using FenbeVex.Configs;
 using FenbeVex.DialogEngine.Scripts;
-using FenbeVex.Game.Utilities;
 using FenbeVex.IoC;
 using FenbeVex.LocationSystem;
 

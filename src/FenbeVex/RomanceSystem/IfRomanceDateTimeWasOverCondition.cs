@@ -1,5 +1,4 @@
 using ParadoxNotion.Design;
-using FenbeVex.Game.Scripts;
 using NodeCanvas.Framework;
 using FenbeVex.Configs;
 

@@ -1,6 +1,5 @@
 using ParadoxNotion.Design;
 using System.Collections.Generic;
-using FenbeVex.Game.Scripts;
 using FenbeVex.Utilities;
 using NodeCanvas.Framework;
 using FenbeVex.Configs;

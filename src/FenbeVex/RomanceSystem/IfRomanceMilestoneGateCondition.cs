@@ -1,4 +1,3 @@
-using FenbeVex.Game.Scripts;
 using NodeCanvas.Framework;
 using FenbeVex.Configs;
 

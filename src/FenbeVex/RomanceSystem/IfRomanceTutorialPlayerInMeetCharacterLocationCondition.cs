@@ -1,8 +1,6 @@
 using ParadoxNotion.Design;
 using NodeCanvas.Framework;
 using FenbeVex.Configs;
-using FenbeVex.Core.Service;
-using FenbeVex.Game.Scripts;
 using FenbeVex.IoC;
 using FenbeVex.LocationSystem;
 using FenbeVex.Utilities;

@@ -1,6 +1,4 @@
 using ParadoxNotion.Design;
-using FenbeVex.Core.Service;
-using FenbeVex.Game.Scripts;
 using FenbeVex.IoC;
 using FenbeVex.QuestEngine.Configs;
 using FenbeVex.QuestEngine.Models;

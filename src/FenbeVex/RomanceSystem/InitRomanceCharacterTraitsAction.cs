@@ -1,6 +1,5 @@
 namespace FenbeVex.RomanceSystem
 {
-    using HutongGames.PlayMaker;
     using FenbeVex.IoC;
     using FenbeVex.Configs;
     using FenbeVex.Utilities;

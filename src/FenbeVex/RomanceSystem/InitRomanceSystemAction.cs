@@ -37,11 +37,11 @@ namespace FenbeVex.RomanceSystem
             {
                 string characterId = item.Key;
                 RomanceCharacterData characterData = item.Value;
-                if (characterData.dateState != RomanceDateState.NotSelectedForRomance)
+                if (characterData.dateState != RomanceDateState.None)
                 {
                     createCharacterFSMTask.CharacterId = characterId;
                     createCharacterFSMTask.CharacterData = characterData;
-                    createCharacterFSMTask.Run();
+                    createCharacterFSMTask.Run(null);
                 }
             }
             EndAction(true);

@@ -1,9 +1,7 @@
 using ParadoxNotion.Design;
 using Random = UnityEngine.Random;
-using FenbeVex.Game.Scripts;
 using NodeCanvas.Framework;
 using FenbeVex.Configs;
-using FenbeVex.Game.Utilities;
 using FenbeVex.IoC;
 using FenbeVex.Utilities;
 

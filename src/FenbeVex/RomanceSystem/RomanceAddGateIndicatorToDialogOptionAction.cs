@@ -1,5 +1,4 @@
 using NodeCanvas.Framework;
-using Hollywood.Configs.Gallery;
 using FenbeVex.Configs;
 using FenbeVex.DialogEngine;
 using FenbeVex.IoC;
@@ -47,7 +46,7 @@ namespace FenbeVex.RomanceSystem
             var milestoneConfig = model.GetMilestoneConfig(character.value.id, characterData.milestoneLevel);
             var dialogOption = milestoneConfig.dialogOptionGate;
 
-            if (dialogOption == RomanceDialogOption.Undefined)
+            if (dialogOption == RomanceDialogOption.None)
             {
                 End();
                 return;

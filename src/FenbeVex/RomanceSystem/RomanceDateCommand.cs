@@ -2,7 +2,6 @@ using FenbeVex.Configs;
 using FenbeVex.IoC;
 using FenbeVex.IoC.Commands;
 using FenbeVex.LocationSystem;
-using FenbeVex.LocationSystem.QuestLocation;
 using FenbeVex.Utilities;
 using FenbeVex.Utilities.RandomGenerators;
 using System.Collections.Generic;

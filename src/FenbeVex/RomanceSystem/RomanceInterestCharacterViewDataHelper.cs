@@ -6,7 +6,6 @@ using FenbeVex.Game.RelationshipSystem;
 using FenbeVex.IoC;
 using FenbeVex.Localization;
 using FenbeVex.ResourcesEngine;
-using FenbeVex.RomanceSystem.Commands;
 using FenbeVex.UserResourceEngine.Configs;
 using FenbeVex.UserResourceEngine.Utils;
 using FenbeVex.Utilities;
@@ -126,7 +125,7 @@ namespace FenbeVex.RomanceSystem
             
             // Errands are offered only in the Free or Gate milestone states. Crisis and Breakup
             // are flagged on their own.
-            var isErrandEnabled = (characterData.milestoneState == RomanceMilestoneState.Free || characterData.milestoneState == RomanceMilestoneState.Gate);
+            var isErrandEnabled = (characterData.milestoneState == RomanceMilestoneState.Normal || characterData.milestoneState == RomanceMilestoneState.Gate);
             viewData.isInCrisis = characterData.milestoneState == RomanceMilestoneState.Crisis;
             viewData.isInBreakup = characterData.milestoneState == RomanceMilestoneState.Breakup;
             viewData.hasActiveDate = romanceModel.HasActiveDateWith(characterData);

@@ -5,8 +5,6 @@ namespace FenbeVex.RomanceSystem
     using System.Collections.Generic;
 
     using Hollywood.Configs;
-    using Hollywood.Game.Resources.Configs;
-    using Hollywood.Game.Scripts.States;
     using Hollywood.Views.RomanceViews;
 
     using FenbeVex.Configs;
@@ -193,7 +191,7 @@ namespace FenbeVex.RomanceSystem
                 foreach (RomanceDateConversation item in romanceLevel.romanceDateConversations)
                 {
                     RomanceDateConversationState romanceDateConversationState= charactersModel.GetRomanceConversationState(character.id, item.id);
-                    if (romanceDateConversationState == RomanceDateConversationState.NotStarted)
+                    if (romanceDateConversationState == RomanceDateConversationState.None)
                     {
                         romanceDateConversation = item;
                         break;

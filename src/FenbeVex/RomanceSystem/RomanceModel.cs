@@ -1,5 +1,4 @@
 using Assets.FenbeVex.Game.NavigationSystem;
-using Hollywood.Interfaces;
 using Hollywood.Views.RomanceViews;
 using FenbeVex.Configs;
 using FenbeVex.Core.Patterns.Clone;
@@ -533,7 +532,7 @@ namespace FenbeVex.RomanceSystem
                 RomanceCharacterData data = e.Value;
                 // Characters still in New or Meet are not datable yet. Broken-up characters are
                 // still included.
-                if (data.dateState == RomanceDateState.New || data.dateState == RomanceDateState.Meet)
+                if (data.dateState == RomanceDateState.None || data.dateState == RomanceDateState.Meet)
                 {
                     continue;
                 }

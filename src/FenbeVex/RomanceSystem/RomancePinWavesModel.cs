@@ -9,7 +9,6 @@ using FenbeVex.Game.DynamicPins;
 using FenbeVex.Game.DynamicPins.FinitePin;
 using FenbeVex.IoC;
 using FenbeVex.Utilities;
-using FenbeVex.Attributes;
 using FenbeVex.Utilities.RandomGenerators;
 using Hollywood.Models;
 using FenbeVex.LocationSystem;
@@ -162,7 +161,7 @@ namespace FenbeVex.RomanceSystem
                 // and may still be null.
                 string trait = rule.trait == null ? null : rule.trait.name;
 
-                if (trait == null && rule.traitVisibility != ForceWaveRuleTraitVisibility.None)
+                if (trait == null && rule.traitVisibility != ForceWaveRuleTraitVisibility.Undefined)
                 {
                     trait = GetTrait(rule.traitVisibility == ForceWaveRuleTraitVisibility.Revealed);
                 }

@@ -1,13 +1,10 @@
 using System.Collections.Generic;
 using Hollywood.Views;
-using Hollywood.Views.DynamicPinsSystem.FundamentalSidebar;
 using FenbeVex.Configs;
 using FenbeVex.Controller;
-using FenbeVex.Controller.UI;
 using FenbeVex.Core.UI;
 using FenbeVex.IoC;
 using FenbeVex.ResourcesEngine;
-using FenbeVex.Game.UI;
 using Hollywood.Views.RomanceViews;
 using FenbeVex.Core;
 using Hollywood.Views.QuestsViews.Sidebar.Quests;

@@ -1,7 +1,6 @@
 using FenbeVex.Configs;
 using FenbeVex.Controller;
 using FenbeVex.Game.DynamicPins;
-using FenbeVex.Game.RandomNPCSystem;
 using FenbeVex.Game.StateMachines;
 using FenbeVex.GameLifecycle;
 using FenbeVex.IoC;

@@ -52,7 +52,7 @@ namespace FenbeVex.RomanceSystem
             charactersModel.SetIsAvailable(character.id, true);
             // The state is written last, after the points and availability, so it is only recorded
             // once those steps have run.
-            charactersModel.SetRomanceConversationState(character.id, id, RomanceDateConversationState.CollectDateRewards);
+            charactersModel.SetRomanceConversationState(character.id, id, RomanceDateConversationState.CollectedDate);
 
             return new CommandResult(true, true);
         }

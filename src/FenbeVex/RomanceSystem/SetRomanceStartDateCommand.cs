@@ -4,7 +4,6 @@ using FenbeVex.IoC;
 using FenbeVex.UserResourceEngine.Utils;
 using FenbeVex.IoC.Commands;
 using FenbeVex.UserResourceEngine.Models;
-using Hollywood.Services;
 using FenbeVex.Utilities;
 
 namespace FenbeVex.RomanceSystem

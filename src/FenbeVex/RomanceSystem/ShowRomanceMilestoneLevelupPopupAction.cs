@@ -90,7 +90,7 @@ namespace FenbeVex.RomanceSystem
             }
 
             // Other actions unlocked
-            if (milestoneConfig.unlockDialogOption != RomanceDialogOption.Undefined)
+            if (milestoneConfig.unlockDialogOption != RomanceDialogOption.None)
             {
                 var description = string.Format("{0} action is now unlocked with {1}!", milestoneConfig.unlockDialogOption.ToString(), localization[character.value.characterName]);
                 // Needs a matching entry in dialogOptions; the sprite is read from it directly.

@@ -1,15 +1,12 @@
 using FenbeVex.IoC;
 using FenbeVex.Game.DynamicPins;
 using FenbeVex.Game.DynamicPins.FinitePin;
-using Hollywood.Views.DynamicPinsSystem.FundamentalPins;
 using UnityEngine;
 using FenbeVex.Configs;
 using NodeCanvas.Framework;
 using ParadoxNotion.Design;
-using FenbeVex.Game.UI;
 using FenbeVex.Game.StateMachines;
 using FenbeVex.Core;
-using FenbeVex.Animations;
 using FenbeVex.Utilities;
 
 namespace FenbeVex.RomanceSystem

@@ -1,5 +1,4 @@
 using FenbeVex.Core;
-using FenbeVex.Game.InteractionSystem;
 using FenbeVex.LocationSystem;
 using UnityEngine;
 

@@ -1,14 +1,11 @@
 using System;
 using FenbeVex.Configs;
-using FenbeVex.Maps;
 using UnityEngine.SceneManagement;
 using UnityEngine;
-using Hollywood.Tasks.GameFlowTasks;
 using System.Collections;
 using FenbeVex.Core;
 using FenbeVex.Game.ApplicationModels;
 using FenbeVex.LocationSystem;
-using FenbeVex.Ads;
 
 namespace FenbeVex.SceneSystem
 {

@@ -1,4 +1,3 @@
-using Hollywood.NormalScene;
 
 namespace FenbeVex.SceneSystem
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using FenbeVex.Game.QuestSystem.Quest.DataObjects;
 using FenbeVex.QuestEngine.Configs;
 using FenbeVex.QuestEngine.Models;
 using FenbeVex.UI;
@@ -12,10 +11,8 @@ using Hollywood.Configs;
 using FenbeVex.IoC.MCVS;
 using FenbeVex.Controller;
 using FenbeVex.Core.UI;
-using FenbeVex.Abstract;
 using FenbeVex.CheckpointSystem;
 using FenbeVex.Utilities;
-using FenbeVex.Tools;
 
 namespace FenbeVex.StartupPopupsSystem
 {

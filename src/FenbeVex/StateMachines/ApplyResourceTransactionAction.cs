@@ -1,6 +1,5 @@
 using FenbeVex.Controller;
 using FenbeVex.IoC;
-using FenbeVex.UserResourceEngine.Commands;
 using FenbeVex.UserResourceEngine.Models;
 using NodeCanvas.Framework;
 

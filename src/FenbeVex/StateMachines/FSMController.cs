@@ -1,7 +1,6 @@
 using UnityEngine;
 using NodeCanvas.StateMachines;
 using NodeCanvas.Framework;
-using FenbeVex.Services;
 using FenbeVex.IoC;
 using ParadoxNotion.Design;
 
@@ -11,7 +10,7 @@ namespace FenbeVex.StateMachines
 	/// Graph owner that injects container dependencies into every condition and action task of its
 	/// graph instance.
 	/// </summary>
-	public class FSMController : FSMOwner {
+	public class FSMController : FSMOwner, Injectable {
 		public FSMController() {
 		}
 

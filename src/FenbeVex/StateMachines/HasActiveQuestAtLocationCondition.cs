@@ -1,5 +1,3 @@
-using FenbeVex.Game.Models;
-using FenbeVex.Game.ViewModels;
 using FenbeVex.IoC;
 using FenbeVex.QuestEngine.Configs;
 using FenbeVex.QuestEngine.Models;

@@ -22,7 +22,7 @@ namespace FenbeVex.StateMachines
 
 		protected override void OnExecute()
 		{
-			dialogVisualUtility.FadeCharacter (character.value, fade.value);
+			dialogVisualUtility.FadeCharacter (character.value, fade.value, FenbeVex.Game.Characters.CharacterView.FadeTime);
 
 			EndAction (true);
 		}

@@ -1,4 +1,3 @@
-using FenbeVex.Game.Phone.Models;
 using FenbeVex.IoC;
 using FenbeVex.Game.ApplicationModels;
 

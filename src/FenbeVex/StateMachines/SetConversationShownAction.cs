@@ -1,6 +1,5 @@
 using FenbeVex.DialogEngine.Scripts;
 using FenbeVex.Game.ApplicationModels;
-using FenbeVex.Game.StateMachines.StateMachineModels;
 using FenbeVex.IoC;
 using NodeCanvas.Framework;
 

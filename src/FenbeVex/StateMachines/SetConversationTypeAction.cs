@@ -1,5 +1,4 @@
 using FenbeVex.DialogEngine.Scripts;
-using FenbeVex.Game.StateMachines.StateMachineModels;
 using NodeCanvas.Framework;
 using ParadoxNotion.Design;
 

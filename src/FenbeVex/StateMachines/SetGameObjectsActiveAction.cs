@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using JetBrains.Annotations;
-using FenbeVex.Game.StateMachines.StateMachineModels;
 using NodeCanvas.Framework;
 using UnityEngine;
 

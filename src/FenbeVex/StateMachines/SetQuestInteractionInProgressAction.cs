@@ -1,5 +1,4 @@
 using FenbeVex.Game.ApplicationModels;
-using FenbeVex.Game.StateMachines.StateMachineModels;
 using FenbeVex.IoC;
 using NodeCanvas.Framework;
 

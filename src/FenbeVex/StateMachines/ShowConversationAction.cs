@@ -11,7 +11,6 @@ using FenbeVex.DialogEngine.Scripts.Nodes;
 using FenbeVex.Game.ApplicationModels;
 using FenbeVex.Game.Characters;
 using FenbeVex.Game.Events;
-using FenbeVex.Game.StateMachines.StateMachineModels;
 using FenbeVex.IoC;
 using FenbeVex.Localization;
 using FenbeVex.QuestEngine.Configs;
@@ -20,7 +19,6 @@ using FenbeVex.UserResourceEngine.Configs;
 using FenbeVex.Utilities;
 using NodeCanvas.Framework;
 using UnityEngine;
-using Yarn.Unity;
 
 namespace FenbeVex.StateMachines
 {

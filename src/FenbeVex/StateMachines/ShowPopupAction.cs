@@ -1,4 +1,3 @@
-using FenbeVex.Game.StateMachines.StateMachineModels;
 using FenbeVex.IoC;
 using FenbeVex.UI;
 using NodeCanvas.Framework;
@@ -17,7 +16,7 @@ namespace FenbeVex.StateMachines
 
         protected override void OnExecute()
         {
-            popupManager.Show(popupView.value, silent: true, force: true);
+            popupManager.Show(popupView.value);
             popupView.value.OnHideComplete += OnHideComplete;
         }
 

@@ -1,7 +1,6 @@
 using System.Collections;
 using FenbeVex.CheckpointSystem;
 using FenbeVex.Core.UI;
-using FenbeVex.Game.StateMachines.StateMachineModels;
 using FenbeVex.IoC;
 using FenbeVex.Localization;
 using FenbeVex.UI;
@@ -54,7 +53,7 @@ namespace FenbeVex.StateMachines
 
             // The cast yields null if the prefab's view is not a StandardPopUp, and the next line
             // would then throw.
-            var popup = popupManager.Show(standardPopUpPrefab.value, silent: true, force: true) as StandardPopUp;
+            var popup = popupManager.Show(standardPopUpPrefab.value) as StandardPopUp;
             popup.HeaderText = localizationManager[standartPopupConfig.value.title];
             popup.Text1 = localizationManager[standartPopupConfig.value.text1];
             popup.Text2 = localizationManager[standartPopupConfig.value.text2];

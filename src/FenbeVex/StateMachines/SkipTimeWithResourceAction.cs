@@ -2,7 +2,6 @@ using NodeCanvas.Framework;
 using FenbeVex.Game.GameResourceSystem.Configs;
 using FenbeVex.UserResourceEngine.Configs;
 using FenbeVex.UserResourceEngine.Utils;
-using FenbeVex.Game.StateMachines.StateMachineModels;
 using FenbeVex.UI;
 using FenbeVex.Configs;
 using FenbeVex.Enums;
@@ -61,12 +60,12 @@ namespace FenbeVex.StateMachines
         {
             var popup = popUpManager.Show<IConfirmPopup>();
             popup.SetData("confirm.popup.skip.romance.timer.title", "confirm.popup.skip.romance.timer.description",
-                onConfirmButtonClick: () =>
+                confirmEvent: () =>
                 {
                     isTimeSkip.value = true;
                     EndAction();
                 },
-                onCancelButtonClick: () =>
+                cancelEvent: () =>
                 {
                     isTimeSkip.value = false;
                     EndAction();

@@ -5,7 +5,6 @@ using Hollywood.Views.QuestsViews.Sidebar.HelperTexts;
 using FenbeVex.Core.UI;
 using FenbeVex.Game.ApplicationModels;
 using FenbeVex.Game.QuestSystem.Managers;
-using FenbeVex.Game.StateMachines.StateMachineModels;
 using FenbeVex.IoC;
 using FenbeVex.Localization;
 using FenbeVex.ResourcesEngine;

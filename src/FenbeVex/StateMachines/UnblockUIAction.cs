@@ -1,5 +1,4 @@
 using FenbeVex.Game.QuestSystem.Managers;
-using FenbeVex.Game.StateMachines.StateMachineModels;
 using UnityEngine;
 
 namespace FenbeVex.StateMachines

@@ -1,6 +1,5 @@
 using FenbeVex.CheckpointSystem;
 using FenbeVex.Controller;
-using FenbeVex.Game.StateMachines.StateMachineModels;
 using FenbeVex.IoC;
 using NodeCanvas.Framework;
 

@@ -13,6 +13,7 @@ using FenbeVex.IoC;
 using FenbeVex.IoC.MCVS;
 using FenbeVex.Logging;
 using FenbeVex.Patterns;
+using FenbeVex.Pokerist;
 using FenbeVex.ResourcesEngine;
 using FenbeVex.UI;
 using Newtonsoft.Json;
@@ -90,7 +91,7 @@ namespace FenbeVex.StorageSystem
             // has run.
             Task saveTask = new Task(() =>
             {
-                storage.SaveState(data, previewJson, () => { }, (solver) => { });
+                storage.SaveState(data, previewJson, () => { if (onDone != null) onDone(null); }, (solver) => { });
             });
 
             // Encryption runs on the serial queue and the write is then queued on the UI queue.
@@ -109,7 +110,7 @@ namespace FenbeVex.StorageSystem
 
         public void Reset(Action<string> onDone)
         {
-            storage.Reset(() => { });
+            storage.Reset(() => { if (onDone != null) onDone(null); });
         }
 
         /// <summary>

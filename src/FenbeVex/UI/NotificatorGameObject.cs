@@ -1,4 +1,3 @@
-using FenbeVex.Framework;
 using FenbeVex.Game.Events;
 using FenbeVex.IoC;
 using FenbeVex.IoC.Events;

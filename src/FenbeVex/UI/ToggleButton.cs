@@ -12,7 +12,7 @@ namespace FenbeVex.UI
     /// whether it is interactable.
     /// </summary>
     [ExecuteInEditMode]
-    public class ToggleButton : Toggle
+    public class ToggleButton : Toggle, Injectable
     {
         [Header("Sound")]
         [SerializeField] public AudioClip clickSound;

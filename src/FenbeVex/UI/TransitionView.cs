@@ -1,4 +1,3 @@
-using FenbeVex.Game.Audio;
 using FenbeVex.Game.QuestSystem.Managers;
 using FenbeVex.IoC;
 using FenbeVex.Localization;

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using FenbeVex.IoC;
-using FenbeVex.Game.Controller;
 
 namespace FenbeVex.UI
 {

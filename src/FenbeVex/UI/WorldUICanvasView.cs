@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using FenbeVex.Data;
 using FenbeVex.Characters;
 
 namespace FenbeVex.UI

@@ -1,6 +1,5 @@
 using System;
 using FenbeVex.Configs;
-using FenbeVex.Controllers.Events;
 using FenbeVex.IoC;
 using FenbeVex.Localization;
 using FenbeVex.UserResourceEngine.Configs;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using FenbeVex.Audio;
 using FenbeVex.Configs;
-using FenbeVex.Controllers.Events;
 using FenbeVex.IoC;
 using FenbeVex.UI;
 using FenbeVex.UserResourceEngine.Configs;

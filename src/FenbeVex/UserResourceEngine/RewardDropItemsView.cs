@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using FenbeVex.Configs;
-using FenbeVex.Controllers.Events;
 using FenbeVex.Core.UI;
 using FenbeVex.IoC;
 using FenbeVex.IoC.Events;
@@ -149,8 +148,8 @@ namespace FenbeVex.UserResourceEngine
 		}
 
 		private void GameResourceEventHandler(GameResourceEvent e) {
-			// Only additions create drops; other event types are ignored.
-			if (e.type == GameResourceEventType.Add) {
+			// Only ShowDropItem events create drops; other event types are ignored.
+			if (e.type == GameResourceEvent.GameResourceEventType.ShowDropItem) {
 				if (e.config.type == GameResourceType.Clue) {
 					InstantiateGameObject<RewardDropDiscoveryItemView>(e.config, e.value, showAsPopup:true);
 				} else if (e.config.id == 7) {

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using FenbeVex.Utilities.Collections;
 using UnityEngine.UI;
 using Debug = UnityEngine.Debug;
 using Random = System.Random;

@@ -5,7 +5,6 @@ using System.Security.Cryptography.X509Certificates;
 using System.Linq;
 using FenbeVex.Core.UI;
 using FenbeVex.Core.Utilities;
-using FenbeVex.Core.Utilities.Extensions;
 using UnityEngine;
 
 namespace FenbeVex.Utilities

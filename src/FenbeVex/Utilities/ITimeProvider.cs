@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using FenbeVex.Configs;
 using FenbeVex.IoC;
-using FenbeVex.Utilities.Monads;
 using Newtonsoft.Json;
 
 namespace FenbeVex.Utilities
@@ -30,7 +29,7 @@ namespace FenbeVex.Utilities
 		void LogTime(string name);
 
 		/// Creates a timeout task, which executes onTimeout
-		ITimeoutTask CreateTimeoutTask(int timeoutInMilliseconds, Action onTimeout);
+		TimeUtils.ITimeoutTask CreateTimeoutTask(int timeoutInMilliseconds, Action onTimeout);
 
 		void Update();
 		void LateUpdate();

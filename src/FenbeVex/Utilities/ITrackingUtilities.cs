@@ -3,9 +3,7 @@ using System.Collections.Generic;
 
 using FenbeVex.Configs;
 using FenbeVex.IoC;
-using FenbeVex.Player;
 using FenbeVex.QuestEngine.Configs;
-using FenbeVex.Reminders;
 using FenbeVex.UserResourceEngine;
 using FenbeVex.UserResourceEngine.Configs;
 using FenbeVex.UserResourceEngine.Models;

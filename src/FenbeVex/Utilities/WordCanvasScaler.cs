@@ -1,4 +1,5 @@
 using UnityEngine;
+using FenbeVex.IoC;
 using FenbeVex.IoC.MCVS;
 using UnityEngine.UI;
 using System.Collections;

@@ -85,7 +85,7 @@ namespace FenbeVex.XPSystem
 			bool isLevelFound = userXpLevel < xpLevelRewards.Length;
 			if (isLevelFound)
 			{
-				resUtils.CollectPendingDropItems(enablePopup: false, GameResourceType.ExperiencePoints);
+				resUtils.CollectPendingDropItems(false, GameResourceType.ExperiencePoints);
 				var rewardsForThisLevel = rewardsSystemUtils.GetLevelUpRewards(xpLevelRewards, userXpLevel, data.leveledUpAmount);
 				GameResourceConfig xpGameResourceConfig = gameResources.GetGameResource(GameResourceEnum.ExperienceLevel);
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UtilityAttributes;
 
 namespace Graphic.Effects
 {

@@ -13,7 +13,6 @@ using FenbeVex.QuestEngine.Configs;
 using FenbeVex.ReminderSystem;
 using FenbeVex.RelationshipSystem;
 using FenbeVex.ResourcesEngine;
-using FenbeVex.Services;
 using FenbeVex.StartupPopupsSystem;
 using FenbeVex.Utilities;
 using FenbeVex.Audio;

@@ -308,8 +308,6 @@ namespace Hollywood.Contexts
             #region Asset Bundles
             container.RegisterSingelton<IStartupConfigManager, ReleaseStartupConfigManager>();
             container.RegisterSingelton<IAssetBundleLoadingManager, AssetBundleLoadingManager>();
-
-            container.RegisterSingelton<IAssetBundleLoadingManager, AssetBundleLoadingManager>();
             container.Register<IAssetBundleUpdaterManager, AssetBundleUpdaterManager>();
             MapPrefabs();
             #endregion

@@ -6,7 +6,6 @@ using Assets.Hollywood.Views;
 using Assets.Hollywood.Views.Relationship;
 using Facebook.Unity;
 using Hollywood.Configs;
-using Hollywood.Controllers.Commands;
 using Hollywood.Managers;
 using Hollywood.Models;
 using Hollywood.Models.Storages;

@@ -15,7 +15,6 @@ using FenbeVex.Patterns;
 using FenbeVex.Common.Parallax;
 using Hollywood.Configs;
 using FenbeVex.Common;
-using Hollywood.Constants;
 
 namespace Hollywood.Managers
 {
@@ -167,7 +166,7 @@ namespace Hollywood.Managers
 
 		public void UpdateSwipeLocked() {
 			if((viewModel.ActiveConversationView != null && viewModel.ActiveConversationView.Active) 
-				|| (viewModel.quests.ConversationShown && scenesManager.CurrentSceneMode == SceneMode.InGame)
+				|| (viewModel.quests.ConversationShown && scenesManager.CurrentSceneMode == SceneMode.Normal)
 				|| popupManager.PopupActive
 				|| !viewModel.CanSwipeCamera)
 			{

@@ -4,7 +4,6 @@ using Hollywood.Configs;
 using FenbeVex.Configs;
 using FenbeVex.Core.Notifications.LocalNotifications;
 using FenbeVex.Enums;
-using FenbeVex.Extensions;
 using FenbeVex.Game.CareerSystem;
 using FenbeVex.Game.CareerSystem.Notifications;
 using FenbeVex.Game.Events;

@@ -1,6 +1,4 @@
 using UnityEngine;
-using FenbeVex.Request;
-using FenbeVex.Request.Structures;
 using System;
 using Hollywood.Configs;
 using FenbeVex.Configs;
@@ -15,9 +13,7 @@ using FenbeVex.Game.Characters;
 using FenbeVex.Game.Cheating;
 using FenbeVex.FarmSystem;
 using UnityEngine.UI;
-using FenbeVex.Utilities.Sampleable;
 using Newtonsoft.Json;
-using FenbeVex.Events;
 using FenbeVex.Core.Patterns.Clone;
 using System.Collections.Concurrent;
 using FenbeVex.Game.PlayerImageSystem.Models;
@@ -25,15 +21,10 @@ using FenbeVex.UserResourceEngine.Models;
 using FenbeVex.UserResourceEngine;
 using FenbeVex.ClickRecorderSystem;
 using FenbeVex.LocationSystem;
-using FenbeVex.UserResourceEngine.Processing;
 using Newtonsoft.Json.Linq;
-using FenbeVex.UserResourceEngine.Execution;
 using UnityEngine.SceneManagement;
 using FenbeVex;
-using FenbeVex.AssetSystem;
-using FenbeVex.AudioSystem;
 using FenbeVex.Audio;
-using FenbeVex.UIPrefabsCache;
 using FenbeVex.Patterns;
 using FenbeVex.IoC;
 using FenbeVex.IoC.MCVS;
@@ -42,10 +33,6 @@ using FenbeVex.RelationshipSystem;
 using FenbeVex.Controller;
 using FenbeVex.Store;
 using FenbeVex.Game.RomanceSystem.Models.RomanceGestureTab;
-using FenbeVex.StorageSystem.PreferenceStorage;
-using FenbeVex.UserSystem.Commands;
-using FenbeVex.UserSystem.UserProfile;
-using FenbeVex.Store.Config;
 using FenbeVex.CheckpointSystem;
 using FenbeVex.Game.CareerSystem;
 using FenbeVex.RomanceSystem;
@@ -122,12 +109,12 @@ namespace Hollywood.Models
 
         public virtual void LoadModel()
         {
-            storage.Load<GlobalModel>(OnModelLoaded);
+            storage.Load(OnModelLoaded);
         }
 
         public void Reset()
         {
-            storage.Reset();
+            storage.Reset(null);
         }
 
         /// <summary>
@@ -284,7 +271,7 @@ namespace Hollywood.Models
 
         public virtual void FlushChanges()
         {
-            storage.Save(this);
+            storage.Save(this, null);
         }
 
         public string ToJson()

@@ -1,6 +1,7 @@
 using System;
 using FenbeVex.Localization;
 using FenbeVex.UI;
+using FenbeVex.Utilities;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

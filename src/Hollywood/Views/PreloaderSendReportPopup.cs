@@ -20,7 +20,7 @@ namespace Hollywood.Views
     /// Problem-report form sent to support, attaching the game log, the serialized global model and
     /// any crash log.
     /// </summary>
-    public class PreloaderSendReportPopup : MonoBehaviour
+    public class PreloaderSendReportPopup : MonoBehaviour, Injectable
     {
         /// <summary>
         /// Needs a local part starting and ending with a letter or digit, at least one dotted

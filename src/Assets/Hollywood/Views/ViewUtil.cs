@@ -1,31 +1,15 @@
 using System;
 using Hollywood.Configs;
 using Hollywood.Controllers;
-using Hollywood.Helpers;
 using Hollywood.Models;
-using Hollywood.Resources;
 using Hollywood.Views;
 using Hollywood.Views.Clues;
-using Hollywood.Views.Components;
-using Hollywood.Views.Episode.ResultPopup;
-using Hollywood.Views.Episode.UI;
 using Hollywood.Views.GameSettings;
-using Hollywood.Views.GameUi;
 using Hollywood.Views.HeaderViews;
-using Hollywood.Views.Home.Sequel;
-using Hollywood.Views.Locations.App;
-using Hollywood.Views.Newspaper;
 using Hollywood.Views.Relationship;
 using Hollywood.Views.Relationship.RelationshipTab;
-using Hollywood.Views.Relationship.RelationshipUpgrade;
-using Hollywood.Views.Relationship.Reputation;
-using Hollywood.Views.Relationship.RomanceTest;
-using Hollywood.Views.Relationship.Tooltips;
 using Hollywood.Views.RomanceViews;
-using Hollywood.Views.Special.MovieStory;
-using Hollywood.Views.Tutorial;
 using Hollywood.Views.UI;
-using Hollywood.Views.Weather;
 using FenbeVex.Configs;
 using FenbeVex.Core.UI;
 using FenbeVex.Enums;
@@ -34,12 +18,12 @@ using FenbeVex.Game.CommonUI;
 using FenbeVex.Game.GameResourceSystem.Configs;
 using FenbeVex.IoC;
 using FenbeVex.IoC.MCVS;
+using FenbeVex.Localization;
 using FenbeVex.QuestEngine.Configs;
 using FenbeVex.QuestEngine.Models;
 using FenbeVex.QuestEngine.Utilities;
 using FenbeVex.Store;
 using FenbeVex.UI;
-using FenbeVex.Unity;
 using FenbeVex.UserResourceEngine.Configs;
 using FenbeVex.UserResourceEngine.Models;
 using FenbeVex.UserResourceEngine.Utils;
@@ -47,20 +31,12 @@ using UnityEngine;
 
 using ITween = FenbeVex.Utilities.Tweening.ITween;
 using Tweening = FenbeVex.Utilities.Tweening;
-using AssetBundleConfig = Hollywood.Configs.AssetBundleConfig;
-using Hollywood.Views.Common;
 using FenbeVex.Game.Clues;
-using View = Hollywood.Views.Episode.UI.EpisodeView;
 
 using FenbeVex.CheckpointSystem;
 using FenbeVex.Utilities;
 using FenbeVex.UserResourceEngine;
-using Hollywood.Settings;
-using Hollywood.Models.GameMode;
 using FenbeVex;
-using Hollywood.Models.QuestCompletion;
-using Hollywood.Views.Achievements;
-using Hollywood.Models._wardrobes;
 
 namespace Assets.Hollywood.Views
 {
@@ -231,7 +207,7 @@ namespace Assets.Hollywood.Views
                 },
                 () => {
                     popup.Hide();
-                }, yesLabel: "Logout");
+                }, confirmButtonText: "Logout");
         }
         /// <summary>
         /// Warns only when the player is not logged in and a coop quest is accepted or active;
@@ -254,7 +230,7 @@ namespace Assets.Hollywood.Views
                     },
                     () => {
                         ForceLogoutFailCoopquest(coopQuest);
-                    }, yesLabel: "Login");
+                    }, confirmButtonText: "Login");
             }
 
 

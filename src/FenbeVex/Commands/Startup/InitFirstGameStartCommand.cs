@@ -93,8 +93,8 @@ namespace FenbeVex.Commands.Startup
 
                 foreach (CharacterConfig characterCfg in config.Characters.characters)
                 {
-                    // Characters not marked locked start as Seen rather than merely unlocked.
-                    CharacterState characterState = characterCfg.locked ? CharacterState.Locked : CharacterState.Seen;
+                    // Characters not marked locked start unlocked.
+                    CharacterState characterState = characterCfg.locked ? CharacterState.Locked : CharacterState.Unlocked;
                     userDataModel.ChangeCharacterState(characterCfg.id, characterState);
                 }
 

@@ -1,13 +1,10 @@
-using Hollywood.Messages;
 using FenbeVex.CheckpointSystem;
-using FenbeVex.Controller.Commands.UI.Messages;
 using FenbeVex.Controllers.Commands.Quests;
 using FenbeVex.Enums;
 using FenbeVex.Game.GameResourceSystem.Configs;
 using FenbeVex.Game.PlayerImageSystem;
 using FenbeVex.IoC;
 using FenbeVex.IoC.Commands;
-using FenbeVex.Messenger;
 using FenbeVex.Store;
 using FenbeVex.UserResourceEngine.Configs;
 using FenbeVex.UserResourceEngine.Models;

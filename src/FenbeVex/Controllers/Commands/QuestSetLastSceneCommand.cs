@@ -1,4 +1,3 @@
-using FenbeVex.Core.Utilities.Localization;
 using FenbeVex.IoC;
 using FenbeVex.IoC.Commands;
 using FenbeVex.LocationSystem;

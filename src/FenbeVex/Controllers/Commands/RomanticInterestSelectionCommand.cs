@@ -1,9 +1,7 @@
-using FenbeVex.Core.Utilities.Localization;
 using FenbeVex.IoC.Commands;
 using FenbeVex.QuestEngine.Models;
 using FenbeVex.QuestEngine.Utilities;
 using FenbeVex.RelationshipSystem;
-using FenbeVex.Terms;
 using FenbeVex.UserSystem;
 
 namespace FenbeVex.Controllers.Commands

@@ -1,15 +1,14 @@
-using FenbeVex.Core.Utilities.Localization;
 using FenbeVex.Game.PlayerImageSystem;
 using FenbeVex.Game.PlayerImageSystem.Models;
 using FenbeVex.IoC.Commands;
 using FenbeVex.LocationSystem;
 using FenbeVex.QuestEngine.Utilities;
-using FenbeVex.Utilities;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace FenbeVex.Controllers.Commands
 {
+	using FenbeVex.Utilities;
 	/// <summary>
 	/// Selects an owned home item for one location's slot of the given item type.
 	/// </summary>

@@ -1,5 +1,6 @@
 using System;
 using FenbeVex.Game.Events;
+using FenbeVex.IoC;
 using FenbeVex.IoC.Events;
 using FenbeVex.UI;
 using FenbeVex.Utilities;

@@ -7,7 +7,7 @@ namespace FenbeVex.Core.UI {
 	public class ExposedPropertyAttribute : Attribute {
 		public object defaultValue { get; private set; }
 
-		public ExposedPropertyAttribute(object defaultValue) {
+		public ExposedPropertyAttribute(object defaultValue = null) {
 			this.defaultValue = defaultValue;
 		}
 	}

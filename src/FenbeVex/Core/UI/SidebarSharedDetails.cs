@@ -3,8 +3,6 @@ using Hollywood.Views.QuestsViews.Sidebar.Quests;
 using FenbeVex.Controller;
 using FenbeVex.Core.UI;
 using FenbeVex.Game.Controller.Commands;
-using FenbeVex.Game.Controller.Commands.UI;
-using FenbeVex.Game.Controller.Notifications;
 using FenbeVex.IoC;
 using FenbeVex.IoC.MCVS;
 using FenbeVex.ResourcesEngine;

@@ -1,14 +1,11 @@
 #pragma warning disable 0649
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening;
 using FenbeVex.Utilities;
 using FenbeVex.UI;
-using FenbeVex.Analytics;
 using FenbeVex.IoC;
 using FenbeVex.Controller;
 using FenbeVex.Game.Controller.Commands;
-using FenbeVex.Game.Controller.Notifications;
 using FenbeVex.Game.RewardsSystem.Configs;
 
 namespace FenbeVex.Core.UI

@@ -1,10 +1,8 @@
 #pragma warning disable 0649
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening;
 using FenbeVex.Utilities;
 using FenbeVex.UI;
-using FenbeVex.Analytics;
 
 namespace FenbeVex.Core.UI
 {

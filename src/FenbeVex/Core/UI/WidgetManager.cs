@@ -5,10 +5,12 @@ using FenbeVex.Utilities;
 using FenbeVex.Patterns;
 using System;
 using UnityEngine;
-using IManager = FenbeVex.IoC.MCVS.IManager;
+using IManager = FenbeVex.Patterns.IManager;
 
 namespace FenbeVex.Core.UI
 {
+    using UI = FenbeVex.UI;
+
     /// <summary>
     /// Creates, places, shows and removes UI views, and raises events on show and removal.
     /// </summary>

@@ -1,11 +1,9 @@
 using System;
-using FenbeVex.CookingSystem.Config;
 using FenbeVex.DialogEngine;
 using FenbeVex.IoC;
 using FenbeVex.IoC.MCVS;
 using FenbeVex.LocationSystem;
 using FenbeVex.QuestEngine;
-using FenbeVex.QuestEngine.Data;
 using FenbeVex.QuestEngine.UI;
 using FenbeVex.UI;
 using UnityEngine;

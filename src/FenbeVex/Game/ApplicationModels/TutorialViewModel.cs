@@ -2,6 +2,7 @@ using System;
 using FenbeVex.QuestEngine.Models;
 using FenbeVex.QuestEngine.Tutorial;
 using FenbeVex.Utilities;
+using TutorialHelperStates = FenbeVex.QuestEngine.Tutorial.TutorialHelperStates;
 
 namespace FenbeVex.Game.ApplicationModels
 {

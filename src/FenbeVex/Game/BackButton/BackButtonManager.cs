@@ -45,7 +45,7 @@ namespace FenbeVex.Game.BackButton
         /// </summary>
         private void InputEventHandler(InputEvent e)
         {
-            if (e.type != InputEvent.Type.AndroidBackButton)
+            if (e.type != InputEvent.InputEventType.BackButton)
                 return;
             
             PreloaderErrorConfirmPopup preloaderErrorConfirmPopup = GameObject.FindObjectOfType<PreloaderErrorConfirmPopup>();
@@ -85,12 +85,12 @@ namespace FenbeVex.Game.BackButton
 
         private void TryToHidePopup(IPopUpView activePopup)
         {
-            // A popup that is neither NotCloseable nor Closeable turns the back press into the
+            // A popup that is neither NotCloseable nor Close turns the back press into the
             // quit prompt.
             if (activePopup.BackButtonType == PopupBackButtonType.NotCloseable)
                 return;
 
-            if (activePopup.BackButtonType == PopupBackButtonType.Closeable)
+            if (activePopup.BackButtonType == PopupBackButtonType.Close)
             {
                 // A closeable popup is left alone until its show animation has completed.
                 if (activePopup.IsShowCompleted)

@@ -7,11 +7,8 @@ using FenbeVex.LocationSystem;
 using FenbeVex.QuestEngine;
 
 using NodeCanvas.StateMachines;
-using Sirenix.OdinInspector;
 
 using UnityEngine;
-using FenbeVex.SpecializationSystem;
-using FenbeVex.Game.AchievementsSystem;
 
 namespace FenbeVex.Game.CareerSystem
 {

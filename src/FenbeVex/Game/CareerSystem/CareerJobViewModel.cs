@@ -8,7 +8,6 @@ using FenbeVex.Game.CareerSystem.Gates;
 using FenbeVex.Game.Events;
 using FenbeVex.Game.GameResourceSystem.Configs;
 using FenbeVex.Game.QuestSystem.Utilities;
-using FenbeVex.Game.Utilities;
 using FenbeVex.IoC;
 using FenbeVex.IoC.Events;
 using FenbeVex.LocationSystem;

@@ -11,7 +11,6 @@ namespace FenbeVex.Game.CareerSystem
     using FenbeVex.Utilities;
     using FenbeVex.Utilities.RandomGenerators;
     using Hollywood.Models;
-    using Models;
     using RomanceSystem;
 
     /// <summary>
@@ -102,7 +101,7 @@ namespace FenbeVex.Game.CareerSystem
             {
                 pinWrappers.Add( new DatePreparationPinWrapper
                 {
-                    Config = pinsBag.Get()
+                    Config = pinsBag.Get(null)
                     ,Data = new DatePreparationPinData()
                 } );
             }

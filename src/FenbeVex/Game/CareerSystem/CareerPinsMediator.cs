@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Hollywood.Views.CareerViews;
 using Hollywood.Views.RomanceViews;
-using FenbeVex.Extensions;
 using FenbeVex.IoC;
 using FenbeVex.Localization;
 using FenbeVex.RomanceSystem;

@@ -1,11 +1,7 @@
 using FenbeVex.Core.Utilities.Bridge;
-using FenbeVex.Core.Utilities.Bridge.Models;
 using FenbeVex.Localization;
 using FenbeVex.QuestEngine;
-using FenbeVex.SpecializationSystem;
-using FenbeVex.Tutorials;
 using FenbeVex.UserResourceEngine.Configs;
-using Sirenix.OdinInspector;
 using UnityEngine;
 
 namespace FenbeVex.Game.CareerSystem

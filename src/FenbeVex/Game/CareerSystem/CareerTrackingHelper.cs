@@ -1,13 +1,11 @@
 namespace FenbeVex.Game.CareerSystem
 {
-    using CheckpointSystem;
-    using Models;
+    using FenbeVex.CheckpointSystem;
     using UserResourceEngine.Configs;
     using FenbeVex.IoC;
     using FenbeVex.Localization;
-    using Game.UserAccounts.UserResources;
     using UserResourceEngine.Models;
-    using Controller;
+    using FenbeVex.Controller;
     
     /// <summary>
     /// Converts career model events and gate checks into tracking events.
@@ -55,7 +53,7 @@ namespace FenbeVex.Game.CareerSystem
                 // first time.
                 var gateCheckpointKey = $"career_gate_{careerType.ToString()}_{gateIndex}";
 
-                if(!checkpointModel.IsReached(gateCheckpointKey))
+                if(!checkpointModel.IsReached(gateCheckpointKey, 0))
                 {
                     var updateCheckpointCommand = new UpdateCheckpointCommand(gateCheckpointKey);
                     commandExecutor.Execute(updateCheckpointCommand);

@@ -1,12 +1,8 @@
 namespace FenbeVex.Game.CareerSystem
 {
     using System;
-    using CheckpointSystem;
-    using Constants;
+    using FenbeVex.CheckpointSystem;
     using IoC;
-    using TutorialController;
-    using Views.CareerViews;
-    using Models;
 
     /// <summary>
     /// Forwards every call to either an active tutorial helper or a disabled one. Once the tutorial

@@ -10,7 +10,6 @@ using FenbeVex.Game.PlayerImageSystem.Models;
 using FenbeVex.IoC;
 using FenbeVex.IoC.Events;
 using FenbeVex.IoC.MCVS;
-using FenbeVex.IoC.Resolver.Model;
 using FenbeVex.LocationSystem;
 using FenbeVex.Localization;
 using FenbeVex.QuestEngine.Utilities;

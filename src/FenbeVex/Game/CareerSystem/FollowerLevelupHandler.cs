@@ -64,7 +64,7 @@ namespace FenbeVex.Game.CareerSystem
             if (level < levelRewards.Length)
             {
                 // Pending follower-point drops are collected before rewards are computed.
-                resUtils.CollectPendingDropItems(types: GameResourceType.FollowerPoints);
+                resUtils.CollectPendingDropItems(false, GameResourceType.FollowerPoints);
                 var availableLevelUps = rewardsSystemUtils.GetLevelUpRewards(levelRewards, level, data.leveledUpAmount);
                 {
                     data.resRewards = rewardsSystemUtils.GetResourceRewards(availableLevelUps, data.leveledUpAmount, level);

@@ -8,12 +8,12 @@ namespace FenbeVex.Game.CareerSystem
         public override string PinsConfigPath { get { return "Data/CareerData/JsonConfigs/Pins_journalism"; } }
 
         /// <summary>
-        /// Only the Tutorial job type gets a real tutorial, and only while that tutorial is not yet
+        /// Only regular jobs get a real tutorial, and only while that tutorial is not yet
         /// complete; every other case gets the Empty model.
         /// </summary>
         protected override ICareerTutorialModel BuildTutorialModel(CareerJobType jobType)
         {
-            if (jobType != CareerJobType.Tutorial)
+            if (jobType != CareerJobType.Regular)
             {
                 return CareerTutorialModel.Empty;
             }

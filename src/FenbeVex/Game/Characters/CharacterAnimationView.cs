@@ -4,7 +4,6 @@ using FenbeVex.Game.Events;
 using FenbeVex.IoC;
 using FenbeVex.IoC.Events;
 using FenbeVex.IoC.MCVS;
-using FenbeVex.Tracing;
 using FenbeVex.Utilities;
 using UnityEngine;
 

@@ -6,7 +6,6 @@ using FenbeVex.Configs;
 using FenbeVex.Game.Clothes;
 using FenbeVex.IoC;
 using FenbeVex.ResourcesEngine;
-using FenbeVex.Tracing;
 using FenbeVex.Utilities;
 using UnityEngine;
 

@@ -1,13 +1,10 @@
 using System.Collections.Generic;
 using Hollywood.Configs;
-using Hollywood.UserData;
-using Hollywood.Utilities;
 using FenbeVex.Configs;
 using FenbeVex.Core.Patterns.Clone;
 using FenbeVex.Game.ApplicationModels;
 using FenbeVex.RelationshipSystem;
 using FenbeVex.RomanceSystem;
-using FenbeVex.RomanceSystem.Events;
 using FenbeVex.UserResourceEngine.Configs;
 using Newtonsoft.Json;
 

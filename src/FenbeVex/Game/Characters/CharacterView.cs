@@ -233,7 +233,7 @@ namespace FenbeVex.Game.Characters
                 clothesMap.Add(config, new ClothesMapItem { gameObject = clothes, renderer = renderer });
 
                 // The last added config with a Hair slot becomes the target of SetHairColor.
-                if ((config.Slots & ClothesSlot.Hair) > ClothesSlot.None)
+                if ((config.Slots & ClothesSlot.HairOrHat) > ClothesSlot.None)
                 {
                     hairGameObject = clothes;
                     hairConfig = config;
@@ -348,7 +348,7 @@ namespace FenbeVex.Game.Characters
         /// FadeTime, the move, then a fade-in. Otherwise the move is immediate and a fade-in starts
         /// only if the character is partly transparent.
         /// </summary>
-        public IEnumerator MoveCharacter(QuestEngine.Configs.QuestCharacter questCharacter, Transform parent, bool autoStart)
+        public IEnumerator MoveCharacter(FenbeVex.QuestEngine.Configs.QuestCharacter questCharacter, Transform parent, bool autoStart)
         {
             var time = CharacterView.FadeTime;
             if (!autoStart)
@@ -383,7 +383,7 @@ namespace FenbeVex.Game.Characters
             }
         }
 
-        private void SetCharacterPosition(GameObject characterGameObject, Transform parent, QuestEngine.Configs.QuestCharacter questCharacter)
+        private void SetCharacterPosition(GameObject characterGameObject, Transform parent, FenbeVex.QuestEngine.Configs.QuestCharacter questCharacter)
         {
             MZTransform mZTransform = new MZTransform();
             mZTransform.position = new Vector3(questCharacter.characterPosX, questCharacter.characterPosY, questCharacter.characterPosZ);

@@ -1,7 +1,6 @@
 using FenbeVex.Configs;
 using FenbeVex.Game.Clothes;
 using FenbeVex.Game.Events;
-using FenbeVex.Generated;
 using FenbeVex.IoC;
 using FenbeVex.IoC.Events;
 using FenbeVex.IoC.MCVS;
@@ -9,6 +8,7 @@ using FenbeVex.LocationSystem;
 using FenbeVex.Patterns;
 using FenbeVex.SceneSystem;
 using FenbeVex.UI;
+using FenbeVex.Utilities;
 using UnityEngine;
 
 namespace FenbeVex.Game.Characters
@@ -78,7 +78,7 @@ namespace FenbeVex.Game.Characters
             {
                 cameraStartView = e.transform.GetComponent<CameraStartView>();
             }
-            else if (e.type == typeof(QuestEngine.UI.QuestsObjectsView))
+            else if (e.type == typeof(FenbeVex.QuestEngine.UI.QuestsObjectsView))
             {
                 questsObjectsViewTransform = e.transform;
             }

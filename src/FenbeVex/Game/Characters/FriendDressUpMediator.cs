@@ -19,7 +19,6 @@ using FenbeVex.UI;
 using FenbeVex.UserResourceEngine.Models;
 using Hollywood.Configs;
 using Hollywood.Models;
-using Hollywood.Utilities;
 using Hollywood.Views;
 using FenbeVex.Utilities;
 using System;
@@ -274,7 +273,7 @@ namespace FenbeVex.Game.Characters
             {
                 dressupConfirmPopup.Type = DressUpConfirmPopup.PopupType.BuyGift;
             }
-            else dressupConfirmPopup.Type = itemsToPay.Count == 1 ? DressUpConfirmPopup.PopupType.BuyOneGift : DressUpConfirmPopup.PopupType.BuyMultipleGift;
+            else dressupConfirmPopup.Type = itemsToPay.Count == 1 ? DressUpConfirmPopup.PopupType.BuyOneGiftOrLeave : DressUpConfirmPopup.PopupType.BuyAllGiftsOrLeave;
             // One message is sent per item, and only when the command succeeds. On failure the
             // confirm popup stays open and nothing is sent.
             dressupConfirmPopup.OnBuyButtonClick += () =>

@@ -19,7 +19,7 @@ namespace FenbeVex.Game.Characters
 		[Inject]
 		GlobalViewModel globalViewModel;
 		[Inject]
-		QuestEngine.Utilities.DialogVisualUtility dialogVisualUtility;
+		FenbeVex.QuestEngine.Utilities.DialogVisualUtility dialogVisualUtility;
 
 		#region Options
 
@@ -44,7 +44,7 @@ namespace FenbeVex.Game.Characters
 				var bundleName = Character.GetCharacterBundleName(resManager);
 				// Loads the character's bundle first; the view cannot be created until its assets
 				// are in memory.
-				var loadRequredCharacters = resManager.PreloadBundles(bundleName);
+				var loadRequredCharacters = resManager.PreloadBundles(new[] { bundleName });
 				var loadCharacters = CoroutineExecutor.StartCoroutine(loadRequredCharacters);
 				yield return loadCharacters.coroutine;
 				// Checked again after the load, because the cache may have been filled while this

@@ -151,12 +151,12 @@ namespace FenbeVex.Game.Characters
         }
 
         /// <summary>
-        /// Buying a colour from the view saves it as the player's colour at once, without the
-        /// confirm popup.
+        /// Buying a colour from the view saves the worn colours, the bought one among them, at
+        /// once, without the confirm popup.
         /// </summary>
         private void OnBuyColorHandler(ColorConfig colorConfig)
         {
-            var ids = new List<string> { colorConfig.name };
+            var ids = dressUpModel.Colors.Select(x => x.name).ToList();
             commandExecutor.Execute(new SetColorsCommand(playerConfig, ids));
         }
         private void DressUpViewShowComplete()
@@ -214,7 +214,7 @@ namespace FenbeVex.Game.Characters
             UpdateTotalPriceOnPopup(itemsToPay, colorsToPay);
 
             // Type counts clothes only; one garment plus some colours still shows as Single.
-            dressUpConfirmPopup.Type = itemsToPay.Count == 1 ? DressUpConfirmPopup.PopupType.Single : DressUpConfirmPopup.PopupType.Multiple;
+            dressUpConfirmPopup.Type = itemsToPay.Count == 1 ? DressUpConfirmPopup.PopupType.BuyOneOrLeave : DressUpConfirmPopup.PopupType.BuyAllOrLeave;
 
             dressUpConfirmPopup.OnBuyButtonClick += () => OnBuyButtonHandler(itemsToPay, colorsToPay);
             dressUpConfirmPopup.OnCloseButtonClick += () => OnCloseButtonHandler(itemsToPay, colorsToPay);

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using FenbeVex.Controllers.Commands.Quests;
+using Hollywood.Configs;
 using FenbeVex.Enums;
 using FenbeVex.Game.Characters;
 using FenbeVex.Game.GameResourceSystem.Configs;

@@ -1,5 +1,4 @@
 using FenbeVex.IoC;
-using Store;
 using Object = UnityEngine.Object;
 using System.Collections.Generic;
 using Hollywood.Models;

@@ -3,7 +3,6 @@ using FenbeVex.Configs;
 using FenbeVex.Game;
 using FenbeVex.IoC;
 using FenbeVex.Localization;
-using Store;
 using FenbeVex.CheckpointSystem;
 using FenbeVex.ResourcesEngine;
 using FenbeVex.Store;

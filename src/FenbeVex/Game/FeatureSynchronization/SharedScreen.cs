@@ -72,9 +72,9 @@ namespace FenbeVex.Game.FeatureSynchronization
 
         private void HandlerOnSceneModeChanged(SceneMode sceneMode)
         {
-            // Outside Main mode everything is hidden, but the stored flag is kept for the return
-            // to Main.
-            bool visibility = sceneMode == SceneMode.Main && currentFeaturesVisibility;
+            // Outside Normal mode everything is hidden, but the stored flag is kept for the return
+            // to Normal.
+            bool visibility = sceneMode == SceneMode.Normal && currentFeaturesVisibility;
             SetFeaturesVisibility(visibility);
         }
 

@@ -2,10 +2,7 @@ using FenbeVex.IoC;
 using FenbeVex.UserSystem;
 using UnityEngine;
 using FenbeVex.Utilities;
-using Bav.Exceptions;
 using FenbeVex.Localization;
-using FenbeVex.FileIO;
-using FenbeVex.Game.Messaging.FileFormattingSystem;
 
 namespace FenbeVex.Game.Localization
 {

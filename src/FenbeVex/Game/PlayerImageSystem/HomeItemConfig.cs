@@ -1,5 +1,4 @@
 using FenbeVex.Configs;
-using FenbeVex.QuestEngine.Models.Popup;
 using FenbeVex.Localization;
 using FenbeVex.Core.Utilities.Bridge;
 using UnityEngine;
@@ -7,14 +6,9 @@ using FenbeVex.LocationSystem;
 using FenbeVex.Game.Clothes;
 using FenbeVex.Game.QuestSystem;
 using Newtonsoft.Json;
-using FenbeVex.Hint.Configs;
 using FenbeVex.UserResourceEngine.Configs;
 using System;
-using Sirenix.OdinInspector;
 using FenbeVex.Game.CareerSystem;
-using FenbeVex.Game.ModifierSystem.Models;
-using Hollywood.Models.Localization;
-using FenbeVex.Game.CareerSystem.Utils;
 using Hollywood.Configs;
 using FenbeVex.ResourcesEngine;
 

@@ -4,7 +4,6 @@ using FenbeVex.Configs;
 using FenbeVex.Core.Patterns.Tuples;
 using FenbeVex.DialogEngine.Scripts;
 using FenbeVex.Game.QuestSystem.Utilities;
-using FenbeVex.Game.QuestSystem.Views.Dialogs;
 using FenbeVex.LocationSystem;
 using FenbeVex.QuestEngine.Configs;
 using FenbeVex.IoC;
@@ -375,7 +374,7 @@ namespace FenbeVex.Game.QuestSystem
             QuestStateEnum state)
         {
             bool lessObjectsExistOnState = false;
-            if (quest.goalType == QuestGoalTypeEnum.Interactable && quest.type != QuestTypeEnum.Tappable)
+            if (quest.goalType == QuestGoalType.Pins && quest.type != QuestTypeEnum.Tappable)
             {
                 var stateSceneObjects = quest.GetQuestSceneObjects().Find(x => x.state == state);
                 if (stateSceneObjects != null)

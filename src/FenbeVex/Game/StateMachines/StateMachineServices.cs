@@ -1,5 +1,4 @@
 using UnityEngine;
-using FenbeVex.Services;
 using FenbeVex.GameLifecycle;
 using FenbeVex.IoC;
 

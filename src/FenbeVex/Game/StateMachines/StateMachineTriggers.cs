@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using FenbeVex.IoC;
 using FenbeVex.UserSystem;
-using FenbeVex.Game.Models;
 using FenbeVex.LocationSystem;
 using FenbeVex.Controller;
 using FenbeVex.Utilities;

@@ -19,11 +19,9 @@ using Hollywood.Configs;
 using Hollywood.Controllers.Jobs;
 using Newtonsoft.Json.Linq;
 using Hollywood.UserSystem;
-using UnityEngine.Purchasing;
 using FenbeVex.PlatformAPIs.Purchasing;
 using StandardText = FenbeVex.UI.StandardText;
 using JsonPropertyAttribute = Newtonsoft.Json.JsonPropertyAttribute;
-using I2.Loc;
 
 namespace FenbeVex.QuateVel.View
 {

@@ -5,11 +5,9 @@ using System;
 using FenbeVex.Game.Clothes;
 using FenbeVex.Game.QuestSystem;
 using Newtonsoft.Json;
-using Sirenix.OdinInspector;
 using FenbeVex.LocationSystem;
 using FenbeVex.Utilities;
 using System.Text;
-using Hollywood.Models.NotificationModels;
 using System.Security.Cryptography;
 
 namespace FenbeVex.QuestEngine.Configs

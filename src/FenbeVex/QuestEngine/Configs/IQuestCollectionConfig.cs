@@ -3,7 +3,6 @@ using FenbeVex.UserResourceEngine.Configs;
 using System.Collections;
 using System.Collections.Generic;
 using FenbeVex.Game.Clues;
-using Hollywood.Views.QuestViews.Quests;
 
 namespace FenbeVex.QuestEngine.Configs
 {

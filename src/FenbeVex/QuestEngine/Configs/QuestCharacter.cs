@@ -3,7 +3,6 @@ using FenbeVex.Configs;
 using FenbeVex.LocationSystem;
 using FenbeVex.Game.Clothes;
 using FenbeVex.Game.QuestSystem;
-using Sirenix.OdinInspector;
 using Newtonsoft.Json;
 
 namespace FenbeVex.QuestEngine.Configs

@@ -22,6 +22,11 @@ namespace FenbeVex.QuestEngine.Configs
         /// </summary>
         AcquireResources,
 
+        /// <summary>
+        /// User has to bring a specified resource to a level; unlocks the quest when reached
+        /// </summary>
+        SetResourceLevel,
+
       
     }
 }

@@ -29,6 +29,18 @@ namespace FenbeVex.QuestEngine.Configs
         /// <summary>
         /// Tappable quest or episode. Can be activated only from defined locations on the map.
         /// </summary>
-        Tappable = 5
+        Tappable = 5,
+
+        /// <summary>
+        /// Rewards scale with the player's level.
+        /// </summary>
+        Standard = 6,
+
+        /// <summary>
+        /// Task pins are set up in a random order.
+        /// </summary>
+        Order = 7,
+
+        None = -1
     }
 }

@@ -1,4 +1,3 @@
-using Hollywood.Utilities;
 
 namespace FenbeVex.QuestEngine.Configs
 {

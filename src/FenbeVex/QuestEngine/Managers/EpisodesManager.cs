@@ -14,7 +14,6 @@ using FenbeVex.QuestEngine.Configs;
 using FenbeVex.QuestEngine.Models;
 using FenbeVex.QuestEngine.Utilities;
 using FenbeVex.UI;
-using FenbeVex.UiManagers;
 using FenbeVex.UserSystem;
 using FenbeVex.Utilities;
 using System.Collections;
@@ -139,8 +138,7 @@ namespace FenbeVex.QuestEngine.Managers {
         IEnumerator StartNextEpisode(float delayTime, SeasonConfig season, EpisodeConfig episode, StartNextEpisodeCommand startNextEpisodeCommand, bool autoHide) {
             if (startNextEpisodeCommand != null && globalViewModel.gameSystemModel.ShowPokerTable) {
             }
-            // Without a prefab, or with auto-skip on, the episode command is never executed here;
-            // the method only clears the in-progress flag.
+            // Without a prefab, or with auto-skip on, the episode advances with no transition screen.
             if (episode.prefab != null && !episode.autoSkipTransition) {
                 globalViewModel.gameSystemModel.EpisodeTransitionActive = true;
                 if (startNextEpisodeCommand != null) {
@@ -170,6 +168,9 @@ namespace FenbeVex.QuestEngine.Managers {
                     commandExecutor.Execute(startNextEpisodeCommand);
                     questsModel.StoryQuestModel.DispatchOnEpisodeChanged();
                 }
+            } else if (startNextEpisodeCommand != null) {
+                commandExecutor.Execute(startNextEpisodeCommand);
+                questsModel.StoryQuestModel.DispatchOnEpisodeChanged();
             }
 
             episodeTransitionInProgress = false;

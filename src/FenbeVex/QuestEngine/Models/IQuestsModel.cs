@@ -1,5 +1,6 @@
 using Hollywood.Views.QuestsViews.CashQuest;
 using FenbeVex.QuestEngine.Configs;
+using FenbeVex.QuestEngine.Utilities;
 using FenbeVex.UserResourceEngine.Configs;
 using FenbeVex.UserResourceEngine.Models;
 using FenbeVex.UserResourceEngine.Utils;
@@ -61,7 +62,7 @@ namespace FenbeVex.QuestEngine.Models
         /// <summary>
         /// The callback is called for quests whose resource goals are met.
         /// </summary>
-        void CheckForGoalQuests(IQuestUtilities questUtils, IGameResourceModel resModel, IResourceUtils resUtils, Action<QuestModel> callback);
+        void CheckForGoalQuests(IQuestUtilities questUtils, IGameResourceModel resModel, IResourceUtils resUtils, Action<QuestModel> callback = null);
 
         /// <summary>
         /// Keeps quests whose call to action is the phone in this scene.

@@ -3,12 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using Hollywood.Views.QuestsViews.CashQuest;
 using FenbeVex.Core.Patterns.Clone;
-using FenbeVex.Game.DecorationSystem.Model;
-using FenbeVex.Game.QuestSystem.UI.MoreItem;
 using FenbeVex.Game.QuestSystem.Utilities;
 using FenbeVex.IoC;
 using FenbeVex.IoC.MCVS;
-using FenbeVex.QuestEngine.Commands;
 using FenbeVex.QuestEngine.Configs;
 using FenbeVex.QuestEngine.Utilities;
 using FenbeVex.Utilities;
@@ -90,12 +87,12 @@ namespace FenbeVex.QuestEngine.Models
       container.RegisterSingelton<RepeatabeQuestsModel>(repeatableQuestsModel);
       container.RegisterSingelton<TappableQuestsModel>(tappableQuestsModel);
 
-      // Tappable quests are injected and registered but not given InitQuestModels here; cash
-      // quests are neither injected nor registered.
+      // Cash quests are neither injected nor registered: CashPinStorage reads them from here.
       grindQuestModel.InitQuestModels(questsCollection);
       storyQuestModel.InitQuestModels(questsCollection);
       newFeatureQuestModel.InitQuestModels(questsCollection);
       repeatableQuestsModel.InitQuestModels(questsCollection);
+      tappableQuestsModel.InitQuestModels(questsCollection);
       
       // Order sets lookup priority: GetQuest and GetQuestVo return the first match, so grind
       // quests win over story quests that share a config or id.
@@ -322,7 +319,7 @@ namespace FenbeVex.QuestEngine.Models
           var resourceCondition = quest.config.conditions.First().resourceConditions.First();
           if (resourceCondition != null)
           {
-            var neededSetups = resUtils.QuestConditionGameResourcesPlayerNeeded(quest);
+            var neededSetups = resUtils.QuestConditionGameResourcesPlayerNeeded(quest, QuestStateEnum.Available);
             if (neededSetups.Length == 0)
             {
               // Raised on every call while nothing is missing, not once, so handlers must tolerate

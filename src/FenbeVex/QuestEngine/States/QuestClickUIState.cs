@@ -1,21 +1,14 @@
 using System;
 using FenbeVex.CheckpointSystem;
-using FenbeVex.Controllers.Commands.LocationEvents;
-using FenbeVex.Controllers.Commands.TimeRellated;
 using FenbeVex.Controllers.Commands.Quests;
-using FenbeVex.Controllers.Models;
 using FenbeVex.IoC;
 using FenbeVex.LocationSystem;
-using FenbeVex.LocationSystem.Models;
 using FenbeVex.Patterns;
 using FenbeVex.QuestEngine.Models;
-using FenbeVex.QuestEngine.SettingsServices;
 using FenbeVex.Game.Characters;
-using FenbeVex.StateStorage;
 using FenbeVex.Utilities;
 using FenbeVex.QuestEngine.Utilities;
 using FenbeVex.Game.ApplicationModels;
-using FenbeVex.Utilities.Events;
 using UnityEngine;
 
 namespace FenbeVex.QuestEngine.States

@@ -4,14 +4,12 @@ using FenbeVex.IoC;
 using FenbeVex.IoC.Events;
 using FenbeVex.Configs;
 using FenbeVex.Controller;
-using FenbeVex.Core.Events;
 using FenbeVex.Core.UI;
 using FenbeVex.Core.SocialSystem;
 using FenbeVex.Game.Events;
 using FenbeVex.IoC.MCVS;
 using FenbeVex.LocationSystem;
 using FenbeVex.Localization;
-using FenbeVex.Logger;
 using FenbeVex.Patterns;
 using FenbeVex.ResourcesEngine;
 using FenbeVex.Controllers.Commands.Quests;
@@ -224,7 +222,7 @@ namespace FenbeVex.QuestEngine.States
                     quest.Collect(pendingResources);
                 }
                 // Collecting a story quest with a quest event can open the grind auto-call flow.
-                if (quest.config.goalType == QuestGoalType.QuestEvent && quest.config.type == QuestTypeEnum.Story)
+                if (quest.config.goalType == QuestGoalType.Pins && quest.config.type == QuestTypeEnum.Story)
                 {
                     UpdateAutoCalls();
                 }
@@ -574,7 +572,7 @@ namespace FenbeVex.QuestEngine.States
                     }
                     // A quest-event goal without a configured event counts as done once the
                     // arrival is played.
-                    if (quest.config.goalType == QuestGoalType.QuestEvent)
+                    if (quest.config.goalType == QuestGoalType.Pins)
                     {
                         questInteractionInProgress = false;
                         
@@ -743,7 +741,7 @@ namespace FenbeVex.QuestEngine.States
                     var questsLeft = characterQuests.FindAll(x => x.State != QuestStateEnum.Collected  && viewModel.currentSceneConfig == x.GetQuestStateLocation(x.State)).ToArray();
                     if (questsLeft.Length > 0)
                     {
-                        dialogVisualUtility.FadeCharacter(characterObject, false);
+                        dialogVisualUtility.FadeCharacter(characterObject, false, CharacterView.FadeTime);
                     }
                     else
                     {
@@ -752,7 +750,7 @@ namespace FenbeVex.QuestEngine.States
                 }
                 else
                 {
-                    dialogVisualUtility.FadeCharacter(characterObject, false);
+                    dialogVisualUtility.FadeCharacter(characterObject, false, CharacterView.FadeTime);
                 }
             }
         }
@@ -1296,7 +1294,7 @@ namespace FenbeVex.QuestEngine.States
             viewModel.quests.questsView.Clear();
             viewModel.quests.cachedCharacters.RunCleanup();
 
-            if (conversationManager.currentDialog != null || activateQuestWindowActive)
+            if (conversationManager.currentDialog != null || viewModel.ActivateQuestWindowActive)
             {
                 CoroutineExecutor.StartCoroutine(LoadCharactersRoutine());
             }

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Assets.FenbeVex.Game.QuestSystem.Utilities.Visual.Behaviours;
 using Hollywood.Configs;
-using Hollywood.Enums;
 using Hollywood.Views.LocationSystem;
 using Hollywood.Views.QuestsViews;
 using FenbeVex.Common;
@@ -29,15 +28,11 @@ using FenbeVex.Game.QuestSystem.Utilities;
 using FenbeVex.Game.QuestSystem.Utilities.Visual;
 using FenbeVex.Game.QuestSystem.Utilities.Visual.Behaviours;
 using FenbeVex.Game.QuestSystem.Utilities.Visual.Models;
-using FenbeVex.Game.QuestSystem.Utilities.Visual.Views;
-using FenbeVex.Game.QuestSystem.Utilities.GlobalUpdate.QuestNotificationDisplay;
 using FenbeVex.IoC;
 using FenbeVex.IoC.Events;
 using FenbeVex.IoC.MCVS;
-using FenbeVex.Loggers;
 using FenbeVex.LocationSystem;
 using FenbeVex.Localization;
-using FenbeVex.LocationSystem.Pathfinding;
 using FenbeVex.Patterns;
 using FenbeVex.QuestEngine.Configs;
 using FenbeVex.QuestEngine.Managers;
@@ -47,7 +42,6 @@ using FenbeVex.QuestEngine.Utilities;
 using FenbeVex.ResourcesEngine;
 using FenbeVex.SceneSystem;
 using FenbeVex.UI;
-using FenbeVex.UI.Components;
 using FenbeVex.Utilities;
 using FenbeVex.UserResourceEngine.Events;
 using FenbeVex.UserResourceEngine.Models;
@@ -56,8 +50,6 @@ using FenbeVex.UserSystem;
 using Newtonsoft.Json.Converters;
 using UnityEngine;
 using UnityEngine.UI;
-using Views;
-using Logger = FenbeVex.Loggers.Logger;
 
 namespace FenbeVex.QuestEngine.States
 {
@@ -174,6 +166,7 @@ namespace FenbeVex.QuestEngine.States
             viewModel.gameSystemModel.OnEpisodeTransitionStatusChanged -= OnEpisodeTransitionStatusChangedHandler;
             viewModel.OnSlideInIsShowingChanged -= OnAllPopupsRemoved;
             questsModel.StoryQuestModel.OnEpisodeChanged -= OnEpisodeChangedHandler;
+            questsModel.OnQuestLockedByResourceUnlocked -= QuestLockedByResourceUnlockedHandler;
             popUpManager.OnAllPopupsRemoved -= OnAllPopupsRemoved;
             
             eventManager.RemoveListener<GameObjectEvent>(GameObjectEventHandler);

@@ -28,6 +28,8 @@ using FenbeVex.UI;
 using FenbeVex.UserResourceEngine.Configs;
 using FenbeVex.Utilities;
 using QuestModel = FenbeVex.QuestEngine.Models.QuestModel;
+using QuestLock = FenbeVex.QuestEngine.Utilities.QuestLock;
+using QuestSidebarUtils = FenbeVex.QuestEngine.Utilities.QuestSidebarUtils;
 
 namespace FenbeVex.QuestEngine.Tutorial
 {

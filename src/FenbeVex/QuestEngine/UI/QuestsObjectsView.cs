@@ -1,11 +1,9 @@
-using FenbeVex.DslEngine;
 using FenbeVex.Game.Events;
 using FenbeVex.IoC;
 using FenbeVex.IoC.Events;
 using FenbeVex.NavigationSystem;
 using FenbeVex.QuestEngine.Configs;
 using FenbeVex.UI;
-using FenbeVex.Widget;
 using UnityEngine;
 using UnityEngine.Assertions;
 

@@ -3,12 +3,10 @@ using FenbeVex.Configs;
 using FenbeVex.Game;
 using FenbeVex.Game.ApplicationModels;
 using FenbeVex.Game.Characters;
-using FenbeVex.Game.GameObjectWrappers;
 using FenbeVex.IoC;
 using FenbeVex.IoC.MCVS;
 using FenbeVex.QuestEngine.Models;
 using FenbeVex.QuestEngine.UI;
-using FenbeVex.UI.Tutorial;
 using FenbeVex.Utilities;
 using UnityEngine;
 

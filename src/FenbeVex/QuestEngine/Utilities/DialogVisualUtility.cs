@@ -12,7 +12,6 @@ using FenbeVex.Game.Characters;
 using FenbeVex.Game.Clothes;
 using FenbeVex.IoC;
 using FenbeVex.IoC.Commands;
-using FenbeVex.IoC.Systems;
 using FenbeVex.QuestEngine.Configs;
 using FenbeVex.UI;
 using FenbeVex.Utilities;

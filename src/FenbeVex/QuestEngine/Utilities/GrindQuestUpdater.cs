@@ -6,7 +6,6 @@ using FenbeVex.LocationSystem;
 using FenbeVex.QuestEngine.Configs;
 using FenbeVex.QuestEngine.Models;
 using FenbeVex.UserResourceEngine.Configs;
-using FenbeVex.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,6 +13,7 @@ using UnityEngine;
 
 namespace FenbeVex.QuestEngine.Utilities
 {
+    using FenbeVex.Utilities;
     /// <summary>
     /// Keeps each character's pool of up to three selectable grind quests and records the order in
     /// which quests were presented.

@@ -3,7 +3,6 @@ using FenbeVex.Enums;
 using FenbeVex.EventTriggerSystem;
 using FenbeVex.Game.QuestSystem;
 using FenbeVex.QuestEngine.Configs;
-using FenbeVex.QuestEngine.Configs.LocationActions;
 using FenbeVex.QuestEngine.Models;
 using FenbeVex.QuestEngine.UI;
 using FenbeVex.UserResourceEngine.Configs;

@@ -16,7 +16,6 @@ using FenbeVex.UserResourceEngine.Configs;
 using FenbeVex.UserResourceEngine.Models;
 using FenbeVex.UserResourceEngine.Utils;
 using FenbeVex.UserSystem;
-using FenbeVex.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -24,6 +23,7 @@ using UnityEngine;
 
 namespace FenbeVex.QuestEngine.Utilities
 {
+    using FenbeVex.Utilities;
 
     public class QuestLock
     {
@@ -139,7 +139,7 @@ namespace FenbeVex.QuestEngine.Utilities
 
         public static bool IsQuestComplete(this QuestModel quest, ICheckpointModel checkpointModel, IResourceUtils resUtils, GameConfig gameConfig)
         {
-            if (quest.config.goalType == QuestGoalType.Energy)
+            if (quest.config.goalType == QuestGoalType.Pins)
             {
                 return quest.config.energyRequired == 0 || quest.GetQuestCompletionLevel(gameConfig) >= 1 || quest.HasClueAndRewarded;
             }

@@ -10,13 +10,13 @@ using FenbeVex.ResourcesEngine;
 using FenbeVex.UserResourceEngine.Configs;
 using FenbeVex.UserResourceEngine.Models;
 using FenbeVex.UserResourceEngine.Utils;
-using FenbeVex.Utilities;
 using System;
 using System.Linq;
 using UnityEngine;
 
 namespace FenbeVex.QuestEngine.Utilities
 {
+    using FenbeVex.Utilities;
     /// <summary>
     /// Works out why a quest is locked in the sidebar and builds the text and icon for that lock.
     /// </summary>

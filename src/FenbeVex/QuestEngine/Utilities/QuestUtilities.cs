@@ -12,7 +12,6 @@ using FenbeVex.UserResourceEngine.Models;
 using FenbeVex.Utilities.RandomGenerators;
 using FenbeVex.QuestEngine.Configs;
 using FenbeVex.Common.Exceptions;
-using FenbeVex.Utilities;
 using FenbeVex.UserSystem;
 using FenbeVex.UserResourceEngine.Utils;
 using FenbeVex.Configs;
@@ -25,6 +24,7 @@ using FenbeVex.EventTriggerSystem;
 
 namespace FenbeVex.QuestEngine.Utilities
 {
+    using FenbeVex.Utilities;
     public class QuestUtilities : Injectable, IUtility, IQuestUtilities
     {
         [Inject]
@@ -401,7 +401,7 @@ namespace FenbeVex.QuestEngine.Utilities
 
             if (quest.config.type == QuestTypeEnum.Order)
             {
-                questTaskPins = RandomizePins(questTaskPins, quest);
+                questTaskPins = RandomizePins(questTaskPins, quest).ToList();
             }
 
             quest.vo.tasksProgress = new QuestVO.TaskProgress[questTaskPins.Count];

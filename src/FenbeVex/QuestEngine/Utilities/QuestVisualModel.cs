@@ -212,7 +212,7 @@ namespace FenbeVex.QuestEngine.Utilities {
             var characterConfig = questCharacter.character;
             // A prop tied to a quest state uses its first prefab only in that state and the second
             // prefab in all others; with no second prefab it isn't spawned outside that state.
-            if (characterConfig.objectQuestState != QuestStateEnum.NONE &&
+            if (characterConfig.objectQuestState != QuestStateEnum.None &&
                 quest.State != characterConfig.objectQuestState) {
                 if (!string.IsNullOrEmpty(characterConfig.characterSecondPrefabName)) {
                     prefabName = characterConfig.characterSecondPrefabName;

@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using FenbeVex.Configs;
@@ -22,7 +23,7 @@ using FenbeVex.LocationSystem;
 using FenbeVex.Localization;
 using FenbeVex.QuestEngine.Configs;
 using FenbeVex.QuestEngine.Models;
-using FenbeVex.QuestEngine.Models.QuestVO;
+using static FenbeVex.QuestEngine.Models.QuestVO;
 using FenbeVex.QuestEngine.States;
 using FenbeVex.QuestEngine.Tutorial;
 using FenbeVex.QuestEngine.UI;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using FenbeVex.Store;
-using FenbeVex.Utilities.StringProcessor;
 
 
 namespace FenbeVex.UserResourceEngine.Utils

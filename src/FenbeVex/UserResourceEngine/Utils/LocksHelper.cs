@@ -6,7 +6,7 @@ using Hollywood.Models;
 
 using FenbeVex.Configs;
 using FenbeVex.IoC;
-using FenbeVex.LocationSystem.LocationSystemUtils;
+using static FenbeVex.LocationSystem.LocationSystemUtils;
 using FenbeVex.ResourcesEngine;
 using FenbeVex.Store;
 using FenbeVex.UserResourceEngine.Configs;

@@ -5,8 +5,6 @@ using FenbeVex.Enums;
 using FenbeVex.Game.ApplicationModels;
 using FenbeVex.Game.Characters;
 using FenbeVex.Game.GameResourceSystem.Configs;
-using FenbeVex.Game.GameResourceSystem.Utils;
-using FenbeVex.Game.GameResourceSystem.Utils.GameTransactionAppliers;
 using FenbeVex.Game.PlayerImageSystem.Models;
 using FenbeVex.Game.QuestSystem.Utilities;
 using FenbeVex.GameResourceSystem;
@@ -1248,7 +1246,7 @@ namespace FenbeVex.UserResourceEngine.Utils
                 isValid = actualState >= requestedState;
 
                 if (!isValid
-                    && questCondition.questConfig.type == QuestConfigType.Event
+                    && questCondition.questConfig.type == (QuestTypeEnum)2 // the retired Event type (value 2, unused by QuestTypeEnum)
                     && actualState == QuestStateEnum.Collected
                     && requestedState == QuestStateEnum.Available)
                 {

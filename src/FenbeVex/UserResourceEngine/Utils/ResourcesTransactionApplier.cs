@@ -1,4 +1,3 @@
-using FenbeVex.Core.Models;
 using FenbeVex.IoC;
 using FenbeVex.ResourcesEngine;
 using FenbeVex.UserResourceEngine.Models;

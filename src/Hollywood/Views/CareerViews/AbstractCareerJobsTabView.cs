@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
-using AssetConfigs;
 using FenbeVex.Configs;
 using FenbeVex.Controller;
 using FenbeVex.Game.ApplicationModels;
 using FenbeVex.Game.CareerSystem;
 using FenbeVex.IoC;
-using FenbeVex.LocalStorageEngine;
 using FenbeVex.UI;
 using FenbeVex.UserResourceEngine.Models;
 using FenbeVex.UserResourceEngine.Utils;
@@ -130,11 +128,11 @@ namespace Hollywood.Views.CareerViews
             {
                 return -1;
             }
-            if (job2.Config.JobType != CareerJobType.Emergency)
+            if (job2.Config.JobType != CareerJobType.Freelance)
             {
                 return 1;
             }
-            if (job1.Config.JobType != CareerJobType.Emergency)
+            if (job1.Config.JobType != CareerJobType.Freelance)
             {
                 return -1;
             }

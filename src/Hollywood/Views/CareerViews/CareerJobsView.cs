@@ -124,7 +124,7 @@ namespace Hollywood.Views.CareerViews
 			string text = string.Format("trainingTab.tooltip.locked.header".Translate());
 			string text2 = string.Format("trainingTab.tooltip.locked.text".Translate());
 			TooltipView tooltipView = widgetManager.Show<TooltipView>(tooltipAnchorPanel, false, false, false, true);
-			tooltipView.SetData(text, text2);
+			tooltipView.SetData(text, text2, null, null);
 			tooltipView.SetPosition(trainingsViewToggle.transform.position, AbstractTooltipView.Aligment.BOTTOM);
 		}
 

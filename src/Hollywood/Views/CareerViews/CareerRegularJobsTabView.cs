@@ -1,11 +1,9 @@
 namespace Hollywood.Views.CareerViews
 { 
     using FenbeVex.Game.CareerSystem;
-    using FenbeVex.Helpers;
     using FenbeVex.IoC;
     using FenbeVex.Localization;
     using FenbeVex.UI;
-    using FenbeVex.UI.Tabs;
     using FenbeVex.Utilities;
     using System;
     using System.Collections.Generic;
@@ -93,7 +91,7 @@ namespace Hollywood.Views.CareerViews
         {
             // The freelance view event is sent before the base tab runs and before the job views
             // are built.
-            viewModel.DispatchFreelanceViewEvent(show: true);
+            viewModel.DispatchFreelanceViewEvent(open: true);
             title.text = string.Format("{0} Jobs", viewModel.CareerConfig.CareerName.TextKey);
             base.ShowTab(viewModel);
             UpdateJobViews();
@@ -101,7 +99,7 @@ namespace Hollywood.Views.CareerViews
 
         public override void HideTab()
         {
-            viewModel.DispatchFreelanceViewEvent(show: false);
+            viewModel.DispatchFreelanceViewEvent(open: false);
             base.HideTab();
         }
 

@@ -2,7 +2,6 @@ namespace Hollywood.Views.CareerViews
 {
     using System;
     using System.Collections.Generic;
-    using global::Hollywood.Views.CareerViews.Animation;
     using FenbeVex.Game.CareerSystem;
     using FenbeVex.IoC;
     using UnityEngine;

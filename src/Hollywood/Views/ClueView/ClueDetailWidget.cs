@@ -71,7 +71,7 @@ namespace Hollywood.Views.ClueView
 					button.onClick.AddListener(() =>
 					{
 						button.onClick.RemoveAllListeners();
-						var command = new MarkCluesAsSeenCommand(checkpoints, clueConfig);
+						var command = new MarkCluesAsSeenCommand(checkpoints, new[] { clueConfig });
 						command.Inject();
 						commandExecutor.Execute(command);
 						animator.SetTrigger("OnClick");

@@ -70,7 +70,7 @@ namespace Hollywood.Views.ClueView
 			}
 			label.text = (!clueFound ? string.Empty : clueConfig.description).Translate();
 			// Interactible means the clue has not yet been revealed, even if it was not found.
-			var clueInteractible = !checkpointsModel.IsReached($"ClueRevealed_{clue.id}");
+			var clueInteractible = !checkpointsModel.IsReached($"ClueRevealed_{clue.id}", 1);
 			if (clueFound)
 			{
 				clueButton.interactable = clueInteractible;
@@ -84,7 +84,7 @@ namespace Hollywood.Views.ClueView
 						clueButton.interactable = false;
 						clueButton.onClick.RemoveAllListeners();
 
-						var command = new MarkCluesAsSeenCommand(checkpointsModel, this.clue);
+						var command = new MarkCluesAsSeenCommand(checkpointsModel, new[] { this.clue });
 						command.Inject();
 						commandExecutor.Execute(command);
 						animator.SetTrigger("OnClick");

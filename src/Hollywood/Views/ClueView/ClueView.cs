@@ -7,7 +7,6 @@ using FenbeVex.Utilities;
 using FenbeVex.Localization;
 using FenbeVex.CheckpointSystem;
 using FenbeVex.Game.Clues;
-using FenbeVex.Game.Clues.Rewards;
 using FenbeVex.QuestEngine.Configs;
 using FenbeVex.Core.UI;
 

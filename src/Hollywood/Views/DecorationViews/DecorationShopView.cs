@@ -362,12 +362,12 @@ namespace Hollywood.Views.DecorationViews
                 // cash, hard currency shows diamonds, anything else opens the store.
                 if (purchaseItem && purchaseItem.currencyType == CurrencyType.SoftCurrency)
                 {
-                    var popup = popupManager.Show<OutOfResourcePopup>(droppedOutsideDialog: true);
+                    var popup = popupManager.Show<OutOfResourcePopup>();
                     popup.InitView(GameResourceEnum.Cash);
                 }
                 else if (purchaseItem && purchaseItem.currencyType == CurrencyType.HardCurrency)
                 {
-                    var popup = popupManager.Show<OutOfResourcePopup>(droppedOutsideDialog: true);
+                    var popup = popupManager.Show<OutOfResourcePopup>();
                     popup.InitView(GameResourceEnum.Diamonds);
                 }
                 else
@@ -401,7 +401,7 @@ namespace Hollywood.Views.DecorationViews
         /// </summary>
         private void SimpleConfirmation(DecorationStoreItem item,Action onDiscard, Action onBuy)
         {
-            popup = popupManager.Show<DecorationConfirmView>(droppedOutsideDialog: true);
+            popup = popupManager.Show<DecorationConfirmView>();
             var data = GetConfirmItemData(item);
             popup.SetData(data);
             popup.OnBuy += onBuy;

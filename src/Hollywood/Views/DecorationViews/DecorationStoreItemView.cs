@@ -1,5 +1,6 @@
 using FenbeVex.Configs;
 using FenbeVex.Controls.ListView;
+using FenbeVex.Game.PlayerImageSystem;
 using FenbeVex.Game.PlayerImageSystem.Models;
 using FenbeVex.UI;
 using FenbeVex.UserResourceEngine.Models;

@@ -262,6 +262,12 @@ namespace Hollywood.Views.DialogSystemViews
             transform.position = pos;
         }
 
+        public Vector3 Position
+        {
+            get { return transform.position; }
+            set { SetPosition(value); }
+        }
+
         public void SetOffset(Vector2 offset)
         {
             offsetPanel.anchoredPosition = new Vector3(offset.x, offset.y, initOffsetPanelPos.z);

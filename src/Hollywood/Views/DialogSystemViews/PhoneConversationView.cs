@@ -1,6 +1,7 @@
 using Assets.Hollywood.Views;
 using Hollywood.Configs;
 using FenbeVex.Configs;
+using FenbeVex.DialogEngine.Scripts.Nodes;
 using FenbeVex.Game.Characters;
 using FenbeVex.IoC;
 using FenbeVex.Utilities;

@@ -360,7 +360,7 @@ namespace Hollywood.Views.DressUpViews {
                     selectedItemName = null;
                 }
             } else if (confirmItem.colorConfig != null) {
-                dressUpModel.RemoveClothes(confirmItem.clothesConfig);
+                dressUpModel.RemoveColors(confirmItem.colorConfig);
 
                 if (selectedColorName == confirmItem.colorConfig.name) {
                     selectedColorName = null;

@@ -120,7 +120,7 @@ namespace Hollywood.Views.DressUpViews
             // The animation view must receive its injections before Init, and Character is
             // assigned only after Init.
             var animationComp = newCharacter.GetComponentInChildren<CharacterAnimationView>();
-            animationComp.InjectMono<CharacterAnimationView>();
+            animationComp.InjectMono();
             animationComp.Init();
             animationComp.Character = characterConfig;
 

@@ -1,24 +1,18 @@
 using Assets.Hollywood.Views;
-using Game.Controllers.Commands;
 using Hollywood.Models;
 using FenbeVex.Configs;
 using FenbeVex.Controller;
-using FenbeVex.Extensions;
-using FenbeVex.Socials;
 using FenbeVex.UI;
 using FenbeVex.Utilities;
 using UnityEngine.UI;
 using FenbeVex.IoC;
 using Hollywood;
 using FenbeVex.Game;
-using FenbeVex.GamePushNotification;
 using UnityEngine;
-using I2.Loc;
 using FenbeVex.QuestEngine.Tutorial;
 using FenbeVex.Localization;
 using FenbeVex.Game.ApplicationModels;
 using FenbeVex.Audio;
-using Hollywood.Commands;
 using FenbeVex.UserSystem;
 using Newtonsoft.Json;
 using FenbeVex.Controllers.Commands;
@@ -267,7 +261,7 @@ namespace Hollywood.Views.GameSettings
 
 		private void HelpButtonClicked()
 		{
-			viewUtils.ShowSendReportPopop();
+			viewUtils.ShowSendReportPopop(null);
 		}
 
 		private void ResetButtonClicked()

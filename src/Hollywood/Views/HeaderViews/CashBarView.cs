@@ -5,7 +5,6 @@ using FenbeVex.UI;
 using FenbeVex.Configs;
 using FenbeVex.IoC;
 using FenbeVex.Localization;
-using FenbeVex.Messages.Enums;
 using FenbeVex.UserResourceEngine;
 using FenbeVex.Store;
 using FenbeVex.UserResourceEngine.Utils;

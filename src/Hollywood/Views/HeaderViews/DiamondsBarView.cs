@@ -2,7 +2,6 @@ using FenbeVex.Configs;
 using FenbeVex.Enums;
 using FenbeVex.IoC;
 using FenbeVex.Localization;
-using FenbeVex.Messages.Enums;
 using FenbeVex.UI;
 using FenbeVex.UserResourceEngine;
 using FenbeVex.Store;

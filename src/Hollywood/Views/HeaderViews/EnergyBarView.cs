@@ -1,8 +1,6 @@
 using FenbeVex.Configs;
-using FenbeVex.GameManagement;
 using FenbeVex.IoC;
 using FenbeVex.Localization;
-using FenbeVex.Messages.Enums;
 using FenbeVex.UI;
 using FenbeVex.UserResourceEngine;
 using FenbeVex.Utilities;

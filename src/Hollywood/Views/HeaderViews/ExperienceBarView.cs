@@ -7,7 +7,6 @@ using FenbeVex.UserResourceEngine.Utils;
 using UnityEngine;
 using UnityEngine.UI;
 using FenbeVex.IoC;
-using FenbeVex.Game.Injections;
 
 namespace Hollywood.Views.HeaderViews
 {

@@ -8,6 +8,7 @@ using Hollywood.Views.SocialSystem;
 using FenbeVex.CheckpointSystem;
 using FenbeVex.Core.Store;
 using FenbeVex.Core.UI;
+using FenbeVex.Enums;
 using FenbeVex.Game;
 using FenbeVex.Game.ApplicationModels;
 using FenbeVex.Game.Characters;
@@ -166,7 +167,7 @@ namespace Hollywood.Views.HeaderViews
 
 			gameProgressButton.onClick.AddListener(() => viewUtil.ShowPokerTable(clueModel));
 			settingsButton.onClick.AddListener(viewUtil.ShowGameSettingsView);
-			relationshipButton.onClick.AddListener(() => viewUtil.ShowRelationshipPopup());
+			relationshipButton.onClick.AddListener(() => viewUtil.ShowRelationshipPopup(Hollywood.Views.Relationship.RomanceTabId.Auto));
 			dressUpButton.onClick.AddListener(ShowDressUpPopup);
 			sceneManager.OnSceneLoaded += HandlerOnSceneLoaded;
 			checkpointModel.OnCheckpointChanged += HandlerCheckpointChanged;
@@ -214,11 +215,11 @@ namespace Hollywood.Views.HeaderViews
 		/// </summary>
 		public void RegisterFlyInPoints()
 		{
-			RewardDropItemsView.Register(experienceBarView.flyToRef, GameResourceType.Level);
+			RewardDropItemsView.Register(experienceBarView.flyToRef, GameResourceType.ExperiencePoints);
 			RewardDropItemsView.Register(energyBarView.flyToRef, GameResourceType.Energy);
-			RewardDropItemsView.Register(cashBarView.flyToRef, GameResourceType.Gold);
-			RewardDropItemsView.Register(diamondsBarView.flyToRef, GameResourceType.Diamond);
-			RewardDropItemsView.Register(playerImageBarView.flyToRef, GameResourceType.Reputation);
+			RewardDropItemsView.Register(cashBarView.flyToRef, (int)GameResourceEnum.Cash);
+			RewardDropItemsView.Register(diamondsBarView.flyToRef, (int)GameResourceEnum.Diamonds);
+			RewardDropItemsView.Register(playerImageBarView.flyToRef, (int)GameResourceEnum.PlayerImage);
 			RewardDropItemsView.Register(gameProgressButton.gameObject, GameResourceType.Clue);
 			visualEffectsMediator.SetEnergyView(energyBarView.transform);
 			visualEffectsMediator.SetExperienceView(experienceBarView.transform);
@@ -315,8 +316,8 @@ namespace Hollywood.Views.HeaderViews
 		        energyBarView.InitValues();
 				playerImageBarView.InitValues();
 
-		        var level = resUtils.GetValue(GameResourceType.Level);
-		        var exp = resUtils.GetValue(GameResourceType.Experience);
+		        var level = resUtils.GetValue(GameResourceEnum.ExperienceLevel);
+		        var exp = resUtils.GetValue(GameResourceEnum.Experience);
 		        experienceBarView.SetValue(level, exp);
 		    }
 		}
@@ -493,16 +494,16 @@ namespace Hollywood.Views.HeaderViews
 			switch (e.type)
 			{
 				case GameResourceEvent.GameResourceEventType.UpdateView:
-					if (e.config.id == GameResourceType.Experience)
+					if (e.config.id == (int)GameResourceEnum.Experience)
 					{
 	                    experienceBarView.AddValue(e.value);
 					}
 					break;
 				case GameResourceEvent.GameResourceEventType.SetView:
-					if (e.config.id == GameResourceType.Experience)
+					if (e.config.id == (int)GameResourceEnum.Experience)
 					{
-						var level = resUtils.GetValue(GameResourceType.Level);
-						var exp = resUtils.GetValue(GameResourceType.Experience);
+						var level = resUtils.GetValue(GameResourceEnum.ExperienceLevel);
+						var exp = resUtils.GetValue(GameResourceEnum.Experience);
 						experienceBarView.SetValue(level, exp);
 					}
 					break;
@@ -620,7 +621,8 @@ namespace Hollywood.Views.HeaderViews
 		private void ShowMap()
 		{
 			globalViewModel.GlobalMapShown = true;
-			popupManager.Show<MapView>(removeCurrentIfExists: true);
+			popupManager.Hide<MapView>();
+			popupManager.Show<MapView>();
 		}
 
 		/// <summary>

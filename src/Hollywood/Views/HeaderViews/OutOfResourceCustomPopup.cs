@@ -1,14 +1,7 @@
 using Facebook.Unity;
 using Hollywood.Configs;
-using Hollywood.Events;
-using Hollywood.HollywoodUtils;
-using Hollywood.HollywoodUtils.Ads;
 using Hollywood.Models;
-using Hollywood.Utils;
-using FenbeVex.Core.Api;
-using FenbeVex.Core.Sound;
 using FenbeVex.Core.UI;
-using FenbeVex.dynamicgs;
 using FenbeVex.Enums;
 using FenbeVex.GameResourceSystem;
 using FenbeVex.Game.GameResourceSystem.Configs;

@@ -1,6 +1,4 @@
 using Hollywood.Configs;
-using Hollywood.Events;
-using Hollywood.Utils;
 using FenbeVex.Utilities;
 using UnityEngine;
 using UnityEngine.UI;
@@ -12,7 +10,6 @@ using FenbeVex;
 using FenbeVex.Core.UI;
 using FenbeVex.Enums;
 using FenbeVex.IoC.Events;
-using FenbeVex.Game.LocationSystem.Configs;
 using FenbeVex.Game.GameResourceSystem.Configs;
 using FenbeVex.Game.ApplicationModels;
 using Hollywood.Views.NavigationSystem;

@@ -2,7 +2,6 @@ using Hollywood.Views.LocationSystem;
 using FenbeVex.UserResourceEngine.Configs;
 using FenbeVex.UserResourceEngine.Utils;
 using FenbeVex.Core.UI;
-using FenbeVex.Core.Sound;
 using UnityEngine;
 using FenbeVex.Localization;
 using FenbeVex.IoC;
@@ -10,7 +9,6 @@ using FenbeVex.IoC.Events;
 using FenbeVex;
 using FenbeVex.Enums;
 using FenbeVex.GameResourceSystem;
-using Hollywood.Utils;
 
 namespace Hollywood.Views.HeaderViews
 {

@@ -2,6 +2,7 @@ using Hollywood.Configs;
 using Hollywood.Views.VisualEffects;
 using FenbeVex;
 using FenbeVex.Core.UI;
+using FenbeVex.Enums;
 using FenbeVex.Game.ApplicationModels;
 using FenbeVex.Game.GameResourceSystem.Configs;
 using FenbeVex.GameResourceSystem;
@@ -114,7 +115,7 @@ namespace Hollywood.Views.HeaderViews
             }
         }
 
-        public void ShowTooltipView(string header, string msg, string resourceName, Sprite sprite, IEnumerable<Hollywood.Views.Rewards.RewardWidgetData> rewards)
+        public void ShowTooltipView(string header, string msg, string resourceName, Sprite sprite, IEnumerable<Hollywood.Views.Rewards.RewardWidgetData> rewards = null)
         {
             // Parented four levels up so the tooltip is drawn above the header rather than clipped
             // inside the bar; a shallower hierarchy throws here.

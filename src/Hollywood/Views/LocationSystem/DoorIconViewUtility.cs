@@ -1,13 +1,10 @@
 using Hollywood.Configs;
 using Hollywood.Models;
 using FenbeVex;
-using FenbeVex.ApiManager;
 using FenbeVex.IoC;
 using FenbeVex.LocationSystem;
 using FenbeVex.Enums;
 using UnityEngine;
-using FenbeVex.Game.LocationSystem.Configs;
-using FenbeVex.Game.Location.Models;
 
 namespace Hollywood.Views.LocationSystem
 {

@@ -1,6 +1,5 @@
 using Hollywood.Configs;
 using Hollywood.Models;
-using FenbeVex.ApiManager;
 using FenbeVex.IoC;
 using FenbeVex.LocationSystem;
 using FenbeVex.Utilities;
@@ -10,8 +9,6 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using UnityEngine;
 using FenbeVex.Game.Events;
-using FenbeVex.Game.LocationSystem.Configs;
-using FenbeVex.Game.QuestEngine.Configs;
 using FenbeVex.Core.UI;
 using FenbeVex;
 using FenbeVex.IoC.Events;
@@ -19,7 +16,6 @@ using FenbeVex.DialogEngine.Scripts;
 using FenbeVex.Game.ApplicationModels;
 using FenbeVex.IoC.MCVS;
 using Hollywood.Views.NavigationSystem;
-using FenbeVex.Game.Location.Models;
 
 namespace Hollywood.Views.LocationSystem
 {

@@ -1,16 +1,12 @@
 using FenbeVex;
 using FenbeVex.IoC.MCVS;
-using FenbeVex.LinkSystem;
 using FenbeVex.Localization;
 using FenbeVex.LocationSystem;
 using FenbeVex.Core.UI;
 using FenbeVex.Utilities;
 using UnityEngine;
 using FenbeVex.IoC;
-using FenbeVex.Game.Models.Location;
 using Hollywood.Views.NavigationSystem;
-using FenbeVex.Game.LocationSystem.Configs;
-using FenbeVex.Game.Location.Models;
 
 namespace Hollywood.Views.LocationSystem
 {

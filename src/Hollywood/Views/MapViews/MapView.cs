@@ -1,4 +1,3 @@
-using FenbeVex.Core.EventSystem;
 using FenbeVex.Game.ApplicationModels;
 using FenbeVex.IoC;
 using FenbeVex.LocationSystem;

@@ -13,7 +13,6 @@ using FenbeVex.IoC;
 using FenbeVex.Utilities;
 using FenbeVex.LocationSystem;
 using FenbeVex.SceneSystem;
-using FenbeVex.Storage;
 using FenbeVex.Store;
 using FenbeVex.Localization;
 using Hollywood.Views.DecorationViews;
@@ -236,7 +235,7 @@ namespace Hollywood.Views.PlayerImageViews
             if (transaction != null && transaction.item.IsGearItem())
             {
                 CareerGearBonus gearBonuses = transaction.item.careerGearBonus[0];
-                CareerConfig careerConfig = careerModel.GetConfig(gearBonuses.careerType);
+                CareerSpecializationConfig careerConfig = careerModel.GetConfig(gearBonuses.careerType);
                 careerIcon = careerConfig.CareerTooltipIcon;
             }
 

@@ -2,17 +2,14 @@ using UnityEngine;
 using UnityEngine.UI;
 using FenbeVex.IoC;
 using FenbeVex.SceneSystem;
-using FenbeVex.Storage;
 using FenbeVex.Utilities;
 using FenbeVex.UserResourceEngine.Models;
 using Hollywood.Configs;
 using FenbeVex.Controllers.Commands.Quests;
-using FenbeVex.Controllers.Commands.Tutorial;
 using FenbeVex.Enums;
 using FenbeVex.Game.Events;
 using FenbeVex.Game.PlayerImageSystem;
 using FenbeVex.Game.PlayerImageSystem.Models;
-using FenbeVex.PopupSystem;
 using FenbeVex.ResourcesEngine;
 using FenbeVex.UserResourceEngine.Utils;
 

@@ -3,17 +3,14 @@ using UnityEngine.UI;
 using FenbeVex.IoC;
 using FenbeVex.ResourcesEngine;
 using FenbeVex.SceneSystem;
-using FenbeVex.Storage;
 using FenbeVex.Game.PlayerImageSystem.Models;
 using Animator = UnityEngine.Animator;
 using FenbeVex.Game.PlayerImageSystem;
 using FenbeVex.Utilities;
-using FenbeVex.Controllers.Commands.Tutorial;
 using FenbeVex.Enums;
 using FenbeVex.Game.Events;
 using FenbeVex.LocationSystem;
 using FenbeVex.Audio;
-using FenbeVex.Views.CameraSystem.Events;
 
 namespace Hollywood.Views.PlayerImageViews
 {
@@ -147,7 +144,7 @@ namespace Hollywood.Views.PlayerImageViews
             // itself.
             Transform parent = furnitureAnchor != null ? furnitureAnchor.transform : transform;
             furnitureImage = GetImageView(parent);
-            furnitureImage.InjectMono<PlayerImageItemView>();
+            furnitureImage.InjectMono();
             furnitureImage.Init();
             
             // An extra parent holds the config offsets, so the image view keeps its own local

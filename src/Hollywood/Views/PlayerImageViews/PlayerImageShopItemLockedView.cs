@@ -10,8 +10,6 @@ using FenbeVex.UI;
 using FenbeVex.UserResourceEngine.Configs;
 using FenbeVex.UserResourceEngine.Models;
 using FenbeVex.Utilities;
-using FenbeVex.Utilities.Configs;
-using FenbeVex.Utilities.Extensions;
 using UnityEngine;
 using UnityEngine.UI;
 

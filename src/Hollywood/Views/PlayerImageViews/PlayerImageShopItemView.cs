@@ -74,9 +74,9 @@ namespace Hollywood.Views.PlayerImageViews
                 var playerImageItem = config.playerImageItems.First();
                 description.TextKey = playerImageItem.item.title.TextKey;
 
-                // Soft currency prices in Stars; every other currency type is shown as Diamonds.
+                // Soft currency prices in Cash; every other currency type is shown as Diamonds.
                 var priceResource = config.currencyType == CurrencyType.SoftCurrency ?
-                    GameResourceEnum.Stars : GameResourceEnum.Diamonds;
+                    GameResourceEnum.Cash : GameResourceEnum.Diamonds;
                 var resourceConfig = priceResource.ResourceEnumToConfig(gameConfig.GameResources);
                 var isPlayerImageItemAlreadyOwned = this.globalModel.playerImage.ContainsItem(playerImageItem.item);
 

@@ -1,6 +1,5 @@
 using System;
 using Hollywood.Configs;
-using Hollywood.Scenes;
 using Hollywood.Views;
 using Hollywood.Views.DecorationViews;
 using Hollywood.Views.HeaderViews;
@@ -113,6 +112,7 @@ namespace Hollywood.Views.PlayerImageViews
                 Action removeWidget = () =>
                 {
                     widgetManager.Remove(shopWidget);
+                    shopWidget = null;
                     cameraManager.rightInset = 0;
                     var uiPanel = gameUIPanel.transform as RectTransform;
                     uiPanel.offsetMax = new Vector2(0, uiPanel.offsetMax.y);

@@ -7,7 +7,6 @@ using FenbeVex.Configs;
 using FenbeVex.Core.UI;
 using FenbeVex.IoC;
 using FenbeVex.LocationSystem;
-using FenbeVex.QuestEngine.Data;
 using FenbeVex.QuestEngine.Models;
 using FenbeVex.QuestEngine.Utilities;
 using FenbeVex.Utilities;

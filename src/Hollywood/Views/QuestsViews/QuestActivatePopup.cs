@@ -1,7 +1,6 @@
 using Assets.Hollywood.Views;
 using Hollywood.Views.Rewards;
 using Hollywood.Views.UI;
-using Hollywood.Views.Common;
 using FenbeVex.Audio;
 using FenbeVex.Configs;
 using FenbeVex.Core.UI;
@@ -12,7 +11,6 @@ using FenbeVex.Localization;
 using FenbeVex.QuestEngine.Configs;
 using FenbeVex.QuestEngine.Models;
 using FenbeVex.QuestEngine.UI;
-using FenbeVex.Slots;
 using FenbeVex.Game.ApplicationModels;
 using FenbeVex.RewadsSystem;
 using FenbeVex.UI;
@@ -25,9 +23,7 @@ using FenbeVex.SceneSystem;
 using FenbeVex.Utilities.RandomGenerators;
 using FenbeVex.Core.SocialSystem;
 using FenbeVex.Game.CheckpointSystem;
-using FenbeVex.Animations;
 using System;
-using FenbeVex.Game.GameEngine;
 using FenbeVex.Utilities.TimeUtils;
 using UnityEngine;
 using UnityEngine.UI;
@@ -132,7 +128,7 @@ namespace Hollywood.Views.QuestsViews
                     if(romanceHeaderSprite != null && headerBackgroundImage != null)
                         headerBackgroundImage.sprite = romanceHeaderSprite;
                 }
-                else if(value.config.type == QuestTypesEnum.Relationship)
+                else if(value.config.type == QuestTypeEnum.Relationship)
                 {
                     if(relationshipBackgroundSprite != null && backgroundImage != null)
                         backgroundImage.sprite = relationshipBackgroundSprite;

@@ -2,13 +2,9 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using FenbeVex.CheckpointSystem;
-using FenbeVex.Core.SchedulingSystem;
-using FenbeVex.Core.TimeProviderSystem;
-using FenbeVex.Extensions;
 using FenbeVex.Game.ApplicationModels;
 using FenbeVex.Game.CheckpointSystem;
 using FenbeVex.Game.Events;
-using FenbeVex.Game.GameDialogSystem;
 using FenbeVex.Game.QuestSystem.Utilities;
 using FenbeVex.GameResourceSystem;
 using FenbeVex.IoC;
@@ -25,14 +21,12 @@ using FenbeVex.UserResourceEngine.Configs;
 using FenbeVex.UserResourceEngine.Events;
 using FenbeVex.UserResourceEngine.Utils;
 using FenbeVex.Utilities;
-using FenbeVex.Game.ApplicationModels.UserModels;
 using FenbeVex.UserResourceEngine.Models;
 using FenbeVex.Configs;
 using FenbeVex.Utilities.TimeUtils;
 using UnityEngine;
 using UnityEngine.UI;
 using FenbeVex.Utilities.RandomGenerators;
-using RSG;
 using FenbeVex.QuestEngine.Utilities;
 
 namespace Hollywood.Views.QuestsViews

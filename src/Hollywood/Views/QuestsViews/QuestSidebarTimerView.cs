@@ -5,7 +5,6 @@ using FenbeVex.IoC.MCVS;
 
 
 
-using FenbeVex.Extensions;
 
 using FenbeVex.IoC;
 using FenbeVex.Utilities.TimeUtils;

@@ -5,18 +5,14 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 
-using Hollywood.Utilities;
 
 using FenbeVex.UI;
 using FenbeVex.Configs;
-using FenbeVex.UserResourceEngine.Managers;
 using FenbeVex.QuestEngine.Models;
-using FenbeVex.QuestEngine.Services.Views;
 using FenbeVex.IoC;
 using FenbeVex.IoC.Commands;
 using FenbeVex.Utilities;
 using FenbeVex.Utilities.TimeUtils;
-using FenbeVex.Extensions;
 using FenbeVex.Controllers.Commands.Quests;
 using FenbeVex.Enums;
 using FenbeVex.UserResourceEngine.Configs;

@@ -1,5 +1,4 @@
 using FenbeVex.Utilities;
-using FenbeVex.Extensions;
 using FenbeVex.UI;
 using FenbeVex.QuestEngine.Models;
 using FenbeVex.QuestEngine.Configs;

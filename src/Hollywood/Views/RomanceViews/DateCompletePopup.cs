@@ -1,4 +1,3 @@
-using Hollywood.Services;
 using Hollywood.Views.Rewards;
 using FenbeVex.Game.Characters;
 using FenbeVex.IoC;

@@ -1,5 +1,3 @@
-using Hollywood.Services;
-using Hollywood.Services.GameResources;
 using Hollywood.Views.Rewards;
 using FenbeVex.IoC;
 using FenbeVex.UI;

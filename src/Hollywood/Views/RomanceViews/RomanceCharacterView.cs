@@ -4,14 +4,12 @@ using Hollywood.Views.Relationship.RelationshipTab;
 using Hollywood.Views.Rewards;
 using FenbeVex.Configs;
 using FenbeVex.IoC;
-using FenbeVex.Model.Player;
 using FenbeVex.RomanceSystem;
 using FenbeVex.UI;
 using FenbeVex.Utilities;
 using FenbeVex.Utilities.TimeUtils;
 using UnityEngine;
 using UnityEngine.UI;
-using FenbeVex.BaseCharacters;
 using FenbeVex.ResourcesEngine;
 
 

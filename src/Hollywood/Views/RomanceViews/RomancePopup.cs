@@ -133,7 +133,7 @@ namespace Hollywood.Views.RomanceViews
         {
             // None is replaced by the automatic tab. Any id that was never registered throws a
             // KeyNotFoundException from the dictionary.
-            tabId = tabId != RomanceTabId.None ? tabId : AutoTabId;
+            tabId = tabId != RomanceTabId.Auto ? tabId : AutoTabId;
 
             Toggle toggler = idToToggler[tabId];
             // Turning the toggle on goes through its listener, which shows the tab.

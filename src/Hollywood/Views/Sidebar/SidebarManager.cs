@@ -14,6 +14,7 @@ using FenbeVex.Patterns;
 using FenbeVex.QuestEngine.Configs;
 using FenbeVex.QuestEngine.Models;
 using FenbeVex.QuestEngine.Tutorial;
+using TutorialHelperStates = FenbeVex.QuestEngine.Tutorial.TutorialHelperStates;
 using FenbeVex.QuestEngine.Utilities;
 using FenbeVex.ResourcesEngine;
 using FenbeVex.RomanceSystem;

@@ -1,4 +1,3 @@
-using DG.Tweening;
 using FenbeVex.UI;
 using UnityEngine;
 using UnityEngine.UI;

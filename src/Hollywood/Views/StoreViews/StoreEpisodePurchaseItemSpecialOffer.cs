@@ -3,7 +3,6 @@ using FenbeVex;
 using FenbeVex.IoC;
 using FenbeVex.QuestEngine.Configs;
 using FenbeVex.UI;
-using DG.Tweening;
 using FenbeVex.Utilities.TimeUtils;
 using UnityEngine;
 using UnityEngine.UI;

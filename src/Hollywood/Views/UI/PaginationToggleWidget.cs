@@ -1,6 +1,5 @@
 using FenbeVex.IoC;
 using FenbeVex.UI;
-using FenbeVex.UI.Pagination;
 using FenbeVex.Utilities;
 using UnityEngine;
 using UnityEngine.UI;

@@ -12,13 +12,6 @@ using VECTOR3 = UnityEngine.Vector3;
 namespace Hollywood.Views.VisualEffects
 {
     /// <summary>
-    /// Flies an icon from one world position to another along a curve.
-    /// </summary>
-    public interface IFlyingEffect {
-        void Animate(VECTOR3 startPosition, VECTOR3 endPosition, Sprite icon);
-    }
-    
-    /// <summary>
     /// (RESOURCE FLY FROM START POINT TO END POINT ACCORDING TO BAZIER CURVE)
     /// </summary>
     public class FlyingEffect : IFlyingEffect

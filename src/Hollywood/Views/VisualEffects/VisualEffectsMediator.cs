@@ -159,19 +159,19 @@ namespace Hollywood.Views.VisualEffects
             {
                 // Unlimited energy lands on the same counter as energy.
                 case (int) GameResourceEnum.Energy:
-                case (int) GameResourceEnum.UnlimitedEnergy:
+                case (int) GameResourceEnum.BonusEnergy:
                     return energyView;
                 case (int) GameResourceEnum.Experience:
                     return experienceView;
                 case (int) GameResourceEnum.Cash:
                     return cashView;
-                case (int) GameResourceEnum.Diamond:
+                case (int) GameResourceEnum.Diamonds:
                     return diamondsView;
-                case (int) GameResourceEnum.CareerFollowerBonus:
+                case (int) GameResourceEnum.FollowerPercentage:
                     return careerFollowerBonusView;
-                case (int) GameResourceEnum.CareerCashBonus:
+                case (int) GameResourceEnum.CashPercentage:
                     return careerCashBonusView;
-                case (int) GameResourceEnum.Reputation:
+                case (int) GameResourceEnum.PlayerImage:
                     return reputationView;
                 case (int) GameResourceEnum.Location:
                     return locationView;

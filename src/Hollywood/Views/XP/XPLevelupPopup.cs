@@ -122,7 +122,7 @@ namespace Hollywood.Views.XP
             	// that carries its icon and counts as a single reward.
             	GameResourceConfig gameResource = ScriptableObject.CreateInstance<GameResourceConfig>();
                 gameResource.sprite = change.config.iconSprite;
-                gameResource.id = GameResourceEnum.PremiumExclusiveLocation;
+                gameResource.id = (int)GameResourceEnum.Location;
                 rewardsWidget.AddReward(1, gameResource, change.config.iconSprite, localization.Get(change.state.message));
             }
 

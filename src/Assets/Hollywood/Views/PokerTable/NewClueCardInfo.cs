@@ -1,5 +1,3 @@
-using FenbeVex.Controllers.Commands.Dialogs;
-using FenbeVex.Controllers.Quests;
 using FenbeVex.CheckpointSystem;
 using FenbeVex.Game.GameResourceSystem.Configs;
 using FenbeVex.IoC;
@@ -8,7 +6,6 @@ using FenbeVex.SceneSystem;
 using FenbeVex.UI;
 using FenbeVex.UserResourceEngine.Models;
 using FenbeVex.UserResourceEngine.Utils;
-using FenbeVex.Utilities.Configs;
 using UnityEngine;
 
 namespace Assets.Hollywood.Views.PokerTable

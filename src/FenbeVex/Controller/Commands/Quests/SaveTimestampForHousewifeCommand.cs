@@ -8,7 +8,6 @@ using FenbeVex.QuestEngine.Utilities;
 using FenbeVex.Utilities;
 using FenbeVex.Controllers.Commands.Quests;
 using FenbeVex.CheckpointSystem;
-using FenbeVex.CurrencySystem;
 
 using UserModel=FenbeVex.UserSystem.UserDataModel;
 

@@ -156,7 +156,7 @@ namespace FenbeVex.Controllers.Commands.Quests
                     }
 
                     // Character state is checked against the user data, not the quest config.
-                    if (userDataModel.GetCharacterState(characterId).state != CharacterStateEnum.Enabled)
+                    if (userDataModel.GetCharacterState(characterId).state != FenbeVex.Game.Characters.CharacterState.Unlocked)
                     {
                         errors.Add(new CharacterError(
                             CharacterError.ErrorType.CharacterDisabled,

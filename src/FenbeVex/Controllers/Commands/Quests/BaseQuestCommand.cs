@@ -11,7 +11,7 @@ namespace FenbeVex.Controllers.Commands.Quests
     /// Common base for quest commands; quest change notification goes through one overridable
     /// point.
     /// </summary>
-    public class BaseQuestCommand : Command
+    public abstract class BaseQuestCommand : Command
     {
 
         /// <summary>

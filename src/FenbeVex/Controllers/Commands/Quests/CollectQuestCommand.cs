@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using FenbeVex.CheckpointSystem;
-using FenbeVex.Controllers.Events.Quests;
 using FenbeVex.Enums;
 using System;
-using FenbeVex.Game.Entities.Banner.Model;
 using FenbeVex.Game.GameResourceSystem.Configs;
 using FenbeVex.IoC;
 using FenbeVex.IoC.Commands;
@@ -223,7 +221,7 @@ namespace FenbeVex.Controllers.Commands.Quests
 			}		
 
 			SaveLastQuestsLastScene();
-			return new CommandResult(success: true, finished: true);
+			return new CommandResult(isSuccessful: true, isFlushAllow: true);
 		}
 
 		/// <summary>

@@ -25,7 +25,7 @@ namespace FenbeVex.Controllers.Commands.Quests
 
 			quest.vo.completedDesperateTasks = numPinsNeeded;
 
-			return new CommandResult(success: true, finished: true);
+			return new CommandResult(isSuccessful: true, isFlushAllow: true);
 		}
 
 		public override CommandError[] ExecutionErrors

@@ -44,7 +44,7 @@ namespace FenbeVex.Controllers.Commands.Quests
 			trackUtils.QuestEnd(this.quest.config.name, questUtils.CurrentStoryQuestName, quest.vo.taps);
 			DispatchEvent(quest);
 
-			return new CommandResult(success: true, finished: true);
+			return new CommandResult(isSuccessful: true, isFlushAllow: true);
 		}
 		public override CommandError[] ExecutionErrors
 		{

@@ -288,7 +288,7 @@ namespace FenbeVex.Controllers.Commands.Quests {
 		/// clicks, multiplier 1.5 gives 18.
 		/// </summary>
 		public TaskCompletionReward GetTransactionPerTaskCompletion(int clicks) {
-			var lvl = resUtils.GetValue(GameResourceEnum.Level);
+			var lvl = resUtils.GetValue(GameResourceEnum.ExperienceLevel);
 			float levelRewardMultiplier = resUtils.GetLevelMultiplier(lvl).RewardMultiplierForLevel(lvl);
 
 			var cashReward = (int)(Math.Ceiling(gameConfig.taskCompletionCashRewardModifier * clicks * levelRewardMultiplier));
@@ -341,7 +341,7 @@ namespace FenbeVex.Controllers.Commands.Quests {
 			});
 		}
 
-		public override string ToJson() {
+		public string ToJson() {
 			var sb = new StringBuilder();
 			questModel.vo.tasksProgress.ForEach(x=>sb.Append("(" + x.currentProgress + " / " + x.maxProgress + "), "));
 			return GetType().Name + " taskIndex: " + questModel.vo.taskIndex + " progress " 

@@ -4,7 +4,6 @@ using FenbeVex.Configs;
 using FenbeVex.CheckpointSystem;
 using FenbeVex.IoC;
 using FenbeVex.IoC.Commands;
-using FenbeVex.Utilities;
 using FenbeVex.UserResourceEngine.Configs;
 using FenbeVex.UserResourceEngine.Models;
 using FenbeVex.UserResourceEngine.Utils;
@@ -15,6 +14,7 @@ using FenbeVex.RelationshipSystem;
 
 namespace FenbeVex.Controllers.Commands.Quests
 {
+	using FenbeVex.Utilities;
 	/// <summary>
 	/// Finishes the given quest through the quest utilities and dispatches its event.
 	/// </summary>

@@ -1,7 +1,6 @@
 using FenbeVex.Configs;
 using FenbeVex.Enums;
 using FenbeVex.Utilities;
-using Game.Models.Shop;
 using FenbeVex.Game.GameResourceSystem.Configs;
 using FenbeVex.IoC;
 using FenbeVex.IoC.Commands;

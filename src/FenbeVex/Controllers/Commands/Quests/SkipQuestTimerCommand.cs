@@ -1,4 +1,3 @@
-using FenbeVex.CurrencySystem;
 using FenbeVex.QuestEngine.Configs;
 using FenbeVex.QuestEngine.Models;
 using FenbeVex.QuestEngine.Utilities;

@@ -9,11 +9,9 @@ using FenbeVex.QuestEngine.Configs;
 using FenbeVex.QuestEngine.Models;
 using System.Collections.Generic;
 
-using Game.Controllers.Commands.Utility;
 using FenbeVex.UserResourceEngine.Models;
 using FenbeVex.UserResourceEngine.Configs;
 using FenbeVex.UserSystem;
-using Game.Controllers.Commands.GameFlow;
 
 using System;
 using UnityEngine;

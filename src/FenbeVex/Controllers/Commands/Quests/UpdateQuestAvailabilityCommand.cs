@@ -1,7 +1,5 @@
-using Game.Models.Shop;
 
 using FenbeVex.Configs;
-using FenbeVex.CurrencySystem;
 using FenbeVex.Enums;
 using FenbeVex.Game.GameResourceSystem.Configs;
 using FenbeVex.IoC;

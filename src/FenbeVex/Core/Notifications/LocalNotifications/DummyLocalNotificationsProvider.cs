@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Hollywood.Managers;
-using FenbeVex.Core.Debugger;
 using UnityEngine;
 
 namespace FenbeVex.Core.Notifications.LocalNotifications

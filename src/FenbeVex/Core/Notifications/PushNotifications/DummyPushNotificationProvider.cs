@@ -1,4 +1,3 @@
-using FenbeVex.Core.Debugger;
 using FenbeVex.IoC;
 using UnityEngine;
 

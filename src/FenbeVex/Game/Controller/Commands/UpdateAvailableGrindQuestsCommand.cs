@@ -3,7 +3,6 @@ using FenbeVex.IoC.Commands;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using FenbeVex.Utilities;
 using FenbeVex.Configs;
 using FenbeVex.QuestEngine.Models;
 using FenbeVex.QuestEngine.Configs;
@@ -13,6 +12,7 @@ using FenbeVex.UserResourceEngine.Utils;
 
 namespace FenbeVex.Game.Controller.Commands
 {
+	using FenbeVex.Utilities;
 	/// <summary>
 	/// Refreshes repeatable quests for each given character. A user-triggered refresh is charged
 	/// when it is not the character's free one.

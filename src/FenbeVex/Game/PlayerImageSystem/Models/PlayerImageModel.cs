@@ -1,25 +1,19 @@
 using System;
 using System.Collections.Generic;
-using FRT;
 using FenbeVex.Configs;
-using FenbeVex.Core.Configs;
 using FenbeVex.Core.Patterns.Clone;
 using FenbeVex.IoC;
 using FenbeVex.IoC.MCVS;
 using FenbeVex.LocationSystem;
-using FenbeVex.TutorialEngine;
 using FenbeVex.Utilities;
-using FenbeVex.Utilities.TimeHelpers;
 using Newtonsoft.Json;
 using UnityEngine;
 using FenbeVex.Game.Clothes;
 using Hollywood.Configs;
-using Hollywood.Views.UI.Popups;
 using FenbeVex.UserResourceEngine.Models;
 using FenbeVex.UserResourceEngine.Configs;
 using FenbeVex.Controllers.Commands.Quests;
 using FenbeVex.UserResourceEngine.Utils;
-using FenbeVex.AnalyticsProvider;
 
 namespace FenbeVex.Game.PlayerImageSystem.Models
 {

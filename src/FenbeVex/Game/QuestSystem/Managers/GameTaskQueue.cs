@@ -4,8 +4,7 @@ using System.Collections.Generic;
 
 namespace FenbeVex.Game.QuestSystem.Managers {
     /// <summary>
-    /// Sorted ascending by ScheduledTime, yet Last() and Pop() take the latest-scheduled task
-    /// first.
+    /// Sorted descending by ScheduledTime, so Last() and Pop() take the nearest task first.
     /// </summary>
     public class GameTaskQueue<T> where T : GameTask {
         public List<T> gameTasks = new List<T>();
@@ -14,7 +13,7 @@ namespace FenbeVex.Game.QuestSystem.Managers {
             gameTasks.Add(task);
             // The difference is cast to int; gaps larger than the int range overflow and give the
             // wrong order.
-            gameTasks.Sort((x1, x2) => (int)(x1.ScheduledTime - x2.ScheduledTime));
+            gameTasks.Sort((x1, x2) => (int)(x2.ScheduledTime - x1.ScheduledTime));
         }
 
         public void TryToExecuteNearestTask(int timeSeconds) {

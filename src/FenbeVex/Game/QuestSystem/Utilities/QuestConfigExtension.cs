@@ -352,7 +352,7 @@ namespace FenbeVex.Game.QuestSystem.Utilities
             IGameResourceCollection allGameResources, GameConfig gameConfig, IResourceUtils resUtils,
             RewardsSystemUtils rewardUtils, IGameResourceModel resModel, IRandomGenerator random)
         {
-            var playerLevel = resUtils.GetValue(GameResourceEnum.Level);
+            var playerLevel = resUtils.GetValue(GameResourceEnum.ExperienceLevel);
 
             var energyMultiplier = 1f;
             var rewardMultiplier = 1f;

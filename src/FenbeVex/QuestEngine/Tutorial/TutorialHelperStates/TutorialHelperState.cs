@@ -1,13 +1,10 @@
-using Hollywood.Views.TutorialSystem;
 using UnityEngine;
 using Hollywood.Views.QuestsViews.Repeatable;
 using FenbeVex.IoC;
 using Hollywood.Views.QuestsViews;
-using Hollywood.Views.NPCsPreview;
 using FenbeVex.QuestEngine.UI;
 using System.Collections.Generic;
 using FenbeVex.Core.Patterns.Tuples;
-using FenbeVex.Game.ConfigSystem;
 using FenbeVex.Game.PlayerImageSystem;
 using FenbeVex.IoC.MCVS;
 using FenbeVex.LocationSystem;

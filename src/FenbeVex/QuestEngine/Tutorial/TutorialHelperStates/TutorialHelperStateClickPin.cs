@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Hollywood.Views.QuestsViews;
-using Hollywood.Views.TutorialSystem;
 using Hollywood.Views.QuestsViews.Repeatable;
 using FenbeVex.Core.Patterns.Tuples;
 using FenbeVex.IoC;
@@ -43,7 +42,7 @@ namespace FenbeVex.QuestEngine.Tutorial.TutorialHelperStates
                 !sensors.viewModel.quests.ConversationShown &&
                 !sensors.popUpManager.IsShown<RewardDropDiscoveryItemView>() &&
                 npcPopup == null &&
-                 sensors.quest.config.goalType == QuestGoalType.Simple)
+                 sensors.quest.config.goalType == QuestGoalType.Pins)
             {
                 var quests = sensors.viewModel.quests;
                 if (quests.questsView.TryGetValue(sensors.quest, out var visualModel))

@@ -1,8 +1,6 @@
 using UnityEngine;
-using Hollywood.Views.TutorialSystem;
 
 using FenbeVex.Core.Patterns.Tuples;
-using FenbeVex.Game.ConfigSystem;
 using FenbeVex.Game.PlayerImageSystem;
 using FenbeVex.IoC;
 
@@ -48,7 +46,7 @@ namespace FenbeVex.QuestEngine.Tutorial.TutorialHelperStates
             {
                 return false;
             }
-            if (sensors.sceneMode != SceneMode.Live)
+            if (sensors.sceneMode != SceneMode.Normal)
             {
                 return false;
             }

@@ -1,5 +1,4 @@
 using FenbeVex.Game.QuestSystem.Utilities;
-using UI.SpritesheetAnimation;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -13,8 +12,6 @@ using FenbeVex.QuestEngine.Models;
 using FenbeVex.QuestEngine.Utilities;
 using Hollywood.Views.QuestsViews.Sidebar;
 using Hollywood.Views.QuestsViews.Sidebar.Quests;
-using Hollywood.Views.TutorialSystem;
-using Hollywood.Views.Common.Preloader;
 using FenbeVex.QuestEngine.UI;
 using FenbeVex.UI;
 using FenbeVex.Utilities;

@@ -1,9 +1,7 @@
 using UnityEngine;
 using Hollywood.Views.DecorationViews;
-using Hollywood.Views.TutorialSystem;
 
 using FenbeVex.Core.Patterns.Tuples;
-using FenbeVex.Game.ConfigSystem;
 using FenbeVex.Game.PlayerImageSystem;
 using FenbeVex.IoC;
 
@@ -13,7 +11,6 @@ using FenbeVex.QuestEngine.Configs;
 using FenbeVex.QuestEngine.Models;
 using FenbeVex.QuestEngine.Utilities;
 using FenbeVex.SceneSystem;
-using FenbeVex.Spritesheets.Views;
 using FenbeVex.UI;
 using FenbeVex.Utilities;
 

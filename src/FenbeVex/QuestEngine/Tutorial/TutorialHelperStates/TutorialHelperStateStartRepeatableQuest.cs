@@ -1,6 +1,5 @@
 using UnityEngine;
 using Hollywood.Views.QuestsViews;
-using Hollywood.Views.TutorialSystem;
 using Hollywood.Views.QuestsViews.Repeatable;
 using FenbeVex.Core.Patterns.Tuples;
 using FenbeVex.Game.ApplicationModels;

@@ -5,14 +5,12 @@ using FenbeVex.IoC;
 using FenbeVex.QuestEngine.Models;
 using Hollywood.Configs;
 using Hollywood.Models;
-using FenbeVex.Game.Attributes;
 using FenbeVex.Game.Clothes;
 using FenbeVex.Localization;
 using FenbeVex.Game.ApplicationModels;
 using FenbeVex.Common;
 using FenbeVex.IoC.Events;
 using FenbeVex.QuestEngine.Configs;
-using FenbeVex.QuestEngine.Services;
 using FenbeVex.ResourcesEngine;
 using FenbeVex.UI;
 using FenbeVex.Core.UI;
@@ -27,7 +25,7 @@ namespace FenbeVex.QuestEngine.Tutorial.TutorialHelperStates
 	/// <summary>
 	/// Reports taps on its button as tutorial progress, keyed by tag.
 	/// </summary>
-	public class TutorialUIItem : MonoBehaviour
+	public class TutorialUIItem : MonoBehaviour, Injectable
 	{
 		/// <summary>
 		/// Hides the inherited Component.tag; this string, not the Unity tag, is what the click

@@ -1,5 +1,4 @@
 using FenbeVex.Core.SocialSystem;
-using Supyrb;
 using UnityEngine;
 
 namespace Hollywood.Views.CoopQuestViews.FriendsList

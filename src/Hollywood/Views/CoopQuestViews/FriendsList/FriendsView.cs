@@ -1,7 +1,6 @@
 using UnityEngine.UI;
 using System.Collections.Generic;
 using FenbeVex.Core.SocialSystem;
-using Supyrb;
 using UnityEngine;
 using FenbeVex.IoC;
 using FenbeVex.UI;

@@ -1,4 +1,3 @@
-using Hollywood.TrackingEvents.TrackableObjects;
 using FenbeVex.UserResourceEngine.Configs;
 using UnityEngine;
 

@@ -1,12 +1,12 @@
-namespace Hollywood.Views.QuestsViews.CashQuest
+namespace MZRelease.Source.Game.CashMine
 {
     /// <summary>
     /// Lifecycle of a pin in the cash quest mini-game.
     /// </summary>
-    public enum CashQuestPinState
+    public enum MiningState
     {
         Closed,
-        Opened,
+        Open,
         Cooldown
     }
 }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using FenbeVex.Extensions;
 using FenbeVex.Utilities;
 
 using FenbeVex.QuestEngine.Models;

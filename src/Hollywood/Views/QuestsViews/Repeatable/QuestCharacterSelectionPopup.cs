@@ -13,7 +13,6 @@ using FenbeVex.UserResourceEngine.Configs;
 
 using UnityEngine;
 using UnityEngine.UI;
-using FenbeVex.Extensions;
 using FenbeVex.UI;
 using FenbeVex.Configs;
 using Hollywood.Views.UI;

@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 
-using Hollywood.Utilities;
 
 using FenbeVex.Core.UI;
 using FenbeVex.UI;
@@ -13,15 +12,12 @@ using FenbeVex.UserResourceEngine.Configs;
 using FenbeVex.Enums;
 using FenbeVex.Game.GameResourceSystem.Configs;
 
-using FenbeVex.UserResourceEngine.Managers;
 using FenbeVex.QuestEngine.Models;
-using FenbeVex.QuestEngine.Services.Views;
 using FenbeVex.QuestEngine.Utilities;
 using FenbeVex.IoC;
 using FenbeVex.IoC.Commands;
 using FenbeVex.Utilities;
 using FenbeVex.Utilities.TimeUtils;
-using FenbeVex.Extensions;
 using FenbeVex.Controllers.Commands.Quests;
 using FenbeVex.Controller.Commands;
 using Hollywood.Views.HeaderViews;

@@ -6,8 +6,6 @@ using FenbeVex.UI;
 using FenbeVex.QuestEngine.Configs;
 using FenbeVex.QuestEngine.Models;
 using FenbeVex.QuestEngine.UI;
-using FenbeVex.QuestEngine.Services.Commands;
-using FenbeVex.Extensions;
 using FenbeVex.Utilities;
 
 

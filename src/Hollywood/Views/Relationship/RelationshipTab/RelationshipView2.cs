@@ -8,8 +8,6 @@ using System.Collections.Generic;
 using FenbeVex.IoC;
 using FenbeVex.Game.RelationshipSystem;
 using Hollywood.Configs;
-using DG.Tweening;
-using Spine.Unity;
 using FenbeVex.Utilities;
 
 using FenbeVex.Spine;

@@ -1,16 +1,9 @@
 using Hollywood.Views.Rewards;
 using FenbeVex.Audio;
-using FenbeVex.Avatar;
-using FenbeVex.Avatar.Provider_Implementation;
-using FenbeVex.Avatar.Sprite.AvatarGestureTab;
 using FenbeVex.Configs;
-using FenbeVex.Game.RomanceSystem.Commads.Popup;
 using FenbeVex.Game.RomanceSystem.Models.RomanceGestureTab;
-using FenbeVex.Game.UserResources;
-using FenbeVex.Game.UserResources.Models;
 using FenbeVex.IoC;
 using FenbeVex.Localization;
-using FenbeVex.ProductEngine.Services;
 using FenbeVex.RomanceSystem;
 using FenbeVex.RomanceSystem.Configs;
 using FenbeVex.UI;

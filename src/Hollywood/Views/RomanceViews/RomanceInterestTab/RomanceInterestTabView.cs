@@ -7,7 +7,6 @@ using FenbeVex.IoC;
 using FenbeVex.Localization;
 using FenbeVex.RomanceSystem;
 using FenbeVex.RomanceSystem.Configs;
-using FenbeVex.Transitions;
 using FenbeVex.UI;
 using FenbeVex.Utilities;
 using UnityEngine;

@@ -1,7 +1,4 @@
 using FenbeVex.Core.Utilities.Extensions;
-using FenbeVex.Events;
-using FenbeVex.Game.RomanceSystem.Models.RomanceLeaderboardTab;
-using FenbeVex.RomanceSystem.Events;
 using FenbeVex.UI;
 using UnityEngine;
 using UnityEngine.UI;

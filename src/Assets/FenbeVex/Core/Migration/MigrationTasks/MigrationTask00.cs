@@ -7,7 +7,6 @@ using FenbeVex.IoC;
 using FenbeVex.ResourcesEngine;
 using FenbeVex.UserResourceEngine.Models;
 using Newtonsoft.Json;
-using FenbeVex.CharacterSystem.VO;
 using FenbeVex.Utilities;
 using UnityEngine;
 using FenbeVex.Utilities.TimeUtils;

@@ -63,9 +63,9 @@ namespace Assets.FenbeVex.Core.Migration.MigrationTasks
 			}
 
 			var maxPictureLevel = levelToLocationMap.Max(x => x.Value);
-			var userLevel = state.gameResources.GetCurrentValue(GameResourceEnum.PlayerLevel);
+			var userLevel = state.gameResources.GetCurrentValue((int)GameResourceEnum.PlayerImage);
 			// Max keeps the player's level if it is already higher, so this never lowers it.
-			state.gameResources.SetValue(GameResourceEnum.PlayerLevel, System.Math.Max(maxPictureLevel, userLevel));
+			state.gameResources.SetValue((int)GameResourceEnum.PlayerImage, System.Math.Max(maxPictureLevel, userLevel));
 		}
 	}
 }

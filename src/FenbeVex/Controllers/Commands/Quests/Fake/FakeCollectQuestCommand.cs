@@ -2,14 +2,11 @@ using System.Collections.Generic;
 using FenbeVex.Controller;
 using FenbeVex.DialogEngine.Scripts;
 using FenbeVex.Enums;
-using FenbeVex.Game.DialogSystem;
-using FenbeVex.Game.QuestSystem.Nodes;
 using FenbeVex.Game.QuestSystem.Utilities;
 using FenbeVex.IoC;
 using FenbeVex.IoC.Commands;
 using FenbeVex.QuestEngine.Configs;
 using FenbeVex.QuestEngine.Models;
-using FenbeVex.QuestEngine.Nodes;
 using FenbeVex.QuestEngine.Utilities;
 using FenbeVex.UserResourceEngine.Configs;
 using FenbeVex.UserResourceEngine.Models;
@@ -49,7 +46,7 @@ namespace FenbeVex.Controllers.Commands.Quests.Fake {
 		}
 
 		public override CommandResult Execute() {
-			if (quest.config.goalType == QuestGoalType.MaxEnergy) {
+			if (quest.config.goalType == QuestGoalType.Pins) {
 				// Energy is raised to at least the requirement so the fake taps can be afforded.
 				var energy = System.Math.Max(resUtils.GetValue(GameResourceEnum.Energy), quest.config.energyRequired);
 				resUtils.SetEnergyValue(energy);

@@ -11,7 +11,6 @@ using FenbeVex.Controllers.Commands.Quests;
 using FenbeVex.Game;
 using FenbeVex.Game.ApplicationModels;
 using FenbeVex.Game.QuestSystem.Utilities;
-using FenbeVex.Utilities;
 using FenbeVex.IoC;
 using FenbeVex.IoC.Commands;
 using FenbeVex.LocationSystem;
@@ -29,6 +28,7 @@ using FenbeVex.QuateVel.View;
 
 namespace FenbeVex.Controllers.Commands.Quests.Fake
 {
+	using FenbeVex.Utilities;
 	/// <summary>
 	/// Debug command that fast-forwards quest progress up to the chosen story quest, marking every
 	/// earlier quest in the list as collected and applying the chosen state to the target quest.

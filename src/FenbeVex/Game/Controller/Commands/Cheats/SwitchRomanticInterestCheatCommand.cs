@@ -21,7 +21,7 @@ namespace FenbeVex.Game.Controller.Commands.Cheats
         public override CommandResult Execute()
         {
             // Switches Male to Female. Any other value, including Female, becomes Male.
-            var newRomanticInterest = userModel.RomanticInterest == RomanticInterest.Male ? RomanticInterest.Female : RomanticInterest.Male;
+            var newRomanticInterest = userModel.RomanticInterest == RomanticInterest.Man ? RomanticInterest.Woman : RomanticInterest.Man;
             userModel.RomanticInterest = newRomanticInterest;
             base.Execute();
             return new CommandResult(true, true);

@@ -8,7 +8,7 @@ namespace FenbeVex.Game.QuestSystem.Utilities.Visual
   using FenbeVex.Core.Patterns.Tuples;
   using FenbeVex.QuestEngine.Configs;
   using FenbeVex.QuestEngine.Models;
-  using FenbeVex.QuestEngine.States.QuestDialogPlayingState;
+  using static FenbeVex.QuestEngine.States.QuestDialogPlayingState;
   using FenbeVex.QuestEngine.Utilities;
   using FenbeVex.UserResourceEngine.Utils;
   using FenbeVex.Utilities;

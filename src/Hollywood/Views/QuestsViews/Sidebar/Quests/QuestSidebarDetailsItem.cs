@@ -1,13 +1,9 @@
-using FenbeVex.Configs.RelationshipSystem;
-using FenbeVex.CharacterEngine;
 using FenbeVex.CheckpointSystem;
 using FenbeVex.Configs;
-using FenbeVex.Core.Configs.CoreConfig;
 using FenbeVex.Core.SocialSystem;
 using FenbeVex.Core.UI;
 using FenbeVex.Game.GameResourceSystem.Configs;
 using FenbeVex.Game.QuestSystem.Utilities;
-using FenbeVex.Game.TutorialEngine;
 using FenbeVex.IoC;
 using FenbeVex.IoC.Events;
 using FenbeVex.Localization;
@@ -18,7 +14,6 @@ using FenbeVex.QuestEngine.Tutorial;
 using FenbeVex.QuestEngine.Utilities;
 using FenbeVex.ResourcesEngine;
 using FenbeVex.RewadsSystem;
-using FenbeVex.Transitions;
 using FenbeVex.UI;
 using FenbeVex.UserResourceEngine.Configs;
 using FenbeVex.UserResourceEngine.Events;
@@ -32,7 +27,6 @@ using Hollywood.Views.Rewards;
 using UnityEngine;
 using UnityEngine.UI;
 using FenbeVex.Game.Events;
-using Hollywood.Game.TutoraialEngine;
 using FenbeVex.Game.ApplicationModels;
 
 namespace Hollywood.Views.QuestsViews.Sidebar.Quests

@@ -9,8 +9,6 @@ using FenbeVex.Game.Events;
 using FenbeVex.Game.GameResourceSystem.Configs;
 using FenbeVex.Game.QuestSystem;
 using FenbeVex.Game.QuestSystem.Utilities;
-using FenbeVex.Game.SocialSystem.Components;
-using FenbeVex.Input;
 using FenbeVex.IoC;
 using FenbeVex.IoC.Events;
 using FenbeVex.IoC.MCVS;

@@ -7,8 +7,6 @@ using FenbeVex.QuestEngine.Models;
 using FenbeVex.QuestEngine.Utilities;
 using FenbeVex.UI;
 using UnityEngine;
-using FenbeVex.UI.Animations;
-using FenbeVex.Game.SocialSystem.Components;
 using FenbeVex.Audio;
 using FenbeVex.Utilities;
 

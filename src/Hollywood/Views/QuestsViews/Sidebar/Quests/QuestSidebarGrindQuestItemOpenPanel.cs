@@ -4,7 +4,6 @@ using FenbeVex.IoC;
 using FenbeVex.QuestEngine.Configs;
 using FenbeVex.UI;
 using UnityEngine;
-using FenbeVex.UI.Animations;
 using FenbeVex.Utilities;
 
 namespace Hollywood.Views.QuestsViews.Sidebar.Quests

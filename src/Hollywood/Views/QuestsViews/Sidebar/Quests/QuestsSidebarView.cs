@@ -1,5 +1,4 @@
 using FenbeVex.Core.UI;
-using FenbeVex.Hud;
 using FenbeVex.IoC;
 using FenbeVex.UI;
 using FenbeVex.Utilities;

@@ -1,4 +1,3 @@
-using FenbeVex.DataBinder;
 using FenbeVex.QuestEngine.Configs;
 using FenbeVex.QuestEngine.Models;
 using FenbeVex.UserResourceEngine.Models;

@@ -1,13 +1,8 @@
 using System.Collections.Generic;
 using FenbeVex.Audio;
-using FenbeVex.Avatar;
-using FenbeVex.Avatar.Provider_Implementation;
 using FenbeVex.Core.Social.Common.Utils;
 using FenbeVex.Game.RomanceSystem.Models.RomanceGestureTab;
-using FenbeVex.Game.UserResources;
-using FenbeVex.Game.UserResources.Models;
 using FenbeVex.IoC;
-using FenbeVex.ProductEngine.Services;
 using FenbeVex.UserResourceEngine.Models;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using Hollywood.Views.Rewards;
 using FenbeVex.Core.Utilities.Extensions.Enums;
-using FenbeVex.Game.RomanceSystem.Commads.Popup;
 using FenbeVex.Game.RomanceSystem.Models.RomanceGestureTab;
 using FenbeVex.IoC;
 using FenbeVex.Localization;

@@ -1,5 +1,4 @@
 using FenbeVex.Core.Utilities.Extensions.Enums;
-using FenbeVex.Game.RomanceSystem.Commads.Popup;
 using FenbeVex.Game.RomanceSystem.Models.RomanceGestureTab;
 using FenbeVex.IoC;
 using FenbeVex.UI;

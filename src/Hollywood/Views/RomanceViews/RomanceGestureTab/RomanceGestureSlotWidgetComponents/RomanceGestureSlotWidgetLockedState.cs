@@ -1,14 +1,8 @@
 using System;
 using FenbeVex.Audio;
-using FenbeVex.Avatar;
-using FenbeVex.Avatar.Provider_Implementation;
 using FenbeVex.Core.Utilities.Extensions.Enums;
-using FenbeVex.Game.RomanceSystem.Commads.Popup;
 using FenbeVex.Game.RomanceSystem.Models.RomanceGestureTab;
-using FenbeVex.Game.UserResources;
-using FenbeVex.Game.UserResources.Models;
 using FenbeVex.IoC;
-using FenbeVex.ProductEngine.Services;
 using FenbeVex.UI;
 using FenbeVex.UserResourceEngine.Models;
 using UnityEngine;

@@ -22,7 +22,7 @@ namespace FenbeVex.Game.QuestSystem.Utilities.Visual.Behaviours
         QuestModel quest;
         float time;
 
-        public HideAllCharactersExceptForThisQuestBehaviour(QuestModel quest, float time)
+        public HideAllCharactersExceptForThisQuestBehaviour(QuestModel quest, float time = 0f)
         {
             this.quest = quest;
             this.time = time;

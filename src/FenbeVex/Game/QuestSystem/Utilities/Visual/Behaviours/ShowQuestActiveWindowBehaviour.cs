@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.FenbeVex.Game.QuestSystem.Utilities.Visual.Behaviours;
-using DG.Tweening;
 using FenbeVex.Configs;
 using FenbeVex.Controller;
 using FenbeVex.Controllers.Commands.Quests;
@@ -10,14 +9,10 @@ using FenbeVex.Core.Utilities;
 using FenbeVex.DialogEngine;
 using FenbeVex.DialogEngine.Scripts;
 using FenbeVex.Game;
-using FenbeVex.Game.Achievement;
 using FenbeVex.Game.ApplicationModels;
 using FenbeVex.Game.Characters;
-using FenbeVex.Game.ContentManagerFramework;
-using FenbeVex.Game.Leaderboard;
 using FenbeVex.IoC;
 using FenbeVex.LocationSystem;
-using FenbeVex.Navigation.Scripts;
 using FenbeVex.QuestEngine.Configs;
 using FenbeVex.QuestEngine.Models;
 using FenbeVex.QuestEngine.UI;
@@ -74,7 +69,7 @@ namespace FenbeVex.Game.QuestSystem.Utilities.Visual.Behaviours
             }
 
             viewModel.ActivateQuestWindowActive = true;
-            IQuestActivatePopup questActivateView = popUpManager.Show<IQuestActivatePopup>(view: true, visibleBackground: true);
+            IQuestActivatePopup questActivateView = popUpManager.Show<IQuestActivatePopup>();
             questActivateView.myQuest = quest;
             yield return new UntilUIWindowActive(questActivateView);
             // startQuestEvent is read only after the window has closed, so it holds the player's
@@ -133,7 +128,7 @@ namespace FenbeVex.Game.QuestSystem.Utilities.Visual.Behaviours
                         // Loads the quest's scene through the door configured for the accepted
                         // state; the callback is not called on this branch.
                         LocationConfig doorConfig = quest.config.GetDoorAtAccepted(questSceneLocationConfig);
-                        RequestLoadSceneBehaviour behaviour = new RequestLoadSceneBehaviour(questSceneLocationConfig.SceneName, doorConfig: doorConfig);
+                        RequestLoadSceneBehaviour behaviour = new RequestLoadSceneBehaviour(questSceneLocationConfig.SceneName, door: doorConfig);
                         behaviour.Inject();
                         behaviour.Execute();
                     }
@@ -217,7 +212,7 @@ namespace FenbeVex.Game.QuestSystem.Utilities.Visual.Behaviours
             }
             else
             {
-                IQuestCharacterSelectionPopup selection = popUpManager.Show<IQuestCharacterSelectionPopup>(view: true, visibleBackground: true);
+                IQuestCharacterSelectionPopup selection = popUpManager.Show<IQuestCharacterSelectionPopup>();
                 selection.Init(quest, quest.config.attachableCharacters,
                     activateQuestConditionPrice, resources);
                 viewModel.DispatchOnUpdateTutorial();

@@ -1,7 +1,6 @@
 using FenbeVex.Core.Patterns.Tuples;
 using FenbeVex.QuestEngine.Models;
-using FenbeVex.QuestEngine.States.QuestDialogPlayingState;
-using FenbeVex.QuestSystem;
+using static FenbeVex.QuestEngine.States.QuestDialogPlayingState;
 using System.Collections.Generic;
 
 namespace FenbeVex.Game.QuestSystem.Utilities.Visual.Models

@@ -1,0 +1,9 @@
+using System;
+using FenbeVex.Patterns;
+
+namespace FenbeVex.Game.CareerSystem
+{
+    public interface IWaitForGameInitializedTask : ISimpleTask, IDisposable
+    {
+    }
+}

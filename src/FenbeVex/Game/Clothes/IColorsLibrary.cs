@@ -1,0 +1,6 @@
+namespace FenbeVex.Game.Clothes
+{
+    public interface IColorsLibrary : IConfigLibrary<ColorConfig>
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace FenbeVex.IoC
+{
+    /// <summary>
+    /// Marks a utility service.
+    /// </summary>
+    public interface IUtility
+    {
+    }
+}

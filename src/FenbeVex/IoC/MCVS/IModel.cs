@@ -1,0 +1,9 @@
+namespace FenbeVex.IoC.MCVS
+{
+    /// <summary>
+    /// Marks a model.
+    /// </summary>
+    public interface IModel
+    {
+    }
+}

@@ -1,0 +1,46 @@
+using System;
+using UnityEngine;
+
+namespace FenbeVex.IoC.MCVS
+{
+    /// <summary>
+    /// Base of the game's views: Init injects the view once, OnDestroy raises OnDestroyed.
+    /// </summary>
+    public class View : MonoBehaviour, Injectable, IView
+    {
+        public event Action<View> OnDestroyed;
+
+        public bool Inited { get; private set; }
+
+        public bool Destroyed { get; private set; }
+
+        public bool Active
+        {
+            get { return gameObject.activeSelf; }
+            set { gameObject.SetActive(value); }
+        }
+
+        public virtual void Init()
+        {
+            this.InjectMono();
+            Inited = true;
+        }
+
+        public virtual void UpdateWidgets()
+        {
+        }
+
+        public virtual void EditorUpdateWidgets()
+        {
+        }
+
+        protected virtual void OnDestroy()
+        {
+            Destroyed = true;
+            if (OnDestroyed != null)
+            {
+                OnDestroyed(this);
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace FenbeVex.Patterns
+{
+    /// <summary>
+    /// Marks a factory.
+    /// </summary>
+    public interface IFactory
+    {
+    }
+}

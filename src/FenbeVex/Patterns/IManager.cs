@@ -1,0 +1,9 @@
+namespace FenbeVex.Patterns
+{
+    /// <summary>
+    /// Marks a manager.
+    /// </summary>
+    public interface IManager
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace FenbeVex.Patterns
+{
+    /// <summary>
+    /// Marks a mediator.
+    /// </summary>
+    public interface IMediator
+    {
+    }
+}

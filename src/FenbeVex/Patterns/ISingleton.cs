@@ -1,0 +1,9 @@
+namespace FenbeVex.Patterns
+{
+    /// <summary>
+    /// Marks a singleton.
+    /// </summary>
+    public interface ISingleton
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace FenbeVex.QuestEngine.UI
+{
+    /// <summary>
+    /// Dialog button of a repeatable quest.
+    /// </summary>
+    public interface IDialogRepeatableButtonView : IDialogButtonView
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using FenbeVex.Game.Clothes;
+
+namespace FenbeVex.RomanceSystem
+{
+    public interface IRomanceCharactersLibrary : IConfigLibrary<RomanceCharacter>
+    {
+    }
+}

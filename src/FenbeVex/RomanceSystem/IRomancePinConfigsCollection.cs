@@ -1,0 +1,8 @@
+using FenbeVex.Configs;
+
+namespace FenbeVex.RomanceSystem
+{
+    public interface IRomancePinConfigsCollection : IConfigsList<RomancePinConfig>
+    {
+    }
+}

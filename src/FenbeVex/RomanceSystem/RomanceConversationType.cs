@@ -1,0 +1,9 @@
+namespace FenbeVex.RomanceSystem
+{
+    public enum RomanceConversationType
+    {
+        Intro,
+        Chat,
+        Date
+    }
+}

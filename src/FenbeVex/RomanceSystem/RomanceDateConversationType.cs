@@ -1,0 +1,6 @@
+namespace FenbeVex.RomanceSystem
+{
+    public enum RomanceDateConversationType
+    {
+    }
+}

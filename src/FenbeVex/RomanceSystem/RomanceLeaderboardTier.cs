@@ -1,0 +1,11 @@
+namespace FenbeVex.RomanceSystem
+{
+    public enum RomanceLeaderboardTier
+    {
+        Bronze,
+        Silver,
+        Gold,
+        Platinum,
+        Diamond
+    }
+}

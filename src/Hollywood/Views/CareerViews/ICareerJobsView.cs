@@ -1,0 +1,6 @@
+namespace Hollywood.Views.CareerViews
+{
+    public interface ICareerJobsView
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using FenbeVex.Core.UI;
+
+namespace Hollywood.Views.RomanceViews
+{
+    public interface IRomanceDateCollectRewardsPopup : IPopUpView
+    {
+        void SetData();
+    }
+}

@@ -1,0 +1,6 @@
+namespace Hollywood.Views.RomanceViews
+{
+    public interface IRomanceInterestTabView : IRomanceTabView
+    {
+    }
+}

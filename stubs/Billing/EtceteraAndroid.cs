@@ -1,0 +1,54 @@
+// Stand-in for Prime31's Etcetera plug-in, its local notifications: it keeps what is scheduled and shows nothing.
+using System.Collections.Generic;
+
+namespace Prime31
+{
+    public class AndroidNotificationConfiguration
+    {
+        public int requestCode;
+        public long secondsFromNow;
+        public string title;
+        public string subtitle;
+        public string groupKey;
+        public bool isGroupSummary;
+        public string smallIcon;
+        public string largeIcon;
+        public int color;
+
+        public AndroidNotificationConfiguration(int requestCode, long secondsFromNow, string title, string subtitle, string tickerText, string groupKey, bool isGroupSummary, string smallIcon, string largeIcon, int color)
+        {
+            this.requestCode = requestCode;
+            this.secondsFromNow = secondsFromNow;
+            this.title = title;
+            this.subtitle = subtitle;
+            this.groupKey = groupKey;
+            this.isGroupSummary = isGroupSummary;
+            this.smallIcon = smallIcon;
+            this.largeIcon = largeIcon;
+            this.color = color;
+        }
+    }
+
+    public static class EtceteraAndroid
+    {
+        // The scheduled notifications, by the id scheduleNotification answered.
+        public static readonly Dictionary<int, AndroidNotificationConfiguration> Scheduled = new Dictionary<int, AndroidNotificationConfiguration>();
+        static int lastId;
+
+        public static int scheduleNotification(AndroidNotificationConfiguration config)
+        {
+            Scheduled[++lastId] = config;
+            return lastId;
+        }
+
+        public static void cancelNotification(int notificationId)
+        {
+            Scheduled.Remove(notificationId);
+        }
+
+        public static void cancelAllNotifications()
+        {
+            Scheduled.Clear();
+        }
+    }
+}
