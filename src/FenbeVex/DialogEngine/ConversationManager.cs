@@ -398,7 +398,7 @@ namespace FenbeVex.DialogEngine
 
         private void StepDialog(DialogBase dialog, bool endConversation)
         {
-            // Only None, AcceptQuest and Finish are accepted. RefuseQuest, TurnDownQuestForever
+            // Only None, AcceptQuest and Finish are accepted. TurnDownQuest, TurnDownQuestForever
             // and any other value throw.
             switch (dialog.dialogOptionType)
             {
@@ -410,7 +410,7 @@ namespace FenbeVex.DialogEngine
                 case DialogBase.DialogOptionType.Finish:
                     finished = true;
                     break;
-                case DialogBase.DialogOptionType.RefuseQuest:
+                case DialogBase.DialogOptionType.TurnDownQuest:
                 case DialogBase.DialogOptionType.TurnDownQuestForever:
                 default:
                     throw new Exception(dialog.dialogOptionType + " not supported");
@@ -723,13 +723,14 @@ namespace FenbeVex.DialogEngine
         }
 
         /// <summary>
-        /// Required and rewarded transactions are appended to the running list. The whole
-        /// accumulated list is then passed to resourceUtil on each call.
+        /// Required and rewarded transactions are appended to the running list, and only the ones
+        /// appended by this call are passed to resourceUtil.
         /// </summary>
         private void AddSelectedDialogOption(DialogBase dialog, bool showDialogResources)
         {
             if (showDialogResources == true)
             {
+                var alreadyPending = pendingTransactions.Count;
                 if (dialog.gameResourcesRequired != null && dialog.gameResourcesRequired.Count > 0)
                 {
                     pendingTransactions.AddRange(dialog.gameResourcesRequired);
@@ -743,7 +744,7 @@ namespace FenbeVex.DialogEngine
                 // Nothing is recorded when showDialogResources is false.
                 if (pendingTransactions != null && pendingTransactions.Count > 0)
                 {
-                    resourceUtil.AddPendingTransaction(pendingTransactions);
+                    resourceUtil.AddPendingTransaction(pendingTransactions.GetRange(alreadyPending, pendingTransactions.Count - alreadyPending));
                 }
             }
         }
@@ -875,7 +876,7 @@ namespace FenbeVex.DialogEngine
                     viewModel.ActiveConversationView.Text = string.Empty;
                     viewModel.ActiveConversationView.ResetColor();
 
-                    var textToWrite = activeConversationText.ToArray();
+                    var textToWrite = activeConversationText.ToCharArray();
                     var writeCursor = 0;
                     var sb = new StringBuilder();
 

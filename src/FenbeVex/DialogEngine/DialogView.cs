@@ -36,7 +36,7 @@ namespace FenbeVex.DialogEngine
                 var image = GetComponent<Image>();
                 if (myDialog != null)
                 {
-                    if (myDialog.type == DialogTypeEnum.Character)
+                    if (myDialog.type == DialogTypeEnum.Standard)
                     {
                         image.sprite = characterDialogSprite;
                     }
@@ -79,7 +79,7 @@ namespace FenbeVex.DialogEngine
         }
         private void Awake()
         {
-            InjectMono();
+            this.InjectMono();
         }
 
         public override void Init()

@@ -1,5 +1,4 @@
 using Hollywood.Views.FarmViews;
-using FenbeVex.Game.Utilities;
 using FenbeVex.IoC;
 using FenbeVex.Patterns;
 

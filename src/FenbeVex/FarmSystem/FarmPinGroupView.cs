@@ -15,7 +15,7 @@ namespace FenbeVex.FarmSystem
         private void Start()
         {
             // Injection has to run before the mediator field is used.
-            this.InjectMono<FarmPinGroupView>();
+            this.InjectMono();
 
             var farmPinViews = this.transform.GetComponentsInChildren<FarmPinView>();
             this.farmPinsMediator.TrytoCreatePinControllers(farmPinViews);

@@ -1,4 +1,3 @@
-using FenbeVex.Game.Utilities;
 using FenbeVex.GameLifecycle;
 using FenbeVex.IoC;
 

@@ -5,7 +5,6 @@ using FenbeVex.GameResourceSystem;
 using FenbeVex.Game.GameResourceSystem;
 using FenbeVex.Configs;
 using FenbeVex.Patterns;
-using FenbeVex.ResourcesEngine.h.Int;
 using UnityEngine;
 using UnityEngine.Assertions;
  

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Hollywood.Model.UIComponent;
 using Hollywood.Models;
 using Hollywood.Views.GestureViews;
 using FenbeVex.GameResourceSystem;
@@ -9,7 +8,6 @@ using FenbeVex.Configs;
 using FenbeVex.IoC;
 using FenbeVex.IoC.MCVS;
 using FenbeVex.Patterns;
-using FenbeVex.Systems.Conversation;
 using FenbeVex.DialogEngine.Scripts;
 using FenbeVex.Controller;
 using FenbeVex.UserResourceEngine.Models;

@@ -5,7 +5,6 @@ using FenbeVex.Patterns;
 using System.Collections.Generic;
 using Hollywood.Views.GestureViews;
 using FenbeVex.Configs;
-using FenbeVex.Systems.Conversation;
 using FenbeVex.DialogEngine.Scripts;
 using FenbeVex.GameResourceSystem;
 
@@ -45,7 +44,6 @@ namespace FenbeVex.GestureSystem
     }
 
 
-    public interface IGestureMediator { }
     public class GestureMediator : IMediator, IGestureMediator
     {
         public GestureMediator() { }

@@ -1,10 +1,6 @@
 using Hollywood.Views.FarmViews;
 using FenbeVex.IoC.MCVS;
 using FenbeVex.Patterns;
-using FenbeVex.Systems.Conversation;
-using FenbeVex.Game.Conversation.Events.Signals;
-using FenbeVex.Game.Conversation.Conditions.Signals;
-using FenbeVex.Controller.Commands.Conversation;
 using FenbeVex.DialogEngine.Scripts;
 using FenbeVex.UserResourceEngine.Configs;
 using FenbeVex.IoC;

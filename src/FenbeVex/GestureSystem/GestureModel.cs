@@ -6,17 +6,10 @@ using FenbeVex.UserResourceEngine.Models;
 using FenbeVex.Configs;
 using FenbeVex.Controllers.Commands;
 using FenbeVex.Game;
-using FenbeVex.Game.Conversation.Conditions;
-using FenbeVex.Game.Dialogs;
 using FenbeVex.GameResourceSystem;
 using FenbeVex.IoC;
 using FenbeVex.IoC.MCVS;
-using FenbeVex.ResourcesEngine.h.Int;
-using FenbeVex.Quests;
-using FenbeVex.Systems.CurrencySystem;
-using FenbeVex.Systems.Dialogs;
 using FenbeVex.UserResourceEngine.Utils;
-using FenbeVex.Systems.Conversation;
 using UnityEngine;
 
 namespace FenbeVex.GestureSystem

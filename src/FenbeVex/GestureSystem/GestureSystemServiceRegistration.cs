@@ -1,6 +1,5 @@
 using FenbeVex.GameLifecycle;
 using FenbeVex.IoC;
-using FenbeVex.Systems.Conversation;
 
 namespace FenbeVex.GestureSystem
 {

@@ -62,7 +62,7 @@ namespace FenbeVex.IoC
         {
             if (container != null)
             {
-                container.Inject(mono, go ?? mono.gameObject);
+                container.Inject(mono, go);
             }
         }
     }

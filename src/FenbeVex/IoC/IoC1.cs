@@ -6,9 +6,11 @@ using UnityEngine;
 namespace FenbeVex.IoC
 {
     /// <summary>
-    /// The container: a type maps to a singleton (made once, at registration or on first Resolve,
-    /// injected on first Resolve) or to a factory that makes a new injected object per Resolve.
-    /// A later registration replaces an earlier one; an unmapped type resolves to null.
+    /// The container: a type maps to a singleton (made once, at registration or on first Resolve)
+    /// or to a factory that makes a new injected object per Resolve. A singleton's [Inject]
+    /// members still empty are filled on each Resolve, so one resolved before its dependencies
+    /// were registered gets them later. A later registration replaces an earlier one; an unmapped
+    /// type resolves to null.
     /// </summary>
     public class IoC1 : IContainer
     {
@@ -17,11 +19,11 @@ namespace FenbeVex.IoC
             public Func<object> create;
             public bool singleton;
             public object instance;
-            public bool injected;
         }
 
         private readonly Dictionary<Type, Mapping> mappings = new Dictionary<Type, Mapping>();
         private static readonly Dictionary<Type, MemberInfo[]> injectMembers = new Dictionary<Type, MemberInfo[]>();
+        private readonly HashSet<object> injecting = new HashSet<object>(ReferenceEqualityComparer.Instance);
         private bool checkForMapping;
 
         public IoC1()
@@ -104,37 +106,56 @@ namespace FenbeVex.IoC
             {
                 mapping.instance = mapping.create();
             }
-            if (!mapping.injected && mapping.instance != null && !(mapping.instance is IContainer))
+            if (mapping.instance != null && !(mapping.instance is IContainer))
             {
-                // Marked first, so two singletons that need each other both resolve.
-                mapping.injected = true;
-                Inject(mapping.instance, go);
+                Fill(mapping.instance, go, true);
             }
             return mapping.instance;
         }
 
         public void Inject(object obj, object gameObject = null)
         {
-            if (obj == null)
+            Fill(obj, gameObject, false);
+        }
+
+        /// <summary>
+        /// Sets the [Inject] members that resolve (only the empty ones when onlyEmpty); an object
+        /// already being filled is skipped, so objects that need each other both resolve.
+        /// </summary>
+        private void Fill(object obj, object gameObject, bool onlyEmpty)
+        {
+            if (obj == null || !injecting.Add(obj))
             {
                 return;
             }
-            foreach (MemberInfo member in GetInjectMembers(obj.GetType()))
+            try
             {
-                FieldInfo field = member as FieldInfo;
-                object value = Resolve(field != null ? field.FieldType : ((PropertyInfo)member).PropertyType, gameObject);
-                if (value == null)
+                foreach (MemberInfo member in GetInjectMembers(obj.GetType()))
                 {
-                    continue;
+                    FieldInfo field = member as FieldInfo;
+                    PropertyInfo property = member as PropertyInfo;
+                    if (onlyEmpty && (field != null ? field.GetValue(obj) : property.GetValue(obj, null)) != null)
+                    {
+                        continue;
+                    }
+                    object value = Resolve(field != null ? field.FieldType : property.PropertyType, gameObject);
+                    if (value == null)
+                    {
+                        continue;
+                    }
+                    if (field != null)
+                    {
+                        field.SetValue(obj, value);
+                    }
+                    else
+                    {
+                        property.SetValue(obj, value, null);
+                    }
                 }
-                if (field != null)
-                {
-                    field.SetValue(obj, value);
-                }
-                else
-                {
-                    ((PropertyInfo)member).SetValue(obj, value, null);
-                }
+            }
+            finally
+            {
+                injecting.Remove(obj);
             }
         }
 
@@ -166,7 +187,7 @@ namespace FenbeVex.IoC
                 }
                 foreach (PropertyInfo property in t.GetProperties(flags))
                 {
-                    if (property.CanWrite && property.IsDefined(typeof(InjectAttribute), true))
+                    if (property.CanWrite && property.CanRead && property.IsDefined(typeof(InjectAttribute), true))
                     {
                         list.Add(property);
                     }

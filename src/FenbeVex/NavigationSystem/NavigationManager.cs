@@ -179,7 +179,7 @@ namespace FenbeVex.NavigationSystem
             RemoveTheMenu();
 
             viewModel.GlobalMapShown = true;
-            popUpManager.Show<MapView>(openInstant: true, closeOthers: true, blockRestPopups: false, overdraw: true);
+            popUpManager.Show<MapView>(screenOverlay: true);
         }
 
         protected void TryToOpenHudNavigationMenu(Transform dropDownPanel)
@@ -323,7 +323,7 @@ namespace FenbeVex.NavigationSystem
 
                 if (child != null)
                 {
-                    var circle = widgetManager.Show<T>(child, close: false, closeOthers: false, overdraw: false, blockRestPopups: false);
+                    var circle = widgetManager.Show<T>(child);
                     var pinState = GetPinState(room);
 
                     bool markAsNew = false;
@@ -532,7 +532,7 @@ namespace FenbeVex.NavigationSystem
 
             if (doorView.CurrentState == PinState.ToBuy)
             {
-                var popup = popUpManager.Show<PurchaseLocationPopup>(openInstant: true, closeOthers: true, blockRestPopups: false, overdraw: true);
+                var popup = popUpManager.Show<PurchaseLocationPopup>(screenOverlay: true);
                 popup.SetData(doorView.Location, doorView.BaseOnClick);
             }
             else if (doorView.CurrentState == PinState.Locked)
@@ -564,7 +564,7 @@ namespace FenbeVex.NavigationSystem
                     }
                 }
 
-                var popup = popUpManager.Show<LocationUnlockRequirementsPopup>(openInstant: true, closeOthers: true, blockRestPopups: false, overdraw: true);
+                var popup = popUpManager.Show<LocationUnlockRequirementsPopup>(screenOverlay: true);
                 if (!displayNormalInfo)
                 {
                     //show that character has not shown up yet popup!

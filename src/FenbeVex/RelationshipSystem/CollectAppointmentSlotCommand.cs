@@ -1,6 +1,5 @@
 using FenbeVex.IoC.Commands;
 using FenbeVex.IoC;
-using FenbeVex.IoC.Models;
 using FenbeVex.UserResourceEngine.Models;
 using FenbeVex.UserResourceEngine.Utils;
 using FenbeVex.Game.GameResourceSystem.Configs;

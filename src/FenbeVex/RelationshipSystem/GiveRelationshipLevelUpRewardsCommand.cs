@@ -1,9 +1,4 @@
-using FenbeVex.Components;
 using FenbeVex.Configs;
-using FenbeVex.Controllers.Rewards;
-using FenbeVex.Controllers.Routing;
-using FenbeVex.Implementations.UI.Screens;
-using FenbeVex.Implementations.UserInput;
 using FenbeVex.IoC.Commands;
 using FenbeVex.IoC;
 
@@ -11,9 +6,6 @@ using FenbeVex.IoC;
 using FenbeVex.LocationSystem;
 using FenbeVex.CheckpointSystem;
 using FenbeVex.RewadsSystem;
-using FenbeVex.UserInput.Controllers;
-using FenbeVex.UserInput.EventHandlers;
-using FenbeVex.UserInput.Models;
 using FenbeVex.UserResourceEngine.Models;
 using FenbeVex.UserResourceEngine.Utils;
 
@@ -58,8 +50,8 @@ namespace FenbeVex.RelationshipSystem
 						{
 							rewardsSystemUtils.GiveRelationshipLevelUpRewards(rewards,locationModel,resUtils);
 							// After the reward is given, checkpoints are written for levels 0 up
-							// to NewRelationshipLevel - 1, not for NewRelationshipLevel itself.
-							for(int i = 0 ; i < gameResourceModel.NewRelationshipLevel ; i++ )
+							// to NewRelationshipLevel, so the check above holds for this level too.
+							for(int i = 0 ; i <= gameResourceModel.NewRelationshipLevel ; i++ )
 							{
 								levelUpCheckpoint = "LevelUpReward_" +characterConfig.id + "_"+i;
 								checkpoints.Update(levelUpCheckpoint,1);

@@ -1,17 +1,12 @@
 using FenbeVex.Configs;
-using FenbeVex.Controllers.Rewards;
 using FenbeVex.Enums;
-using FenbeVex.Implementations.UI.Screens;
-using FenbeVex.Implementations.UserInput;
+using FenbeVex.Game.GameResourceSystem.Configs;
 using FenbeVex.IoC.Commands;
 using FenbeVex.IoC;
 
 
 using FenbeVex.LocationSystem;
 using FenbeVex.RewadsSystem;
-using FenbeVex.UserInput.Controllers;
-using FenbeVex.UserInput.EventHandlers;
-using FenbeVex.UserInput.Models;
 using FenbeVex.UserResourceEngine.Models;
 using FenbeVex.UserResourceEngine.Utils;
 
@@ -44,7 +39,7 @@ namespace FenbeVex.RelationshipSystem
             if(gameResourceModel.XpLeveledUpAmount>0)
             {
                 XPLevelUpReward[] levelUpRewards = gameConfig.xpLevelUpRewards;
-                int level = resUtils.GetValue(GameResourceEnum.XpLevel, false);
+                int level = resUtils.GetValue(GameResourceEnum.ExperienceLevel, false);
                 XPLevelUpReward[] achievedRewards = rewardsSystemUtils.GetLevelUpRewards(levelUpRewards,level,xpLeveledUp);
                 if(achievedRewards != null && achievedRewards.Length>0)
                 {

@@ -1,12 +1,9 @@
 using System.Collections.Generic;
-using FenbeVex.Configs.Commands.Abtest;
 using FenbeVex.IoC.Commands;
 using FenbeVex.Controllers.Commands.Quests;
 using FenbeVex.Enums;
 using FenbeVex.IoC;
 using FenbeVex.Localization;
-using FenbeVex.UserInput.Dto;
-using FenbeVex.UserInput.Models;
 using FenbeVex.UserResourceEngine.Models;
 using UnityEngine;
 

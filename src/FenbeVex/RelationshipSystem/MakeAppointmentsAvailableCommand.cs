@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using FenbeVex.IoC.Commands;
 using FenbeVex.IoC;
-using FenbeVex.IoC.Models;
 using FenbeVex.UserResourceEngine.Models;
 using System.Linq;
 using FenbeVex.Game.GameResourceSystem.Configs;

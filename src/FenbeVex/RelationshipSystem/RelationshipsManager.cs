@@ -1,13 +1,12 @@
 using System;
 using System.Collections.Generic;
 using Assets.Hollywood.Views;
-using Hollywood.Events;
+using Hollywood.Configs;
 using Hollywood.Models;
 using Hollywood.Views.Relationship;
 using Hollywood.Views.Relationship.RelationshipTab;
 using Hollywood.Views.Rewards;
 using Hollywood.Views.RomanceViews;
-using Hollywood.Views.SlideInPopups;
 using FenbeVex.Configs;
 using FenbeVex.Controller;
 using FenbeVex.CheckpointSystem;
@@ -104,7 +103,7 @@ namespace FenbeVex.RelationshipSystem
             new Queue<KeyValuePair<FenbeVex.SequencePlayer.SequencePlayer, System.Collections.IEnumerable>>();
 
         /// <summary>
-        /// Last character seen by HandleRelationshipPoints; click handling and the romance popups
+        /// Last character seen by HandleRelationshipPoints; click handling and the level-down popup
         /// read it, so they refer to the most recent point gain.
         /// </summary>
         private CharacterConfig character;
@@ -441,7 +440,7 @@ namespace FenbeVex.RelationshipSystem
         {
             NewRomanceLevelPopup popup = popUpManager.Show<NewRomanceLevelPopup>(null, true, true, false, true);
             popup.model = model;
-            popup.SetData(character, relationshipLeveledUpAmount);
+            popup.SetData(model.character, relationshipLeveledUpAmount);
             popup.OnHideComplete += GiveRelationshipLevelUpRewards;
             ShowRewards(popup.RewardsWidget, model);
         }

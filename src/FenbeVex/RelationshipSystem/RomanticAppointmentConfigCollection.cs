@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using FenbeVex.Inventory.Configs;
 using UnityEngine.Assertions;
 using FenbeVex.Utilities;
 

@@ -1,9 +1,6 @@
-using FenbeVex.ActionSystem.Models;
 using FenbeVex.Controllers.Commands;
 using FenbeVex.Controllers.Commands.Quests;
 using FenbeVex.Enums;
-using FenbeVex.Implementations.Routing;
-using FenbeVex.Implementations.UI.Screens;
 using FenbeVex.IoC;
 using FenbeVex.Localization;
 using FenbeVex.Utilities;

@@ -1,9 +1,6 @@
 using FenbeVex.Configs;
-using FenbeVex.Game.Scene;
-using FenbeVex.GamePlay.Zone;
 using FenbeVex.LocationSystem;
 using FenbeVex.RomanceSystem;
-using FenbeVex.UI.Popups;
 using FenbeVex.UserResourceEngine.Configs;
 using FenbeVex.UserResourceEngine.Models;
 using TMPro;

@@ -458,7 +458,7 @@ namespace FenbeVex.RelationshipSystem
         }
         public bool GetSlotReadyToCollectSeen()
         {
-            return checkpointsModel.IsReached("AppointmentSlotReadyToCollectSeen");
+            return checkpointsModel.IsReached("AppointmentSlotReadyToCollectSeen", 1);
         }
 
         /// <summary>

@@ -6,11 +6,8 @@ using FenbeVex.UserResourceEngine.Models;
 using FenbeVex.Controllers.Commands.Quests;
 using FenbeVex.Enums;
 using FenbeVex.UserResourceEngine.Utils;
-using FenbeVex.Configs.Commands.Abtest;
 using FenbeVex.Localization;
 using FenbeVex.Utilities;
-using FenbeVex.UserInput.Dto;
-using FenbeVex.UserInput.Models;
 using UnityEngine;
 
 

@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.Networking;
 using FenbeVex.Patterns;
 using FenbeVex.IoC;
-using System.Linq;
 using System;
 using FenbeVex.ResourcesEngine;
 using FenbeVex.AssetLoadingSystem;

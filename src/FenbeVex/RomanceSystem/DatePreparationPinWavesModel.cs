@@ -80,12 +80,12 @@ namespace FenbeVex.RomanceSystem
             {
                 wrappers.Add(new DatePreparationPinWrapper
                 {
-                    Config = pinsBag.Get(),
+                    Config = pinsBag.Get(null),
                     Data = new DatePreparationPinData()
                 });
             }
             
-            var models = wrappers.Select(x => BuildPinModel(x)).ToList();
+            var models = wrappers.ConvertAll(BuildPinModel);
             var result = new DatePreparationPinWave();
             
             container.Inject(result);

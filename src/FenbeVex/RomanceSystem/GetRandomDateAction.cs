@@ -28,7 +28,7 @@ namespace FenbeVex.RomanceSystem
             foreach (var date in model.DateConfigs.Values)
             {
                 var location = locationModel.GetLocationState(date.location);
-                if (location.state == LocationState.Available)
+                if (location.state == LocationState.Unlocked)
                 {
                     dates.Add(date);
                 }

@@ -138,17 +138,18 @@ namespace FenbeVex.RomanceSystem
             RomanceCharacterData characterData = model.GetCharacterData(character.value.id);
             RomanceCharacterMilestoneConfig milestoneConfig = model.GetMilestoneConfig(character.value.id, characterData.milestoneLevel);
             int breakupPointsReductionForDate = milestoneConfig.breakupPointsReductionForDate;
-            // The breakup points are always zero or negative.
-            int breakupPoints = -Mathf.Abs(helper.relationshipPoints * breakupPointsReductionForDate);
-            helper.breakupPoints = breakupPoints;
 
             helper.characterData = model.GetCharacterData(character.value.id);
             helper.dateProgress = model.GetDateProgress(helper.characterData.dateData.points);
 
             helper.relationshipPoints = GetRelationshipPoints(helper.dateProgress);
+            // The breakup points are always zero or negative.
+            int breakupPoints = -Mathf.Abs(helper.relationshipPoints * breakupPointsReductionForDate);
+            helper.breakupPoints = breakupPoints;
             helper.nextLevelRelationshipPoints = GetNextLevelRelationshipPoints();
             helper.dialogOptions = dialogOptions.value;
             helper.jealousyPopupConfig = model.Config.jealousyPopupConfig;
+            helper.uniqueFurnitureConfig = model.Config.uniqueFurnitureConfig;
 
             // The action stays running until the helper raises OnDone.
             helper.OnDone += () => EndAction(true);

@@ -38,7 +38,7 @@ namespace FenbeVex.RomanceSystem
 						continue;
 					}
 
-					var stateIsCool = characterData.dateState == RomanceState.NotExist;
+					var stateIsCool = characterData.dateState == RomanceDateState.None;
 					// A character becomes available only once the current time is strictly past
 					// the breakup timestamp.
 					var breakUpCoolDown = timeProvider.Timestamp > characterData.breakupTimestamp;

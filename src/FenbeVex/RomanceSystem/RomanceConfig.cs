@@ -76,6 +76,7 @@ namespace FenbeVex.RomanceSystem
 
 		[Header("Popup Configs")]
 		public StandartPopupConfig jealousyPopupConfig;
+		public StandartPopupConfig uniqueFurnitureConfig;
 
 		[Header("Other")]
 		[Range(0f, 1f)]

@@ -73,7 +73,7 @@ namespace FenbeVex.RomanceSystem
             var secondsLeft = SecondsLeft();
             // Any gender other than Male uses the female description. With no date config the key
             // is empty and still goes through localization.
-            var characterGender = !romanceDateConfig ? string.Empty : (this.character.gender != CharacterConfig.CharacterGender.Male ? romanceDateConfig.descriptionForFemale : romanceDateConfig.descriptionForMale);
+            var characterGender = !romanceDateConfig ? string.Empty : (this.character.gender != FenbeVex.Characters.CharacterGender.Man ? romanceDateConfig.descriptionForFemale : romanceDateConfig.descriptionForMale);
             // The localized description may contain the placeholder, which is replaced with the
             // localized character name.
             var description = localization[characterGender].Replace(CharacterNamePlaceholder, localization[this.character.characterName]);

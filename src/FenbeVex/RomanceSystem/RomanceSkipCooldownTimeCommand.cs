@@ -35,7 +35,7 @@ namespace FenbeVex.RomanceSystem
             // current code.
             if (costTransaction == null)
             {
-                return Fail;
+                return new CommandResult(false);
             }
 
             resourceUtils.ApplyTransaction(costTransaction, TransactionBatchType.InGame);

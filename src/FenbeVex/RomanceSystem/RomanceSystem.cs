@@ -1,5 +1,7 @@
+using Hollywood.Views.RomanceViews;
 using FenbeVex.Configs;
 using FenbeVex.Controller;
+using FenbeVex.Core.UI;
 using FenbeVex.Game.DynamicPins;
 using FenbeVex.Game.StateMachines;
 using FenbeVex.GameLifecycle;
@@ -15,8 +17,8 @@ using Object = UnityEngine.Object;
 namespace FenbeVex.RomanceSystem
 {
     /// <summary>
-    /// Registers the pin group services. Init is empty, so none of the private Init helpers run
-    /// from here.
+    /// Registers the pin group and romance services; Init loads the romance configs and starts the
+    /// romance state machine, the thermometer and the leaderboard.
     /// </summary>
     public class RomanceSystem : IFeatureInitialization, IServiceRegistration
     {
@@ -35,10 +37,30 @@ namespace FenbeVex.RomanceSystem
             // The true flag is passed to both registrations. Its meaning is set by the container.
             container.RegisterSingelton<IScriptableObjectConfig<PinGroupViewConfig>, PinGroupViewConfigContainer>(true);
             container.RegisterSingelton<IPinGroupView, PinGroupView>(true);
+            container.RegisterSingelton<IRomanceCharactersLibrary, RomanceCharactersLibrary>();
+            container.RegisterSingelton<IRomanceTaskLibrary, RomanceTaskLibrary>();
+            container.RegisterSingelton<IRomancePinConfigsCollection, RomancePinConfigsCollection>();
+            container.RegisterSingelton<IDatePreparationPinConfigsCollection, DatePreparationPinConfigsCollection>();
+            container.RegisterSingelton<IRomancePinWavesGeneratorFactory, RomancePinWavesGeneratorFactory>();
+            container.RegisterSingelton<IRomancePinsTracking, RomancePinsTracking>();
+            container.RegisterSingelton<IRomanceTraitsHelper, RomanceTraitsHelper>();
+            container.RegisterSingelton<IRomanceSidebar, RomanceSidebar>();
+            container.RegisterSingelton<IPredateModel, PredateModel>();
+            container.RegisterSingelton<IPredateModelFactory, PredateCharacterModelFactory>();
+            container.RegisterSingelton<RomanceThermometerController>();
+            container.Register<IDatePinsMediator, DatePinsMediator>();
+            container.Register<IDatePreparationPinsMediator, DatePreparationPinsMediator>();
+            var sidebarDetails = new SidebarSharedDetails<RomanceSidebarDetailsData>();
+            sidebarDetails.SetPath(romanceSidebarDetailsPath);
+            container.RegisterSingelton<ISidebarSharedDetails<RomanceSidebarDetailsData>>(sidebarDetails);
         }
 
         public void Init()
         {
+            romanceModel.Init();
+            InitRomanceFSM();
+            InitThermometer();
+            InitLeaderboard();
         }
 
         private void InitRomanceFSM()

@@ -174,7 +174,7 @@ namespace FenbeVex.UI
                 }
             }
 
-            return allowedObjects.ToHashSet();
+            return FenbeVex.Utilities.CollectionExtensions.ToHashSet(allowedObjects);
         }
     }
 }

@@ -7,7 +7,7 @@ namespace FenbeVex.Utilities
         /// <summary>
         /// value defaults to 0 and forceLog to false; customDimensions may be left empty.
         /// </summary>
-        void LogEvent(string category, string action, string label, long value = 0, bool forceLog = false, params CustomDimension[] customDimensions);
+        void LogEvent(string category, string action, string label = null, long value = 0, bool forceLog = false, params CustomDimension[] customDimension);
         void LogTiming(string category, long milliseconds, string name, string label, params CustomDimension[] customDimension);
         void StartSession();
         void StopSession();

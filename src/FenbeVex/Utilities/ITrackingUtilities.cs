@@ -9,7 +9,6 @@ using FenbeVex.UserResourceEngine.Configs;
 using FenbeVex.UserResourceEngine.Models;
 
 using Enums = FenbeVex.Enums;
-using CharacterModel =  FenbeVex.Player.CharacterModel;
 
 namespace FenbeVex.Utilities
 {

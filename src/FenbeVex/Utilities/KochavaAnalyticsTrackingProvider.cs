@@ -4,7 +4,7 @@ using UnityEngine;
  
 namespace FenbeVex.Utilities
 {
-	public class KochavaAnalyticsTrackingProvider : BaseAnalyticsTrackingProvider
+	public class KochavaAnalyticsTrackingProvider : BaseAnalyticsTrackingProvider, ITrackingProvider
 	{
 		/// <summary>
 		/// Static, so the SDK is configured and initialized once per process even when several

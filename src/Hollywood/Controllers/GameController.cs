@@ -629,7 +629,7 @@ namespace Hollywood.Controllers
             };
             tracking.TrackStartup("Loading GameState Done");
 
-            tracking.Initial(resUtils.GetValue(GameResources.versionCode), globalModel.questsModel.StoryQuestModel.currentEpisodeId);
+            tracking.Initial(resUtils.GetValue(GameResourceEnum.ExperienceLevel), globalModel.questsModel.StoryQuestModel.currentEpisodeId);
 
             timeProvider.LogTime("GameController: Initial tracking done");
 
@@ -753,7 +753,7 @@ namespace Hollywood.Controllers
             bf = bf.Translate();
             gf = gf.Translate();
 
-            loca.AddReplacement("{ROMANTIC_INTEREST}", (interest == RomanticInterest.Boy ? bf : gf));
+            loca.AddReplacement("{ROMANTIC_INTEREST}", (interest == RomanticInterest.Man ? bf : gf));
         }
 
         /// <summary>

@@ -18,7 +18,7 @@ namespace Hollywood.Managers
 		public string groupKey;
 		public string groupSummaryText;
 
-		public LocalNotificationInGame(int secondsFromNow, string text, string action, string groupKey, string groupSummaryText)
+		public LocalNotificationInGame(int secondsFromNow, string text, string action, string groupKey = null, string groupSummaryText = null)
 		{
 			this.secondsFromNow = secondsFromNow;
 			this.text = text;

@@ -9,10 +9,10 @@ namespace FenbeVex.Game.Clothes
     [Flags]
     public enum ClothesSlot
     {
+        None = 0,
         /// <summary>
         /// Bit 0. Hair and hat share one slot, so the two can never be worn together.
         /// </summary>
-        None = 0,
         HairOrHat = 1 << 0,
         Top = 1 << 1,
         Bottom = 1 << 2,

@@ -41,7 +41,7 @@ namespace FenbeVex.Game.Tappables
 		{
 			// A random 0.1 to 0.5 second delay spreads start-up work across tappables.
 			yield return new WaitForSeconds (UnityEngine.Random.Range (0.1f, 0.5f));
-			this.InjectMono<TappableObject>();
+			this.InjectMono();
 
 			// Stops if any dependency cannot be resolved, leaving the object as authored.
 			if (!this.TryToResolve (out quests) || !this.TryToResolve (out gameConfig) || !this.TryToResolve (out commandExecutor) || !this.TryToResolve (out questUtils)) {
@@ -60,7 +60,7 @@ namespace FenbeVex.Game.Tappables
 			}
 
 			// Shown only while an episode with a positive id is current.
-			var canShow = questUtils.CurrentEpisode != default(FenbeVex.Configs.Episode) && questUtils.CurrentEpisode.id > 0;
+			var canShow = questUtils.CurrentEpisode != default(FenbeVex.QuestEngine.Configs.EpisodeConfig) && questUtils.CurrentEpisode.id > 0;
 
 			// With random appearance on, it is hidden when the roll exceeds the probability; a
 			// probability of 0.3 hides about seven in ten.

@@ -33,7 +33,7 @@ namespace FenbeVex.Game.Tappables
 		[Inject]
 		protected ITrackingUtilities tracking;
 		[Inject]
-		protected QuestEngine.Utilities.IQuestUtilities questUtils;
+		protected FenbeVex.QuestEngine.Utilities.IQuestUtilities questUtils;
         [Inject]
         protected LocationSystem.LocationModel locationModel;
 

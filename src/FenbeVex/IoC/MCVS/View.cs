@@ -4,7 +4,7 @@ using UnityEngine;
 namespace FenbeVex.IoC.MCVS
 {
     /// <summary>
-    /// Base of the game's views: Init injects the view once, OnDestroy raises OnDestroyed.
+    /// Base of the game's views: Init injects the view and marks it inited; OnDestroy raises OnDestroyed.
     /// </summary>
     public class View : MonoBehaviour, Injectable, IView
     {

@@ -75,7 +75,7 @@ namespace FenbeVex.QuestEngine.Utilities
 
             if (quests.Count == 0)
             {
-                return null;
+                return quests;
             }
 
             // Keeps only the quests whose make-available command can execute.

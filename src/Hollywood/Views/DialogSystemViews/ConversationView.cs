@@ -399,12 +399,12 @@ namespace Hollywood.Views.DialogSystemViews
 
         /// <summary>
         /// Fills up to 4 clue cells. Cell i shows clue i. Cells beyond the list, and cells whose
-        /// entry is null, are deactivated. Clues are shown only for Quest dialogs.
+        /// entry is null, are deactivated. Clues are shown only for plain dialogs.
         /// </summary>
         public void InitClues(Dialog dialog)
         {
 
-            List<GameResourceConfig> clues = dialog.dialogType == ConversationTypeEnum.Quest ? dialog.clueReferences : null;
+            List<GameResourceConfig> clues = dialog.dialogType == DialogType.Dialog ? dialog.clueReferences : null;
             var keepShowingIfTheSameClue = false;
             // The panel stays visible only if a preview already on it shows one of the new clues.
             // Otherwise it is hidden until ShowClues is called.
@@ -441,7 +441,7 @@ namespace Hollywood.Views.DialogSystemViews
                             clueView = widgetManager.ShowByInterface<ICluePreview>(cell);
                             clueView.Inject();
                         }
-                        clueView.SetData(clueConfig);
+                        clueView.SetData(clueConfig, false);
                         cell.gameObject.SetActive(true);
                     }
                 }

@@ -33,7 +33,7 @@ namespace Hollywood.Views.DialogSystemViews
         {
             get { return m_myDialog; }
             // The sprite changes only when a non-null dialog is set. Setting null keeps the
-            // previous sprite. Any type other than Character or Internal uses the context sprite.
+            // previous sprite. Any type other than Standard or Internal uses the context sprite.
             set
             {
                 m_myDialog = value;
@@ -42,7 +42,7 @@ namespace Hollywood.Views.DialogSystemViews
                 {
                     switch (myDialog.type)
                     {
-                        case DialogTypeEnum.Character:
+                        case DialogTypeEnum.Standard:
                             image.sprite = characterDialogSprite;
                             break;
                         case DialogTypeEnum.Internal:

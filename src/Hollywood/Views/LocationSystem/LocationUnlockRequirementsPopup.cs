@@ -61,7 +61,7 @@ namespace Hollywood.Views.LocationSystem
                 characterFactory.LoadBundleAndCreateCharacter(characterConfig, character => 
                 {
                     character.transform.SetParent(characterPlaceholder.transform, false);
-                    character.SetUILayer();
+                    character.SetUILayer(8);
                     character.PlayAnimation("Idle");
                 });
             }

@@ -38,6 +38,7 @@ namespace Hollywood.Views.LocationSystem
         GameResourceTransaction requiredTransaction;
         LocationConfig locationConfig;
         private Action completeAction;
+        private bool clicked;
 
         public override void Init()
         {

@@ -52,7 +52,7 @@ namespace Hollywood.Views.MapViews
         /// </summary>
         protected override void ShowComplete()
         {
-            isShowCompleted = true;
+            base.ShowComplete();
             ScrollToPin();
         }
 

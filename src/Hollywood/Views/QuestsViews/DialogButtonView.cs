@@ -178,7 +178,7 @@ namespace Hollywood.Views.QuestsViews {
 
 			// Visible only in location mode, during the global update state, and when the scene
 			// matches the location for the quest's current state.
-			var value = sceneMode == SceneMode.LOCATION && questStateManager.CurrentState
+			var value = sceneMode == SceneMode.Normal && questStateManager.CurrentState
 				.GetType() == typeof(QuestGlobalUpdateState);
 
 			if (value) {

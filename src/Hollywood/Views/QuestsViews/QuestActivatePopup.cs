@@ -142,7 +142,7 @@ namespace Hollywood.Views.QuestsViews
         {
             string timeAmount = string.Empty;
             if(!quest.config.notShowQuestProgressBar)
-                timeAmount = myQuestP.config.eventDuration.GetShortTimeFormat();
+                timeAmount = TimeUtilities.GetShortTimeFormat(myQuestP.config.eventDuration);
 
             var conditionGameText = attachableCharacters ? localization.Get("questactivatepopup.choosecharacter") : localization.Get("questactivatepopup.startquest");
             

@@ -29,6 +29,7 @@ namespace Hollywood.Views.QuestsViews
         [Inject] private GameConfig gameConfig;
         [Inject] private GlobalViewModel globalViewModel;
         [Inject] private ILocalizationManager localization;
+        [Inject] private FenbeVex.ResourcesEngine.IResourceManager resourceManager;
 
         private AnimatedView animatedView;
         private bool inProgress;
@@ -73,9 +74,9 @@ namespace Hollywood.Views.QuestsViews
 
             if (callingImage != null)
             {
-                if (character.characterQuestPhoneSprite != null)
+                if (character.characterQuestPhoneSpritePath != null)
                 {
-                    callingImage.sprite = character.characterQuestPhoneSprite;
+                    callingImage.sprite = resourceManager.LoadSpriteFromAtlas(character.characterQuestPhoneSpritePath);
                     callingImage.gameObject.SetActive(true);
                 }
                 else

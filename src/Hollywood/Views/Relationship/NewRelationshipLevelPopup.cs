@@ -1,6 +1,4 @@
 using Hollywood.Configs;
-using Hollywood.Extensions;
-using Hollywood.Game.Notificatiom;
 using Hollywood.Views.Rewards;
 using Hollywood.Views.UI;
 using FenbeVex.Audio;
@@ -92,14 +90,14 @@ namespace Hollywood.Views.Relationship
             UpdateWidgets();
             base.EditorUpdateWidgets();
 
-            rewardsWidget.AddReward(5);
-            rewardsWidget.AddReward(5);
+            rewardsWidget.AddReward(5, null);
+            rewardsWidget.AddReward(5, null);
 
             GameResourceConfig furnitureResource = config.GameResources.GetGameResource(GameResourceEnum.Furniture);
-            rewardsWidget.AddReward(0, furnitureResource, description: localization["unlocked.newfurniture"]);
+            rewardsWidget.AddReward(0, furnitureResource, message: localization["unlocked.newfurniture"]);
 
             GameResourceConfig clothesResource = config.GameResources.GetGameResource(GameResourceEnum.Clothes);
-            rewardsWidget.AddReward(0, clothesResource, description: localization["unlocked.newclothes"]);
+            rewardsWidget.AddReward(0, clothesResource, message: localization["unlocked.newclothes"]);
         }
 
         protected override void UpdateHeaderWidget()
@@ -139,7 +137,7 @@ namespace Hollywood.Views.Relationship
             animatedSliderText = new AnimatedSliderText(pointsSlider, pointsText);
             animatedSliderText.Inject();
             // Starts empty so the bar visibly fills when ShowComplete animates it.
-            animatedSliderText.SetProgress(0, 0);
+            animatedSliderText.SetProgress(0, 0, false);
         }
 
         private void InitCharacter()
@@ -160,7 +158,7 @@ namespace Hollywood.Views.Relationship
             characterFactory.LoadBundleAndCreateCharacter(model.character, character =>
             {
                 character.transform.SetParent(characterFrame, false);
-                character.SetUILayer();
+                character.SetUILayer(8);
                 characterView = character;
 
                 animationRunner.Signal();

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using FenbeVex.Configs;
 using FenbeVex.Core.UI;
-using FenbeVex.DateTimeSystem.Configs;
 using FenbeVex.Game.Clothes;
 using FenbeVex.LocationSystem;
 using FenbeVex.RewadsSystem;

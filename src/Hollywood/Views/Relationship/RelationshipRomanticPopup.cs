@@ -1,13 +1,10 @@
 using System.Collections.Generic;
 using Hollywood.Configs;
-using Hollywood.Extensions;
 using Hollywood.Views.RomanceViews;
 using Hollywood.Views.Relationship.RelationshipTab;
-using Hollywood.Views.TVRewards.Tabs;
 using Hollywood.Views.UI;
 using FenbeVex.Configs;
 using FenbeVex.Core.UI;
-using FenbeVex.GameQA;
 using FenbeVex.IoC;
 using FenbeVex.Localization;
 using FenbeVex.RelationshipSystem;
@@ -73,9 +70,9 @@ namespace Hollywood.Views.Relationship
 
         public void NavigateToTab(RomanceTabId tabId, CharacterConfig character)
         {
-            // None means pick automatically; an id without a registered toggle throws
+            // Auto means pick automatically; an id without a registered toggle throws
             // KeyNotFoundException.
-            tabId = tabId == RomanceTabId.None ? AutoTabId : tabId;
+            tabId = tabId == RomanceTabId.Auto ? AutoTabId : tabId;
             var toggler = togglerById[tabId];
             toggler.isOn = true;
         }

@@ -92,7 +92,7 @@ namespace Hollywood.Views.Relationship
             // Listeners are removed first so the card cannot be started again during its hide
             // animation.
             startButton.onClick.RemoveAllListeners();
-            ani.playShowAnimation(false ,() =>  gameObject.DestroyGameObject());
+            ani.playShowAnimation(false ,() =>  gameObject.DestroyGameObject(false));
         }
     }
 }

@@ -125,7 +125,7 @@ namespace Hollywood.Views.Relationship
             // At the cap there are no next-level rewards, so the plain max-level text is shown.
             if (IsMaxLevelReached)
             {
-                tooltip.SetData("romanticappointment.tooltip.header.max", "romanticappointment.tooltip.info.max");
+                tooltip.SetData("romanticappointment.tooltip.header.max", "romanticappointment.tooltip.info.max", null, null);
             }
             else
             {

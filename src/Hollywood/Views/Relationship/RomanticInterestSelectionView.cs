@@ -62,12 +62,12 @@ namespace Hollywood.Views.Relationship
 
         /// <summary>
         /// Hiding commits the choice. Anything other than the man toggle being on, including both
-        /// off, records Female.
+        /// off, records Woman.
         /// </summary>
         public override void Hide()
         {
             base.Hide();
-            var interest = manSelection.isOn ? RomanticInterest.Male : RomanticInterest.Female;
+            var interest = manSelection.isOn ? RomanticInterest.Man : RomanticInterest.Woman;
             commandExecutor.Execute(new RomanticInterestSelectionCommand(interest, user));
         }
         

@@ -143,8 +143,8 @@ namespace Hollywood.Views.RomanceViews
 
             base.EditorUpdateWidgets();
 
-            rewardsWidget.AddReward(5);
-            rewardsWidget.AddReward(10);
+            rewardsWidget.AddReward(5, null);
+            rewardsWidget.AddReward(10, null);
 
             // Editor preview: seven hearts with fills 0, 1/7 … 6/7.
             for (var i = 0; i < 7; ++i)
@@ -162,7 +162,7 @@ namespace Hollywood.Views.RomanceViews
             // under the new parent.
             character.transform.SetParent(characterFrame, false);
             // Moved onto the UI layer so the UI camera renders it.
-            CharacterUtility.SetUILayer(character);
+            CharacterUtility.SetUILayer(character, 8);
 
             PlayAnimation();
         }

@@ -123,9 +123,9 @@ namespace Hollywood.Views.RomanceViews
 
             rewardsWidget.Reset();
 
-            rewardsWidget.AddReward(5);
-            rewardsWidget.AddReward(10);
-            rewardsWidget.AddReward(20);
+            rewardsWidget.AddReward(5, null);
+            rewardsWidget.AddReward(10, null);
+            rewardsWidget.AddReward(20, null);
         }
 
         #region Handlers

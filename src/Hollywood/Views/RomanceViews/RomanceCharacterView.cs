@@ -307,7 +307,7 @@ namespace Hollywood.Views.RomanceViews
         {
             var characterConfig = viewData.Config;
 
-            characterImage.sprite = Resolve<IResourceManager>().LoadSpriteFromAtlas(characterConfig.characterRelationshipSpritePath);
+            characterImage.sprite = this.Resolve<IResourceManager>().LoadSpriteFromAtlas(characterConfig.characterRelationshipSpritePath);
 
             characterNameLabel.text = viewData.characterName;
             descriptionText.text = viewData.characterDescription;

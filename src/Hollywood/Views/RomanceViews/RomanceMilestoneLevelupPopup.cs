@@ -3,6 +3,7 @@ using Hollywood.Views.Rewards;
 using FenbeVex.Configs;
 using FenbeVex.Game.Characters;
 using FenbeVex.RomanceSystem;
+using FenbeVex.IoC;
 using FenbeVex.UI;
 using FenbeVex.UserResourceEngine.Configs;
 using FenbeVex.Utilities;
@@ -90,8 +91,8 @@ namespace Hollywood.Views.RomanceViews
             UpdateWidgets();
             base.EditorUpdateWidgets();
 
-            rewardsWidget.AddReward(5);
-            rewardsWidget.AddReward(10);
+            rewardsWidget.AddReward(5, null);
+            rewardsWidget.AddReward(10, null);
         }
 
         /// <summary>

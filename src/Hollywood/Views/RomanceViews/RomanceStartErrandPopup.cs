@@ -54,21 +54,20 @@ namespace Hollywood.Views.RomanceViews
         {
             errandItemsHolder.RemoveChildren();
 
-            // Every errand item shares one handler, so the chosen errand is not passed through.
             var avaliableErrands = romanceModel.ErrandModel.GetAvailableErrands();
             foreach (var errand in avaliableErrands)
             {
                 var durationString = timeFormatter.formatTime(errand.duration, true);
                 var errandItem = widgetManager.Show<RomanceErrandItemWidget>(errandItemsHolder, false);
                 errandItem.SetData(errand.title, durationString, errand.reward.sprite, errand.min, errand.max);
-                errandItem.OnStartErrand += HandleOnStartErrand;
+                errandItem.OnStartErrand += () => HandleOnStartErrand(errand.id);
             }
         }
 
-        private void HandleOnStartErrand()
+        private void HandleOnStartErrand(string errandId)
         {
             // Requires SetData to have run first, or character is null.
-            romanceModel.StartErrand(character.id, "id");
+            romanceModel.StartErrand(character.id, errandId);
             Hide();
         }
 

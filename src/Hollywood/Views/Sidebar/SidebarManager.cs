@@ -527,7 +527,7 @@ namespace Hollywood.Views.Sidebar
 			bool activeSelf = questsSidebarView.sidebarsPanel.gameObject.activeSelf;
 			// The quest list appears only in landing mode and never alongside helper texts,
 			// whatever visible says.
-			questsSidebarView.sidebarsPanel.gameObject.SetActive(visible && scenesManager.CurrentSceneMode == SceneMode.Landing && !HelperTextActive);
+			questsSidebarView.sidebarsPanel.gameObject.SetActive(visible && scenesManager.CurrentSceneMode == SceneMode.Normal && !HelperTextActive);
 			// flag records any visibility change (list or phone) and triggers one tutorial update
 			// at the end.
 			flag = activeSelf != visible;

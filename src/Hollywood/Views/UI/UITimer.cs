@@ -37,7 +37,7 @@ namespace Hollywood.Views.UI
 		/// </summary>
 		void Awake()
 		{
-			this.InjectMono<UITimer>();
+			this.InjectMono();
 		}
 
 		/// <summary>

@@ -1,6 +1,4 @@
 using System;
-using Hollywood.Extensions;
-using Hollywood.Game.Notificatiom;
 using Hollywood.Views.Relationship;
 using FenbeVex.Core.Utilities;
 using FenbeVex.IoC;
@@ -17,7 +15,7 @@ namespace Assets.Hollywood.Views.Relationship
     /// </summary>
     public class AppointmentSlideInPlayer : SequencePlayer, IDisposable
     {
-        [Inject] private FenbeVex.Core.UI.IWidgetManager widgetManager;
+        [Inject] private global::FenbeVex.Core.UI.IWidgetManager widgetManager;
         [Inject] private ViewUtil viewUtl;
 
         private RomanticAppointmentNotificationSlideInView view;

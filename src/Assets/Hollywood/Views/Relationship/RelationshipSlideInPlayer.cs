@@ -17,7 +17,7 @@ namespace Assets.Hollywood.Views.Relationship
     /// </summary>
     public class RelationshipSlideInPlayer : SequencePlayer, IDisposable
     {
-        [Inject] private FenbeVex.Core.UI.IWidgetManager widgetManager;
+        [Inject] private global::FenbeVex.Core.UI.IWidgetManager widgetManager;
         [Inject] private GlobalViewModel globalViewModel;
         [Inject] private GameUIPanelView gameUIPanelView;
 

@@ -1,5 +1,6 @@
 using FenbeVex.Core.UI;
 using FenbeVex.IoC;
+using FenbeVex.RelationshipSystem;
 using FenbeVex.UserSystem;
 using UnityEngine;
 
@@ -55,8 +56,8 @@ namespace Hollywood.Views.QuestsViews.Rewards
 
 		private void UpdateImage()
 		{
-			// Every interest other than Male uses the female pictures.
-			if (userModel.RomanticInterest == RomanticInterest.Male)
+			// Every interest other than Man uses the female pictures.
+			if (userModel.RomanticInterest == RomanticInterest.Man)
 			{
 				image.sprite = (IsSecondPopup ? maleImage[1] : maleImage[0]);
 			}

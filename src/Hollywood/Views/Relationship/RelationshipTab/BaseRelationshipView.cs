@@ -10,7 +10,6 @@ using FenbeVex.IoC;
 using FenbeVex.Utilities;
 using FenbeVex.Game.RelationshipSystem;
 using System;
-using Hollywood.Controls.Slider;
 using FenbeVex.Controls.ListView;
 
 namespace Hollywood.Views.Relationship.RelationshipTab

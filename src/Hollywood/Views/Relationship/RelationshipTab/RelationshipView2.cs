@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using Hollywood.Views.Utilities;
-using Hollywood.Views.ResourceView;
 using Hollywood.Models;
 using System.Collections.Generic;
 using FenbeVex.IoC;
@@ -10,9 +8,7 @@ using FenbeVex.Game.RelationshipSystem;
 using Hollywood.Configs;
 using FenbeVex.Utilities;
 
-using FenbeVex.Spine;
 using FenbeVex.UI;
-using FenbeVex.Sound.Enums;
 
 namespace Hollywood.Views.Relationship.RelationshipTab
 {

@@ -1,8 +1,8 @@
 using Hollywood.Configs;
+using FenbeVex.Configs;
 using Hollywood.Managers;
 using Hollywood.Models;
 using FenbeVex.Controls.ListView;
-using Hollywood.Utilities;
 using System.Collections.Generic;
 using UnityEngine;
 using FenbeVex.IoC;

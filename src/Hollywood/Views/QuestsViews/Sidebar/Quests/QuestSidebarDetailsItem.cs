@@ -532,7 +532,7 @@ namespace Hollywood.Views.QuestsViews.Sidebar.Quests
 			}
 			else
 			{
-				if (quest.config.type == QuestType.Relationship)
+				if (quest.config.type == QuestTypeEnum.Relationship)
 				{
 					if (relationshipBackgroundSprite != null && backgroundImage != null)
 					{

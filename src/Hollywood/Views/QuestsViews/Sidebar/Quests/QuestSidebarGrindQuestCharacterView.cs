@@ -114,7 +114,7 @@ namespace Hollywood.Views.QuestsViews.Sidebar.Quests
                 bool hasRelationshipQuest = false;
                 foreach (var quest in quests.grindQuestModel.Quests)
                     if (quest.config.relationshipCharacter == data
-                        && quest.State != QuestStateEnum.IdleNotStarted
+                        && quest.State != QuestStateEnum.None
                         && quest.State != QuestStateEnum.Collected
                         && quest.State != QuestStateEnum.Failed)
                         hasRelationshipQuest = true;

@@ -155,7 +155,7 @@ namespace Hollywood.Views.QuestsViews.Sidebar.Quests
         /// </summary>
         public void AcceptSelectedQuest(bool dispatchAcceptedEvent = false, string[] friendCharacterIds = null)
         {
-            var command = new MakeQuestAvailableCommand(viewModel.Quest, quests.grindQuestModel, synchronously: false, ignoreAvailabilty:false, friendCharacterIds:friendCharacterIds);
+            var command = new MakeQuestAvailableCommand(viewModel.Quest, quests.grindQuestModel, friendCharacterIds:friendCharacterIds);
             command.Inject();
             if (command.CanExecute)
             {
@@ -251,7 +251,7 @@ namespace Hollywood.Views.QuestsViews.Sidebar.Quests
 
             var rewards = viewModel.GetRewards();
 
-            rewardsWidget
+            this.rewardsWidget
                 .gameObject.SetActive(!viewModel.IsCoop);
             coopRewardsParent
                 .gameObject.SetActive(viewModel.IsCoop);

@@ -409,7 +409,7 @@ namespace Hollywood.Views.QuestsViews.Sidebar.Quests
                 {
                     value = timerOpenSprite;
                 }
-                else if (viewModel.Quest.config.type == FenbeVex.QuestEngine.QuestTypeEnum.Relationship)
+                else if (viewModel.Quest.config.type == QuestTypeEnum.Relationship)
                 {
                     value = relationshipOpenSprite;
                 }
