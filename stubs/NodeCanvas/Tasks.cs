@@ -37,6 +37,18 @@ namespace NodeCanvas.Framework
 
         public BBParameter[] GetSubParameters() { return BBParameter.GetObjectBBParameters(this); }
 
+        // Coroutines run on the agent's MonoBehaviour, or on a hidden one when the agent has none.
+        public Coroutine StartCoroutine(System.Collections.IEnumerator routine)
+        {
+            var host = agent != null ? agent.gameObject.GetComponent<MonoBehaviour>() : null;
+            if (host == null)
+            {
+                var go = GameObject.Find("~TaskCoroutines") ?? new GameObject("~TaskCoroutines");
+                host = go.GetComponent<MonoBehaviour>() ?? go.AddComponent<MonoBehaviour>();
+            }
+            return host.StartCoroutine(routine);
+        }
+
         public override string ToString() { return summaryInfo; }
     }
 

@@ -72,7 +72,7 @@ namespace FenbeVex.Store
 
             switch (purchaseItem.currencyType)
             {
-                case CurrencyType.Real:
+                case CurrencyType.RealMoney:
                     // Without loaded prices the label reads "offline" instead of asking the price
                     // model.
                     purchasePrice.text = ReadyToPurchase ? purchaseItem.GetPriceLabel(purchaseItem, priceModel, languageManager.CurrentLanguage, logger) : "offline";
@@ -116,7 +116,7 @@ namespace FenbeVex.Store
             get
             {
                 // Non-real currencies need no price model, only that no other purchase is running.
-                return !storeProvider.PurchaseInProgress && (purchaseItem.currencyType != CurrencyType.Real || priceModel.IsReady);
+                return !storeProvider.PurchaseInProgress && (purchaseItem.currencyType != CurrencyType.RealMoney || priceModel.IsReady);
             }
         }
     }

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using Hollywood.Configs;
-using Hollywood.Store.Providers;
 using FenbeVex.Controller;
 using FenbeVex.Controllers.Commands;
 using FenbeVex.Core.Network;
@@ -183,8 +182,8 @@ namespace FenbeVex.Store
             
             trackUtils.Transaction(
                 transactionId: transaction.transactionIdentifier,
-                productId: transaction.productIdentifier,
-                revenue: price,
+                sku: transaction.productIdentifier,
+                price: price,
                 quantity: transaction.quantity,
                 name: purchaseItem.itemName,
                 currency: currency
@@ -209,7 +208,7 @@ namespace FenbeVex.Store
             // substring check throws.
             if (!IsConnectionWarning(msg))
             {
-                errorLogger.ReportError($"[{nameof(BaseStoreProvider)}] HandlePurchaseFailed - error: {msg}, transactionIdentifier: {transactionIdentifier}, productIdentifier: {productIdentifier}");
+                errorLogger.ReportError($"[{nameof(BaseStoreProvider)}] HandlePurchaseFailed - error: {msg}, transactionIdentifier: {transactionIdentifier}, productIdentifier: {productIdentifier}", string.Empty);
             }
 
             // An empty or missing transaction id is never muted, so such failures are always
@@ -348,7 +347,7 @@ namespace FenbeVex.Store
             yield return new WaitForSeconds(0.5f);
             Guid guid = Guid.NewGuid();
             
-            var transaction = new StoreTransaction(purchaseItem.appStoreItemId, guid.ToString(), "UserName", 1, PaymentPlatform.Editor);
+            var transaction = new StoreTransaction(purchaseItem.appStoreItemId, guid.ToString(), "UserName", 1, PaymentPlatform.Editor, null, null);
 
             if (FAILED)
             {

@@ -64,5 +64,15 @@ namespace FenbeVex.Store
         {
             return response.status && response.response.appleStatus;
         }
+
+        public bool IsPurchased()
+        {
+            return IsValidResponse() && response.response.appleStatus;
+        }
+
+        public bool IsConsumed()
+        {
+            return false;
+        }
     }
 }

@@ -7,7 +7,6 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-using MZAssets;
 using Plugins.StoreCommon;
 using FenbeVex.IoC;
 using Newtonsoft.Json;
@@ -15,7 +14,6 @@ using FenbeVex.Core.Store;
 using FenbeVex.UserResourceEngine.Models;
 using FenbeVex.UserResourceEngine.Configs;
 using FenbeVex.AssetLoadingSystem;
-using FenbeVex.Core.Store.Billing;
 using FenbeVex.Core.Store.Prices;
 using FenbeVex.Core.Network;
 using FenbeVex.Core.Utilities;

@@ -136,7 +136,7 @@ namespace FenbeVex.Store
 
             try
             {
-                if (currencyType == CurrencyType.Real)
+                if (currencyType == CurrencyType.RealMoney)
                 {
                     // A selected language with a nonzero id supplies its own currency symbol;
                     // otherwise the ISO-style code from the price model is turned into a symbol

@@ -460,6 +460,7 @@ namespace Hollywood.Contexts
             loadOverallStopwatch.Start();
             timeProvider.LogTime("GameContext: Config selected!");
             StartupConfig startupConfig = this.Resolve<StartupConfigModel>().UsingStartupConfig;
+            RegisterSocialSystemServices(startupConfig);
 
             container.RegisterSingelton<SidebarManager>();
             TipMessagesManager tipMessagesManager = this.Resolve<TipMessagesManager>();
@@ -488,13 +489,13 @@ namespace Hollywood.Contexts
             facebookServiceSettings.ApplicationId = startupConfig.FacebookAppId;
             AuthModel<UnityWebRequestTransport> authModel = new AuthModel<UnityWebRequestTransport>(backendServiceSettings, facebookServiceSettings, null);
             container.RegisterSingelton<IBackendServiceSettings>(backendServiceSettings);
-            container.RegisterSingelton<FenbeVex.Core.SocialSystem.Messaging.IMessagesModel, FenbeVex.Core.SocialSystem.Messaging.MessagesModel>();
+            container.RegisterSingelton<ISocialSystemPersistentModel, SocialSystemPersistentModel>();
             container.RegisterSingelton<IAuthModel>(authModel);
-            container.RegisterSingelton<ISocialSystemModel, SocialSystemModel>();
-            container.RegisterSingelton<ISocialSystemModel, SocialSystemModel>(false);
             container.RegisterSingelton<FenbeVex.Core.SocialSystem.FacebookClient.IFacebookClient, FenbeVex.Core.SocialSystem.FacebookClient.FacebookClient>(false);
-            container.RegisterSingelton<FenbeVex.Core.SocialSystem.Client.ISocialSystemClient, FenbeVex.Core.SocialSystem.Client.FakeSocialSystemClient>(false);
-            container.RegisterSingelton<ISocialSystemDataSourceProvider, FakeSocialSystemDataSourceProvider>(false);
+            container.RegisterSingelton<FenbeVex.Core.SocialSystem.Client.ISocialSystemClient, FenbeVex.Core.SocialSystem.Client.SocialSystemClient>(false);
+            container.RegisterSingelton<ISocialSystemDataSourceProvider, SocialSystemDataSourceProvider>(false);
+            container.RegisterSingelton<FenbeVex.Core.SocialSystem.Messaging.IMessagesModel, FenbeVex.Core.SocialSystem.Messaging.MessagesModel>(false);
+            container.RegisterSingelton<ISocialSystemModel, SocialSystemModel>(false);
         }
 
         /// <summary>
@@ -571,7 +572,7 @@ namespace Hollywood.Contexts
             resourceManager.MapInterface<IRelationshipLevelUpPopup, NewRelationshipLevelPopup>();
             resourceManager.MapInterface<IMajorCharacterEventPopup, MajorCharacterEventPopup>();
             resourceManager.MapInterface<IIntroSystemView, IntroSystemView>();
-            resourceManager.MapInterface<IRomanceDialogButtonView, RomanceDialogButtonView>();
+            resourceManager.MapInterface<IRomanceDialogButtonView, Hollywood.Views.RomanceViews.RomanceDialogButtonView>();
             resourceManager.MapInterface<IDateStartPopup, DateStartPopup>();
             resourceManager.MapInterface<IRomanceStartErrandPopup, RomanceStartErrandPopup>();
             resourceManager.MapInterface<IDateCompletePopup, DateCompletePopup>();

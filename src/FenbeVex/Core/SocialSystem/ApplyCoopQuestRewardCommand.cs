@@ -2,7 +2,6 @@
 
 using FenbeVex.IoC;
 using FenbeVex.IoC.Commands;
-using FenbeVex.IoC.Logging;
 using FenbeVex.UserResourceEngine.Models;
 using FenbeVex.UserResourceEngine.Utils;
 using FenbeVex.Utilities;

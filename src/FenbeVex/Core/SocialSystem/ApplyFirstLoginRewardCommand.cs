@@ -3,7 +3,6 @@
 using FenbeVex.CheckpointSystem;
 using FenbeVex.IoC;
 using FenbeVex.IoC.Commands;
-using FenbeVex.IoC.Logging;
 using FenbeVex.UserResourceEngine.Models;
 using FenbeVex.UserResourceEngine.Utils;
 using FenbeVex.Utilities;

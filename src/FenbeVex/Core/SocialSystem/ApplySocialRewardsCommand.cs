@@ -1,4 +1,3 @@
-using FenbeVex.Core.SocialSystem.Rewards;
 using FenbeVex.IoC.Commands;
 using FenbeVex.UserResourceEngine.Utils;
 using System.Collections.Generic;
@@ -43,7 +42,7 @@ namespace FenbeVex.Core.SocialSystem {
                 // Clothes bypass the transaction batch and go straight into the bought list by
                 // config name.
                 if (reward.clothesConfig != null) {
-                    globalModel.dressUpModel.boughtItems.Add(reward.clothesConfig.name);
+                    globalModel.dressUpModel.BoughtItems.Add(reward.clothesConfig.name);
                 }
             }
 

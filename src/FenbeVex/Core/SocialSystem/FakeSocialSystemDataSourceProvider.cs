@@ -8,7 +8,7 @@ namespace FenbeVex.Core.SocialSystem
     using FenbeVex.IoC;
     using UnityEngine;
     using Hollywood.Configs;
-    using Utilities;
+    using FenbeVex.Utilities;
     using FacebookClient;
     using Core.Social.Common.Acts;
 

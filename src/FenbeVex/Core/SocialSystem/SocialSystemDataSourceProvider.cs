@@ -1,14 +1,11 @@
 using System;
 using System.Collections.Generic;
-using FenbeVex.Core.DataSource;
 using FenbeVex.Core.Social.Common.Acts;
 using FenbeVex.Core.Social.Facebook.Components.Permissions;
 using FenbeVex.Core.Social.Impl.Auth;
 using FenbeVex.Core.Social.Impl.Auth.Acts;
-using FenbeVex.Core.Social.Impl.Utils.Acts;
 using FenbeVex.Core.SocialSystem.Client;
 using FenbeVex.Core.SocialSystem.Friends.Acts;
-using FenbeVex.Core.SocialSystem.Impl;
 using FenbeVex.Core.SocialSystem.Invite;
 using FenbeVex.IoC;
 using FenbeVex.Utilities;

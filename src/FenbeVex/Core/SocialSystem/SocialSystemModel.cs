@@ -13,13 +13,10 @@ using FenbeVex.Core.SocialSystem.Notifications;
 using FenbeVex.IoC;
 using FenbeVex.Controller;
 using FenbeVex.Core.SocialSystem.Messaging;
-using FenbeVex.Core.SocialSystem.Newsfeed;
 using Hollywood.Configs;
 using FenbeVex.Game.Characters;
-using FenbeVex.Game.Newsfeed;
 using Assets.Hollywood.Views;
 using FenbeVex.UserResourceEngine.Utils;
-using FenbeVex.Utilities.Saga;
 using FenbeVex.Core.SocialSystem.Profiles;
 
 namespace FenbeVex.Core.SocialSystem
@@ -50,6 +47,7 @@ namespace FenbeVex.Core.SocialSystem
         [Inject] readonly ISocialSystemClient client;
         [Inject] readonly ITrackingUtilities tracking;
         [Inject] readonly ISocialNotificationsModel notificationsModel;
+        [Inject] readonly FenbeVex.Core.Social.Impl.Auth.IAuthModel authModel;
 
         public SocialSystemModel()
         {
@@ -62,7 +60,7 @@ namespace FenbeVex.Core.SocialSystem
         {
             get
             {
-                return FB.IsLoggedIn;
+                return authModel.IsLoggedIn;
             }
         }
 
@@ -202,7 +200,7 @@ namespace FenbeVex.Core.SocialSystem
                     // Reset before the message sync so the sync starts from an empty list.
                     NotNewMessages = new List<SocialSystemMessage>();
 
-                    messageModel.SyncMessages().TriggerOnComplete(action =>
+                    messageModel.SyncMessages().TriggerOnComplete<IAct>(action =>
                     {
                         OnChanged.Dispatch();
                     });
@@ -213,7 +211,7 @@ namespace FenbeVex.Core.SocialSystem
                     // A null argument makes SetDressUpItems gather the currently worn and bought
                     // items itself.
                     SetDressUpItems(null);
-                    SetXPLevel(resUtils.GetValue(ResourceTypeId.EXPERIENCE));
+                    SetXPLevel(resUtils.GetValue(FenbeVex.Enums.GameResourceEnum.Experience));
                     SetAutoLogin(true);
 
                     tracking.FacebookConnect(true);
@@ -327,7 +325,7 @@ namespace FenbeVex.Core.SocialSystem
                     category = SocialSystemMessageCategory.friends,
                     type = SocialSystemMessageType.questReward,
                     key = questId.ToString(),
-                });
+                }, null);
             }
 
             tracking.CoopQuestCollect(questId.ToString(), friendAmount);

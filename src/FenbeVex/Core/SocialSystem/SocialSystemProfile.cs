@@ -1,12 +1,9 @@
 #region
 
 using System.Collections.Generic;
-using FenbeVex.Core.GameData;
 using FenbeVex.Core.Patterns.Clone;
-using FenbeVex.Elixir.Data.ElixirObjectProvider;
 using FenbeVex.Game.Characters;
 using FenbeVex.UserResourceEngine.Configs;
-using FenbeVex.UserResourceEngine.Data;
 using FenbeVex.UserResourceEngine.Models;
 using FenbeVex.Utilities;
 using Newtonsoft.Json;

@@ -1,10 +1,8 @@
 #region
 
 using System.Collections.Generic;
-using Hollywood.GameData.HollywoodCharacter;
 using FenbeVex.IoC;
 using FenbeVex.IoC.Commands;
-using FenbeVex.IoC.Logging;
 using FenbeVex.Utilities;
 
 #endregion

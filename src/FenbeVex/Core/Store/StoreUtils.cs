@@ -106,9 +106,9 @@ namespace FenbeVex.Core.Store
             }
 
             PurchaseItem purchaseItem;
-            // Develop and Editor purchases are matched by App Store id; every other platform by
+            // iOS and Editor purchases are matched by App Store id; every other platform by
             // Google Play id. Returns null when no item matches.
-            if (transaction.paymentPlatform == PaymentPlatform.Develop || transaction.paymentPlatform == PaymentPlatform.Editor)
+            if (transaction.paymentPlatform == PaymentPlatform.iOS || transaction.paymentPlatform == PaymentPlatform.Editor)
             {
                 purchaseItem = purchaseItems.Find(x => x.appStoreItemId == transaction.productIdentifier);
             }

@@ -6,7 +6,7 @@ namespace FenbeVex.Game.Common
     /// <summary>
     /// Marks a property as holding a generated ID of the given type and format.
     /// </summary>
-    [AttributeUsage(AttributeTargets.Property)]
+    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field)]
     public sealed class UidAttribute : PropertyAttribute
     {
         public readonly UidType Type;

@@ -14,7 +14,7 @@ namespace FenbeVex.IoC.MCVS
 
         public bool Destroyed { get; private set; }
 
-        public bool Active
+        public virtual bool Active
         {
             get { return gameObject.activeSelf; }
             set { gameObject.SetActive(value); }

@@ -1,11 +1,9 @@
 using System.Collections;
 using System.Collections.Generic;
 using Hollywood.Configs;
-using Hollywood.Models.CoopQuest;
 using Hollywood.Views.CoopQuestViews.FriendsList;
 using Hollywood.Views.DressUpViews;
 using FenbeVex.Common.Parallax;
-using FenbeVex.Core.Notification;
 using FenbeVex.Core.SocialSystem;
 using FenbeVex.Core.UI;
 using FenbeVex.Game.Characters;

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Hollywood.Configs;
-using Hollywood.Gameplay.UserResourceEngine;
 using Hollywood.Views.CoopQuestViews.FriendsList;
 using Hollywood.Views.Rewards;
-using Hollywood.Views.Views;
 using FenbeVex.Core.SocialSystem;
 using FenbeVex.Core.UI;
 using FenbeVex.IoC;
@@ -15,8 +13,6 @@ using FenbeVex.UI;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using Libraries.FenbeVex.Scripts.UiPopupSystem;
-using FenbeVex.Core.UserResources.UI;
 using FinalTeam =  Hollywood.Configs.Config;
 
 namespace Hollywood.Views.CoopQuestViews

@@ -7,7 +7,7 @@ using FenbeVex.Core.Utilities.Crypto;
 using FenbeVex.Core.Migration;
 using Hollywood.Models;
 using FenbeVex.IoC;
-using Hollywood.Models.SavedGameStorage;
+using static Hollywood.Models.SavedGameStorage;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 
@@ -126,8 +126,8 @@ namespace Hollywood.Views.SaveGames
             // Without a resources model the row shows level 0 with 0 / 0 experience and no cap.
             if (gameResourceModel != null)
             {
-                currentLevel = gameResourceModel.GetCurrentValue(ResourceID.HERO_XP_LEVEL);
-                currentExperience = gameResourceModel.GetCurrentValue(ResourceID.HERO_XP);
+                currentLevel = gameResourceModel.GetCurrentValue((int)FenbeVex.Enums.GameResourceEnum.ExperienceLevel);
+                currentExperience = gameResourceModel.GetCurrentValue((int)FenbeVex.Enums.GameResourceEnum.Experience);
                 maxExperience = GameConfigHelper.GetExperienceForLevel(gameConfig, currentLevel);
                 // The cap counts as reached only on an exact match with the configured level cap.
                 isCapReached = currentLevel == gameConfig.experienceLevelCap;

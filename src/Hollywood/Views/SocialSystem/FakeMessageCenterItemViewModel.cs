@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using Hollywood.Configs;
 using FenbeVex.Core.SocialSystem;
 using FenbeVex.Core.SocialSystem.Messages;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using FenbeVex.Core.SocialSystem;
 using FenbeVex.Core.SocialSystem.Messages;
 using FenbeVex.Localization;

@@ -363,7 +363,7 @@ namespace Hollywood.Views.SocialSystem
             // This subscription removes itself after the first response, so each invite waits for
             // only one result.
             socialSystemModel.OnRequestSent += OnInviteSentHandler;
-            socialSystemModel.Invite();
+            socialSystemModel.Invite(null);
         }
         
         private void OnInviteSentHandler(bool success, bool cancelled)
@@ -545,7 +545,7 @@ namespace Hollywood.Views.SocialSystem
             
             if (!checkPointModel.HasCheckpoint("FirstFaceBookLogin"))
             {
-                var viewModel = new MessageCenterFirstLoginViewModel();
+                var viewModel = new MessageCenterFirstLoginViewModel(null);
                 ViewModelList.Add(viewModel);
             }
             

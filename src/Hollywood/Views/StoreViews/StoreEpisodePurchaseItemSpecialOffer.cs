@@ -1,4 +1,3 @@
-using Hollywood.Views.Widgets.Popups;
 using FenbeVex;
 using FenbeVex.IoC;
 using FenbeVex.QuestEngine.Configs;

@@ -1,8 +1,5 @@
-using ControlManager;
 using FenbeVex;
 using FenbeVex.Core.Store;
-using FenbeVex.Core.UserResourceEngine;
-using FenbeVex.Daylies.Models;
 using FenbeVex.IoC;
 using FenbeVex.Store;
 using FenbeVex.UI;

@@ -29,7 +29,7 @@ namespace FenbeVex.Core.SocialSystem.Messaging
         int FakeCoopCount { get; set; }
         int FakeInviteCount { get; set; }
         int FakeGiftCount { get; set; }
-        List<MessageCenterItemViewModel> ViewModelList { get; set; }
+        List<Hollywood.Views.SocialSystem.MessageCenterItemViewModel> ViewModelList { get; set; }
         event Action OnMessagesUpdated;
         event Action OnForceLogout;
     }

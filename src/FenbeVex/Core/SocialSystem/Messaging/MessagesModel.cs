@@ -71,7 +71,7 @@ namespace FenbeVex.Core.SocialSystem.Messaging
 		}
 
 		/// <summary>
-		/// Runs once; afterwards the storage models stay null until they are assigned.
+		/// Runs once, at the first sync: the storage models are keyed by the user logged in then.
 		/// </summary>
 		private void InitIfNeed()
 		{
@@ -79,8 +79,9 @@ namespace FenbeVex.Core.SocialSystem.Messaging
 			{
 				return;
 			}
-			incomeStorageModel = null;
-			sentStorageModel = null;
+			var storage = new MessagesLocalStorageEntity();
+			incomeStorageModel = new MessagesStorageModel(storage, backendServiceSettings.ApplicationUserId, MessagesStorageModelType.Incoming);
+			sentStorageModel = new MessagesStorageModel(storage, backendServiceSettings.ApplicationUserId, MessagesStorageModelType.Sent);
 			inited = true;
 		}
 

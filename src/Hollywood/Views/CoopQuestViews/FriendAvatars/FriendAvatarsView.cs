@@ -3,7 +3,6 @@ using FenbeVex.Controls.ListView;
 using FenbeVex.QuestEngine.UI;
 using FenbeVex.UI;
 using FenbeVex.Utilities;
-using FenbeVex.Utilities.Audio;
 using UnityEngine;
 using UnityEngine.UI;
 

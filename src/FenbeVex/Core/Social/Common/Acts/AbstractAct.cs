@@ -137,7 +137,7 @@ namespace FenbeVex.Core.Social.Common.Acts
     {
     }
 
-    protected virtual void SetComplete(bool success, string errorMessage = null, bool cancelled = false)
+    protected virtual void SetComplete(bool success = true, string errorMessage = null, bool cancelled = false)
     {
       Success = success;
       ErrorMessage = errorMessage;

@@ -596,9 +596,9 @@ namespace Hollywood.Views.QuestsViews.Sidebar.Quests
 			// Resource and location locks are checked first, and the general lock condition only
 			// when there are none.
 			var resourceConditionLock =
-				QuestSidebarUtils.GetResourceConditionLock(quest, resUtils, config.Characters,
+				FenbeVex.QuestEngine.Utilities.QuestSidebarUtils.GetResourceConditionLock(quest, resUtils, config.Characters,
 															localization, locationModel, locationUtils)
-				?? QuestSidebarUtils.GetLockCondition(quest, resUtils, config.Characters, localization);
+				?? FenbeVex.QuestEngine.Utilities.QuestSidebarUtils.GetLockCondition(quest, resUtils, config.Characters, localization);
 
 			if (resourceConditionLock != null)
 			{
@@ -620,7 +620,7 @@ namespace Hollywood.Views.QuestsViews.Sidebar.Quests
 			}
 		}
 
-		private void ActivateLockedPanel(QuestLock questLock)
+		private void ActivateLockedPanel(FenbeVex.QuestEngine.Utilities.QuestLock questLock)
 		{
 			ActivateLock(questLock != null);
 			this.bottomPanel.gameObject.SetActive(questLock != null && questLock.icon != null);
@@ -667,7 +667,7 @@ namespace Hollywood.Views.QuestsViews.Sidebar.Quests
 
 		private bool EnableShowMe => gateQUestReminder.EnableShowMe();
 
-		private void ActivateLocationUnlockPanel(QuestLock questLock)
+		private void ActivateLocationUnlockPanel(FenbeVex.QuestEngine.Utilities.QuestLock questLock)
 		{
 			lockedPanel.gameObject.SetActive(false);
 			availablePanel.gameObject.SetActive(false);

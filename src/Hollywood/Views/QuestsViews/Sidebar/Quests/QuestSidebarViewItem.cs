@@ -327,7 +327,7 @@ namespace Hollywood.Views.QuestsViews.Sidebar.Quests
             {
                 questButton.image.sprite = defaultBackground;
 
-                var lockData = QuestSidebarUtils.GetResourceConditionLock(viewModel.Quest, resUtils, config.Characters, localization, locationModel, locationUtils);
+                var lockData = FenbeVex.QuestEngine.Utilities.QuestSidebarUtils.GetResourceConditionLock(viewModel.Quest, resUtils, config.Characters, localization, locationModel, locationUtils);
 
                 // Any resource-condition lock counts as locked.
                 viewModel.Locked = lockData != null;

@@ -27,6 +27,6 @@ namespace FenbeVex.Core.Social.Impl.Auth.Responses
         public readonly string signUpDate;
 
         [JsonProperty(PropertyName = "uid")]
-        public readonly uint uid;
+        public readonly string uid;
     }
 }

@@ -1,0 +1,9 @@
+using FenbeVex.Core.Social.Common.Acts;
+
+namespace FenbeVex.Core.Social.Impl.Auth.Acts
+{
+    public interface IFacebookLogoutAct : IAct
+    {
+        IAct Perform();
+    }
+}

@@ -1,0 +1,5 @@
+namespace FenbeVex.Core.SocialSystem {
+	public interface ISocialSystemProfileImage {
+		void Load(string url);
+	}
+}

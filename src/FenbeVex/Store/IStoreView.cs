@@ -1,0 +1,8 @@
+using FenbeVex.Core.UI;
+
+namespace FenbeVex.Store
+{
+    public interface IStoreView : IUIView
+    {
+    }
+}
