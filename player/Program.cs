@@ -24,6 +24,15 @@ namespace Player
                     default: Console.Error.WriteLine("unknown option " + args[i]); return 2;
                 }
             }
+            // The game's social backend, at the address the startup config names (127.0.0.1:8080).
+            using (new SocialBackend.SocialBackendServer(8080))
+            {
+                return Run(frames);
+            }
+        }
+
+        static int Run(int frames)
+        {
             Scenes.Register();
             EngineHost.Start(0);
             if (frames >= 0)

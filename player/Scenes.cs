@@ -42,7 +42,8 @@ namespace Player
             FillPlaceholders(component);
         }
 
-        // Every serialized field of a component or GameObject type gets a blank object of its own, as a child.
+        // Every serialized field of a component or GameObject type gets an object of its own, as a child: the prefab
+        // that data/ describes for that type, or a blank placeholder.
         public static void FillPlaceholders(Component component)
         {
             for (var t = component.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
@@ -51,18 +52,14 @@ namespace Player
                 {
                     if (!f.IsPublic && !f.GetCustomAttributes(typeof(SerializeField), true).Any()) continue;
                     if (f.GetValue(component) as UnityEngine.Object != null) continue;
-                    if (f.FieldType == typeof(GameObject))
-                    {
-                        var go = new GameObject(f.Name);
-                        go.transform.SetParent(component.transform, false);
-                        f.SetValue(component, go);
-                    }
-                    else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract)
-                    {
-                        var go = new GameObject(f.Name);
-                        go.transform.SetParent(component.transform, false);
-                        f.SetValue(component, go.AddComponent(f.FieldType));
-                    }
+                    var isComponent = typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract;
+                    if (f.FieldType != typeof(GameObject) && !isComponent) continue;
+                    var go = isComponent
+                        ? (GameObject)UnityEngine.Object.Instantiate(Resources.Load(f.FieldType.FullName.Replace('.', '/'), typeof(GameObject)), component.transform)
+                        : new GameObject(f.Name, typeof(RectTransform));
+                    go.name = f.Name;
+                    go.transform.SetParent(component.transform, false);
+                    f.SetValue(component, isComponent ? (object)go.GetComponent(f.FieldType) : go);
                 }
             }
         }

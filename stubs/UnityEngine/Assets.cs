@@ -496,6 +496,7 @@ namespace UnityEngine
                 var componentType = IsConcreteComponent(named) && (type == typeof(GameObject) || type.IsAssignableFrom(named)) ? named : IsConcreteComponent(type) ? type : null;
                 if (componentType == null && type != typeof(GameObject)) return null;
                 var go = componentType == null ? NewPlaceholder(name) : Placeholder(componentType, name);
+                if (json != null) AddPrefabParts(go, JObject.Parse(json)["$objects"] as JObject);
                 keep(go);
                 if (json != null && componentType != null) Populate(go.GetComponent(componentType), json, load);
                 return type == typeof(GameObject) ? (Object)go : go.GetComponent(type);
@@ -540,6 +541,32 @@ namespace UnityEngine
             go.AddComponent(componentType);
             FillReferences(go, 2);
             return go;
+        }
+
+        // A prefab's data may name the child objects and engine components that its code expects, by path under the
+        // root ("" is the root): "$objects": {"": ["UnityEngine.Canvas"], "cluePanel/Cell": []}.
+        static void AddPrefabParts(GameObject root, JObject parts)
+        {
+            if (parts == null) return;
+            foreach (var part in parts.Properties())
+            {
+                var t = root.transform;
+                foreach (var childName in part.Name.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    var child = t.Find(childName);
+                    if (child == null)
+                    {
+                        child = NewPlaceholder(childName).transform;
+                        child.SetParent(t, false);
+                    }
+                    t = child;
+                }
+                foreach (var typeName in part.Value.Values<string>())
+                {
+                    var type = FindType(typeName);
+                    if (type != null && t.gameObject.GetComponent(type) == null) t.gameObject.AddComponent(type);
+                }
+            }
         }
 
         static GameObject NewPlaceholder(string name)

@@ -2,7 +2,6 @@ using FenbeVex.BehaviorTree;
 using FenbeVex.Utilities;
 using NodeEditorFramework;
 using System.Collections;
-using System.Linq;
 using UnityEngine;
 using Hollywood.Views.LocationSystem;
 

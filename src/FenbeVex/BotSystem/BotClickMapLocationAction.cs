@@ -5,7 +5,6 @@ using FenbeVex.QuestEngine.Configs;
 using FenbeVex.Utilities;
 using NodeEditorFramework;
 using System.Collections;
-using System.Linq;
 using UnityEngine;
 using Hollywood.Views.MapViews;
 using Hollywood.Views.QuestsViews;

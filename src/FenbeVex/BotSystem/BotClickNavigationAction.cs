@@ -3,7 +3,6 @@ using FenbeVex.LocationSystem;
 using FenbeVex.Utilities;
 using NodeEditorFramework;
 using System.Collections;
-using System.Linq;
 using UnityEngine;
 using Hollywood.Views.NavigationSystem;
 

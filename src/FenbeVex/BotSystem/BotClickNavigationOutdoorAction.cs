@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Linq;
 using Hollywood.Views.LocationSystem;
 using FenbeVex.BehaviorTree;
 using FenbeVex.IoC;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Linq;
 using Hollywood.Views;
 using Hollywood.Views.CareerViews;
 using Hollywood.Views.FTUE;

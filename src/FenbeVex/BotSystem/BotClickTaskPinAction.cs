@@ -1,14 +1,11 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Hollywood.Canals;
-using Hollywood.Controller.Commands;
 using Hollywood.Views.QuestsViews;
+using Hollywood.Views.QuestsViews.Tasks;
 using FenbeVex.BehaviorTree;
 using FenbeVex.Controller;
 using FenbeVex.IoC;
-using FenbeVex.Input.Controller.Commands;
-using FenbeVex.QuestEngine.Code;
 using FenbeVex.QuestEngine.Models;
 using FenbeVex.QuestEngine.UI;
 using FenbeVex.Utilities;

@@ -1,5 +1,5 @@
 using System.Collections;
-using Hollywood.Views.ConversationViews;
+using Hollywood.Views.DialogSystemViews;
 using UnityEngine;
 
 namespace FenbeVex.BotSystem

@@ -1,21 +1,11 @@
 using System.Collections;
 using System.Collections.Generic;
-using Hollywood.Views.MainViews;
 using Hollywood.Views.MapViews;
-using Hollywood.Views.ReusableViews.BargainButtons;
-using Hollywood.Views.ReusableViews.ResourceBar;
-using Hollywood.Views.StoreViews.PurchaseItems;
-using Hollywood.Views.StoreViews.Views;
-using Hollywood.Views.Tooltips;
-using FenbeVex.Core.SocialSystem.FriendsBar;
 using FenbeVex.Game.ApplicationModels;
-using FenbeVex.Game.StoreSystem.Models;
-using FenbeVex.Game.StoreSystem.Views;
 using FenbeVex.IoC;
 using FenbeVex.LocationSystem;
 using FenbeVex.QuestEngine.Configs;
 using FenbeVex.QuestEngine.Models;
-using FenbeVex.Store.PurchaseItems;
 using FenbeVex.Utilities;
 using UnityEngine;
 
@@ -41,6 +31,11 @@ namespace FenbeVex.BotSystem
         }
 
         public LocationModel locationModel { get; private set; }
+
+        public LocationConfig CurrentLocationConfig
+        {
+            get { return this.Resolve<LocationConfigCollection>().GetLocationConfig(locationModel.CurrentLocationId); }
+        }
         /// <summary>
         /// One-shot flag set by the map check. It is cleared on its first use below.
         /// </summary>
@@ -89,7 +84,7 @@ namespace FenbeVex.BotSystem
             // indoor houses
             var indoorHouses = doorViews.FindAll(x => !x.ignore && x.IsVisible && x.isActiveAndEnabled).ToList();
             // Indoors with exactly one visible door, that door has to be the way out.
-            if (!locationModel.CurrentLocationConfig.outdoor && indoorHouses.Count == 1)
+            if (!CurrentLocationConfig.outdoor && indoorHouses.Count == 1)
             {
                 var indoorHouse = indoorHouses[0];
                 if (indoorHouse.isActiveAndEnabled && CanCheck)
@@ -139,7 +134,7 @@ namespace FenbeVex.BotSystem
             }
 
             // outdoors houses
-            if (!locationModel.CurrentLocationConfig.outdoor)
+            if (!CurrentLocationConfig.outdoor)
             {
                 var outdoorsDoors = doorViews.FindAll(x => x.Location.outdoor).ToList();
                 var counterOutdoors = outdoorsDoors.Count;
@@ -154,7 +149,7 @@ namespace FenbeVex.BotSystem
             }
 
             // open any door
-            if (openEnyDoor || !locationModel.CurrentLocationConfig.outdoor)
+            if (openEnyDoor || !CurrentLocationConfig.outdoor)
             {
                 openEnyDoor = false;
                 var counter = indoorHouses.Count;

@@ -2,7 +2,6 @@ using System.Collections;
 using Hollywood.Configs;
 using Hollywood.Views.MapViews;
 using FenbeVex.Game.ApplicationModels;
-using FenbeVex.Game.Configs;
 using FenbeVex.IoC;
 using FenbeVex.LocationSystem;
 using FenbeVex.Utilities;
@@ -34,9 +33,8 @@ namespace FenbeVex.BotSystem
         public override IEnumerator Check()
         {
             result = null;
-            // Reads the location through the door check's model, so both checks see the same
-            // location.
-            if (botDoorCheck.locationModel.CurrentLocationConfig.outdoor)
+            // Reads the location through the door check, so both checks see the same location.
+            if (botDoorCheck.CurrentLocationConfig.outdoor)
             {
                 var hudView = Object.FindObjectOfType<Hollywood.Views.HeaderViews.HudView>();
                 if (hudView.IsMapButtonVisible)
@@ -90,7 +88,7 @@ namespace FenbeVex.BotSystem
                 var closeButton = mapView.transform.FindChild("CloseButton");
                 if (closeButton != null)
                 {
-                    mapView.SimulateOnClick(closeButton.gameObject);
+                    closeButton.gameObject.SimulateOnClick();
                 }
             }
         }

@@ -17,7 +17,7 @@ namespace FenbeVex.BotSystem {
 	/// Drives the story automatically: it polls ordered checks for the next tappable target and
 	/// moves the pointer view onto the first hit.
 	/// </summary>
-	public class BotPlayerController: Controller, IBotPlayerController {
+	public class BotPlayerController: Injectable, IBotPlayerController {
 
 		private BotPlayerView view;
 		private GlobalViewModel viewModel;
@@ -40,11 +40,11 @@ namespace FenbeVex.BotSystem {
 		}
 			
 		public void Init(Transform gameUiPanel) {
-			IResourceManager resourceManager = Resolve<IResourceManager>();
+			IResourceManager resourceManager = this.Resolve<IResourceManager>();
 			view = resourceManager.LoadAndInstantiate<BotPlayerView>(gameUiPanel, false);
-			scenesManager = Resolve<IScenesManager>();
-			viewModel = Resolve<GlobalViewModel>();
-			Resolve<IEventManager>().AddListener<QuestModelEvent>(QuestModelEventHandler);
+			scenesManager = this.Resolve<IScenesManager>();
+			viewModel = this.Resolve<GlobalViewModel>();
+			this.Resolve<IEventManager>().AddListener<QuestModelEvent>(QuestModelEventHandler);
 			// A new bot starts off, with botMode false and the view hidden, until Start is called.
 			Activate(false);
 		}
@@ -65,13 +65,13 @@ namespace FenbeVex.BotSystem {
 			}
 
 			Activate(true);
-			Resolve<ITimeProvider>().OnSecondUpdate += OnSecondUpdate;
+			this.Resolve<ITimeProvider>().OnSecondUpdate += OnSecondUpdate;
 		}
 
 		public void Stop() {
 			Activate(false);
 			secondsPassed = 0;
-			Resolve<ITimeProvider>().OnSecondUpdate -= OnSecondUpdate;
+			this.Resolve<ITimeProvider>().OnSecondUpdate -= OnSecondUpdate;
 		}
 
 		private void OnSecondUpdate(float deltaTime) {
@@ -79,7 +79,7 @@ namespace FenbeVex.BotSystem {
 			// Warns after more than 120 ticks without a story quest change, then resets, so the
 			// warning repeats every 121 ticks while stuck.
 			if (secondsPassed > 2 * 60) {
-				Log(secondsPassed + " seconds passed and story quest is not changed.");
+				Debug.Log(secondsPassed + " seconds passed and story quest is not changed.");
 				secondsPassed = 0;
 			}
 		}

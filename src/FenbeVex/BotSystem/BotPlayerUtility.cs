@@ -34,13 +34,13 @@ namespace FenbeVex.BotSystem
         
         public void GiveSomeResources()
         {
-            // Grants 1,000,000 Energy and Gold each; transactions that cannot execute are skipped
+            // Grants 1,000,000 Energy and Cash each; transactions that cannot execute are skipped
             // silently.
             IList<GameResourceConfig> resources = this.gamecConfig.GameResources.GetResources();
 
             foreach (var res in resources)
             {
-                if (res.type == GameResourceType.Energy || res.type == GameResourceType.Gold)
+                if (res.type == GameResourceType.Energy || res.id == (int)FenbeVex.Enums.GameResourceEnum.Cash)
                 {
                     var command = new RunTransactionCommand(false);
                     command.transactions = new GameResourceTransaction[] {new GameResourceTransaction(res, 1000000)};

@@ -6,7 +6,7 @@ namespace FenbeVex.BotSystem
     /// <summary>
     /// Holds the node canvas the bot's behaviour tree is built from; it may be null.
     /// </summary>
-    public class BotPlayerView : View
+    public class BotPlayerView : View, FenbeVex.Utilities.IMonoBehaviour
     {
         public LegacyNodeCanvas nodeCanvas;
     }

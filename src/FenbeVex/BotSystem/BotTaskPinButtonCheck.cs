@@ -7,6 +7,7 @@ using FenbeVex.Game.Controller.Commands.Cheats;
 using FenbeVex.IoC;
 using FenbeVex.QuestEngine.Models;
 using UnityEngine;
+using FenbeVex.Utilities;
 
 namespace FenbeVex.BotSystem
 {
@@ -43,7 +44,7 @@ namespace FenbeVex.BotSystem
                 if (taskPinButtonView.state == QuestEngine.UI.TaskPinState.OpenedLeft || taskPinButtonView.state == QuestEngine.UI.TaskPinState.OpenedRight)
                 {
                     resultPosition = taskPinButtonView.transform.position;
-                    taskPinButtonView.SimulateOnClick(taskPinButtonView.openedButton.gameObject);
+                    taskPinButtonView.openedButton.gameObject.SimulateOnClick();
                     Log(taskPinButtonView.name);
                     result = taskPinButtonView;
                 }
@@ -69,7 +70,7 @@ namespace FenbeVex.BotSystem
             // The offset adds up, 24, 48, 72 hours and so on, because each command passes the
             // total, not one more day.
             fakedHourOffset += 24;
-            commandExecutor.Execute(new TimeOffsetCommand(fakedHourOffset, 0, 0));
+            commandExecutor.Execute(new TimeOffsetCommand(0, 0, 0, fakedHourOffset, 0, 0));
         }
     }
 }

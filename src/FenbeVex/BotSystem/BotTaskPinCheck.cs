@@ -1,5 +1,6 @@
 using System.Collections;
 using Hollywood.Views.QuestsViews;
+using FenbeVex.Utilities;
 using UnityEngine;
 
 namespace FenbeVex.BotSystem
@@ -20,7 +21,7 @@ namespace FenbeVex.BotSystem
             if (uiView != null && uiView.isActiveAndEnabled && uiView.IsVisible)
             {
                 resultPosition = uiView.transform.position;
-                uiView.SimulateOnClick(uiView.pinButton.gameObject);
+                uiView.pinButton.gameObject.SimulateOnClick();
                 Log(uiView.name);
                 result = uiView;
             }

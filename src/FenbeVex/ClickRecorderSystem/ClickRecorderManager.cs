@@ -25,7 +25,7 @@ namespace FenbeVex.ClickRecorderSystem
     /// <summary>
     /// Auto clicker manager
     /// </summary>
-    public class ClickRecorderManager : IClickRecorderManager
+    public class ClickRecorderManager : IClickRecorderManager, Injectable
     {
         [Inject]
         private ClickRecorderViewModel viewModel;
@@ -113,8 +113,8 @@ namespace FenbeVex.ClickRecorderSystem
 
             // Shifts game time so the clock reads the recording's hour/minute/second; days are not
             // adjusted.
-            var savedTime = timeProvider.Timestamp.ToTimeSpan();
-            var currentTime = startTime.ToTimeSpan();
+            var savedTime = TimeUtilities.ToTimeSpan(timeProvider.Timestamp);
+            var currentTime = TimeUtilities.ToTimeSpan(startTime);
 
             var hOfsset = currentTime.Hours - savedTime.Hours;
             var mOfsset = currentTime.Minutes - savedTime.Minutes;
@@ -296,7 +296,7 @@ namespace FenbeVex.ClickRecorderSystem
                         }
                         catch
                         {
-                            this.logger.LogError("RecorderItem cannot be converted!");
+                            this.logger.LogError(GetType().Name, "RecorderItem cannot be converted!");
                         }
                     }
                 }
@@ -362,7 +362,7 @@ namespace FenbeVex.ClickRecorderSystem
                 recorderItem.startState.clickRecorderModel.currentPlayingItemStartTime = recorderItem.startTime;
                 commandExecutor.Execute(new SetPlayingRecordCommand(recorderItem.startState));
 
-                this.storageManager.Save(recorderItem.startState);
+                this.storageManager.Save(recorderItem.startState, null);
                 this.gameController.ReloadGame(false);
             }
         }

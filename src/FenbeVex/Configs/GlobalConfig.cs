@@ -98,7 +98,7 @@ namespace FenbeVex.Configs
             Clothes = resourceManager.LoadAll<ClothesConfig>("Data/Clothes", true);
             Colors = resourceManager.LoadAll<ColorConfig>("Data/Colors", true);
             ClothesCategories = resourceManager.LoadAll<ClothesCategoryConfig>("Data/ClothesCategories", true);
-            InviteFriendsRewardConfigs = resourceManager.LoadAll<Core.SocialSystem.InviteFriendsRewardConfig>("Data/SocialRewards", false);        
+            InviteFriendsRewardConfigs = Game.inviteFriendsRewardConfigs = resourceManager.LoadAll<Core.SocialSystem.InviteFriendsRewardConfig>("Data/SocialRewards", false);        
 
             RomanceGesturesConfig = resourceManager.LoadAsset<RomanceGesturesConfig>("Data/RomanceConfigs/RomanceGesturesConfig");
         }

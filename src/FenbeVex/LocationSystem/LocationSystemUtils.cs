@@ -40,7 +40,8 @@ namespace FenbeVex.LocationSystem
                 RelationshipLevel,
                 ReputationLevel,
                 ResourceLevel,
-                Clue
+                Clue,
+                Location
             }
 
             public CharacterConfig character;

@@ -32,6 +32,11 @@ namespace FenbeVex.UI
         [SerializeField]
         protected UIView popupNextButtonWidget;
 
+        /// <summary>
+        /// The panel that holds the next-button widget.
+        /// </summary>
+        public Transform popupNextButtonWidgetPanel;
+
         [SerializeField]
         protected Button okButton;
 
@@ -44,7 +49,7 @@ namespace FenbeVex.UI
         [SerializeField]
         private List<CustomPopupRef> customPopupRefs = new List<CustomPopupRef>();
 
-        private bool hiding;
+        protected bool closingStarted;
 
         public Action<IPopUpView> OnHideComplete { get; set; }
         public Action CloseClickAction { get; set; }
@@ -54,7 +59,12 @@ namespace FenbeVex.UI
         public event Action<bool> OnShowOrHideAnimated;
         public event Action<bool> InvisibleBlockerEvent;
 
-        public bool IsShowCompleted { get; private set; }
+        protected bool isShowCompleted;
+
+        public bool IsShowCompleted
+        {
+            get { return isShowCompleted; }
+        }
 
         /// <summary>
         /// Set when the player confirms the popup with its OK button.
@@ -110,7 +120,7 @@ namespace FenbeVex.UI
 
         public override void Show()
         {
-            hiding = false;
+            closingStarted = false;
             base.Show();
             Extension.Dispatch(OnShowOrHideAnimated, true);
             ShowComplete();
@@ -118,11 +128,11 @@ namespace FenbeVex.UI
 
         public override void Hide()
         {
-            if (hiding)
+            if (closingStarted)
             {
                 return;
             }
-            hiding = true;
+            closingStarted = true;
             DisableInteractiveItems();
             Extension.Dispatch(OnShowOrHideAnimated, false);
             Extension.Dispatch(OnHide);
@@ -135,8 +145,22 @@ namespace FenbeVex.UI
             base.Hide();
         }
 
+        /// <summary>
+        /// Set once the popup has been clicked.
+        /// </summary>
+        public bool Clicked { get; private set; }
+
+        /// <summary>
+        /// Seconds the popup takes to hide.
+        /// </summary>
+        public virtual float HideTime
+        {
+            get { return 0f; }
+        }
+
         public override void OnClick()
         {
+            Clicked = true;
             Extension.Dispatch(CloseClickAction);
             Hide();
         }
@@ -159,13 +183,13 @@ namespace FenbeVex.UI
 
         protected virtual void ShowComplete()
         {
-            IsShowCompleted = true;
+            isShowCompleted = true;
             Extension.Dispatch(OnShowComplete);
         }
 
         protected virtual void HideComplete()
         {
-            IsShowCompleted = false;
+            isShowCompleted = false;
             Extension.Dispatch(OnHideComplete, (IPopUpView)this);
         }
 

@@ -17,6 +17,7 @@ using Hollywood.Views.QuestsViews;
 using Hollywood.Views.QuestsViews.Repeatable;
 using Hollywood.Views.QuestsViews.Rewards;
 using Hollywood.Views.QuestsViews.Sidebar.Quests;
+using Hollywood.Views.QuestsViews.Tasks;
 using Hollywood.Views.Relationship;
 using Hollywood.Views.Relationship.RelationshipTab;
 using Hollywood.Views.RomanceViews;
@@ -99,6 +100,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using ILogger = UnityEngine.ILogger;
+using TimeProvider = FenbeVex.Utilities.TimeUtils.TimeProvider;
 
 namespace Hollywood.Contexts
 {

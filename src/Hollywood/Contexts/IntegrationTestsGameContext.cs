@@ -53,6 +53,7 @@ using Hollywood.Views.IntroSystem;
 using Hollywood.Views.LocationSystem;
 using Hollywood.Views.PlayerImageViews;
 using Hollywood.Views.QuestsViews;
+using Hollywood.Views.QuestsViews.Tasks;
 using Hollywood.Views.QuestsViews.Rewards;
 using Hollywood.Views.Relationship;
 using Hollywood.Views.StoreViews;
@@ -94,7 +95,7 @@ namespace Hollywood.Contexts
             container.RegisterSingelton<ILocalizationManager, LocalizationManager>();
             container.RegisterSingelton<IGameLocalizationManager, GameLocalizationManager>();
             container.Register<ITimeFormatter, TimeFormatter>();
-            container.RegisterSingelton<ITimeProvider, TimeProvider>();
+            container.RegisterSingelton<ITimeProvider, FenbeVex.Utilities.TimeUtils.TimeProvider>();
             container.RegisterSingelton<IUITaskQueue, UITaskQueue>();
             container.RegisterSingelton<ISerialTaskQueue, SerialTaskQueue>();
 
@@ -234,6 +235,7 @@ namespace Hollywood.Contexts
             container.RegisterSingelton<TipMessagesManager, TipMessagesManager>();
             container.RegisterSingelton<LanguageManager, LanguageManager>();
             container.RegisterSingelton<IClickRecorderManager, DummyClickRecorderManager>();
+            container.RegisterSingelton<ClickRecorderViewModel, ClickRecorderViewModel>();
 
             //misc
             container.Register<IConfigUtility, ConfigUtility>();

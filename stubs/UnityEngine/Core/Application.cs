@@ -30,10 +30,18 @@ namespace UnityEngine
         public static event LogCallback logMessageReceivedThreaded;
         public static event LowMemoryCallback lowMemory;
 
+        // As in the engine, an exception thrown by a log handler doesn't reach the code that logged.
         internal static void RaiseLog(string condition, string stackTrace, LogType type)
         {
-            logMessageReceivedThreaded?.Invoke(condition, stackTrace, type);
-            logMessageReceived?.Invoke(condition, stackTrace, type);
+            foreach (var handlers in new[] { logMessageReceivedThreaded, logMessageReceived })
+            {
+                if (handlers == null) continue;
+                foreach (LogCallback handler in handlers.GetInvocationList())
+                {
+                    try { handler(condition, stackTrace, type); }
+                    catch (Exception e) { if (StandInSettings.ConsoleLog) Console.Error.WriteLine("[log handler] " + e); }
+                }
+            }
         }
 
         public static RuntimePlatform platform { get { return StandInSettings.Platform; } }

@@ -54,19 +54,31 @@ namespace UnityEngine
             return p == null || p.gameObject.activeCached;
         }
 
+        // The whole subtree takes its new state first, as in the engine, so that an Awake or OnEnable sees its
+        // children already active; then the messages run object by object.
         internal void RefreshActive()
+        {
+            var changed = new List<GameObject>();
+            CollectActiveChanges(changed);
+            foreach (var go in changed)
+            {
+                foreach (var c in go.components.ToArray())
+                {
+                    if (go.activeCached) c.OnHierarchyActivated();
+                    else c.OnHierarchyDeactivated();
+                }
+            }
+        }
+
+        void CollectActiveChanges(List<GameObject> changed)
         {
             var now = ComputeActive();
             if (now != activeCached)
             {
                 activeCached = now;
-                foreach (var c in components.ToArray())
-                {
-                    if (now) c.OnHierarchyActivated();
-                    else c.OnHierarchyDeactivated();
-                }
+                changed.Add(this);
             }
-            foreach (Transform child in transform) child.gameObject.RefreshActive();
+            foreach (Transform child in transform) child.gameObject.CollectActiveChanges(changed);
         }
 
         // Ends the dormant state of a built or cloned tree: Awake and OnEnable run now.

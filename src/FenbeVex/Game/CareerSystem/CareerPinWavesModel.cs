@@ -2,7 +2,6 @@ namespace FenbeVex.Game.CareerSystem
 {
     using System;
     using System.Collections.Generic;
-    using System.Linq;
     using FenbeVex.Core.Utilities.Extensions.Collections;
     using FenbeVex.Game.DynamicPins;
     using FenbeVex.Game.DynamicPins.FinitePin;

@@ -17,11 +17,12 @@ using FenbeVex.UserResourceEngine.Configs;
 using FenbeVex.UserResourceEngine.Models;
 using FenbeVex.UserResourceEngine.Utils;
 using FenbeVex.UserSystem;
-using FenbeVex.Utilities;
 using UnityEngine;
 
 namespace FenbeVex.Game.CareerSystem
 {
+    using FenbeVex.Utilities;
+
     /// <summary>
     /// Wraps one career type's model for the career screens. It forwards the model's job events and
     /// keeps one cached list of job view models for each job type.

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using FenbeVex.IoC;
 using UnityEngine;
-using FenbeVex.Utilities;
 using FenbeVex.Store;
 using FenbeVex.Enums;
 using FenbeVex.Game.GameResourceSystem.Configs;
@@ -20,6 +19,8 @@ using FenbeVex.Game.PlayerImageSystem.Models;
 
 namespace FenbeVex.Game.Clothes
 {
+    using FenbeVex.Utilities;
+
     public class ClothesStoreModel : IClothesStoreModel
     {
         #region Constants

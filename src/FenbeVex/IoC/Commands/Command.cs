@@ -13,6 +13,11 @@ namespace FenbeVex.IoC.Commands
             get { return new CommandResult(true); }
         }
 
+        public static CommandResult Fail
+        {
+            get { return new CommandResult(false); }
+        }
+
         public abstract CommandResult Execute();
 
         public virtual CommandError[] ExecutionErrors

@@ -6,13 +6,19 @@ namespace FenbeVex.IoC.MCVS
     /// <summary>
     /// Base of the game's views: Init injects the view and marks it inited; OnDestroy raises OnDestroyed.
     /// </summary>
-    public class View : MonoBehaviour, Injectable, IView
+    public class View : MonoBehaviour, Injectable, IView, FenbeVex.Utilities.IMonoBehaviour
     {
         public event Action<View> OnDestroyed;
 
         public bool Inited { get; private set; }
 
         public bool Destroyed { get; private set; }
+
+        public Vector3 Position
+        {
+            get { return transform.position; }
+            set { transform.position = value; }
+        }
 
         public virtual bool Active
         {

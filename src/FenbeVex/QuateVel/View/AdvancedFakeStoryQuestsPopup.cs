@@ -1,8 +1,6 @@
 using System;
 using FenbeVex;
 using Hollywood.Configs;
-using FenbeVex.Controllers.Offices;
-using FenbeVex.Controllers.Seasons;
 using FenbeVex.Controllers;
 using FenbeVex.IoC;
 using FenbeVex.IoC.Commands;
@@ -11,18 +9,9 @@ using FenbeVex.QuestEngine.Configs;
 using FenbeVex.QuestEngine.Models;
 using FenbeVex.UI;
 using FenbeVex.UserSystem;
-using UI;
-using UI.Menu;
-using UI.Notifications;
-using UI.Popup;
-using UI.Season;
-using Hollywood.Controllers.Nodes.StoryEventNode.Quests;
 using UnityEngine;
 using UnityEngine.UI;
-using FenbeVex.DeviceData;
-using R = FenbeVex.Configs.RandomCollection;
 using FenbeVex.ClickRecorderSystem;
-using static FenbeVex.QuateVel.View.FakeQuestsPopup;
 
 
 namespace FenbeVex.QuateVel.View

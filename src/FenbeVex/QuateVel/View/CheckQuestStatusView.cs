@@ -9,7 +9,6 @@ using FenbeVex.QuestEngine.Configs;
 using FenbeVex.QuestEngine.Models;
 using UnityEngine;
 using UnityEngine.UI;
-using R = FenbeVex.Configs.RandomCollection;
 
 namespace FenbeVex.QuateVel.View
 {

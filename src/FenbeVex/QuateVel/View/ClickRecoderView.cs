@@ -56,9 +56,9 @@ namespace FenbeVex.QuateVel.View
         {
             logger.Log($". PlayItemClicked.state: {clickRecorderModel.state}");
             
-			// Play and delete are ignored unless the recorder is in NORMAL state, so a session
+			// Play and delete are ignored unless the recorder is in Idle state, so a session
 			// cannot start while another is recording or playing.
-			if (clickRecorderModel.state == ClickRecorderState.NORMAL)
+			if (clickRecorderModel.state == ClickRecorderState.Idle)
 			{
                 // The debug UI is hidden before playback starts so its panels are not part of the
                 // replayed screen.
@@ -76,7 +76,7 @@ namespace FenbeVex.QuateVel.View
         {
             logger.Log($". DeleteItemClicked.state: {clickRecorderModel.state}");
 
-            if (clickRecorderModel.state == ClickRecorderState.NORMAL)
+            if (clickRecorderModel.state == ClickRecorderState.Idle)
             {
                 clickRecorderEvent.type = ClickRecorderEventType.DeleteRecord;
                 clickRecorderEvent.recorderItem = recordItem;

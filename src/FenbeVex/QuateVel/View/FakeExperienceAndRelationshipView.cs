@@ -1,9 +1,6 @@
 using System.Linq;
-using Hollywood.UI;
 using FenbeVex.Configs;
 using FenbeVex.Game.CareerSystem;
-using FenbeVex.Game.CareerSystem.Command;
-using FenbeVex.Game.Inventory.Command;
 using FenbeVex.IoC;
 using FenbeVex.IoC.MCVS;
 using FenbeVex.RomanceSystem;
@@ -19,7 +16,6 @@ using UnityEngine.UI;
 using UnityEngine.Assertions;
 using FenbeVex.Controller;
 using FenbeVex.Enums;
-using Hollywood.EpisodeSelectionSystem;
 using FenbeVex.UserResourceEngine.Events;
 
 namespace FenbeVex.QuateVel.View

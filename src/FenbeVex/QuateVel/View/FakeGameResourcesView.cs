@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using FenbeVex.Game.GameResourceSystem.Configs;
+using FenbeVex.Controller;
 using FenbeVex.IoC;
 using FenbeVex.IoC.MCVS;
 using FenbeVex.UserResourceEngine.Configs;

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using Hollywood.ChoiceSystem;
 using Hollywood.Configs;
-using FenbeVex.Game.QuestLogSystem;
 using FenbeVex.IoC;
 using FenbeVex.QuestEngine.Configs;
 using FenbeVex.RomanceSystem;
@@ -9,10 +7,10 @@ using FenbeVex.UserResourceEngine.Configs;
 using FenbeVex.UserResourceEngine.Controllers.Debug;
 using FenbeVex.UserResourceEngine.Models;
 using UnityEngine;
-using UI = UnityEngine.UI;
 
 namespace FenbeVex.QuateVel.View
 {
+	using UI = UnityEngine.UI;
 	public class FakeLevelViewHelper : Injectable
 	{
 		[Inject]

@@ -1,15 +1,15 @@
-using FenbeVex.Game.QuestLogSystem;
 using FenbeVex.IoC;
+using FenbeVex.Controller;
 using FenbeVex.IoC.MCVS;
 using FenbeVex.QuestEngine.Configs;
 using FenbeVex.QuestEngine.Models;
 using UnityEngine;
 using UnityEngine.UI;
-using UI = UnityEngine.UI;
 
 
 namespace FenbeVex.QuateVel.View
 {
+	using UI = UnityEngine.UI;
 	public class FakeQuestsView : FenbeVex.IoC.MCVS.View
 	{
 		[SerializeField]

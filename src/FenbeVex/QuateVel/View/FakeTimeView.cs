@@ -1,6 +1,5 @@
 namespace FenbeVex.QuateVel.View
 {
-    using Hollywood.Events;
     using FenbeVex.Controller;
     using FenbeVex.Utilities;
     using FenbeVex.Utilities.TimeUtils;

@@ -1,7 +1,6 @@
 namespace FenbeVex.QuateVel.View
 {
     using Hollywood.Configs;
-    using Hollywood.Events;
     using FenbeVex.DataStructures.Graph;
     using FenbeVex.Game.Events;
     using FenbeVex.ResourcesEngine;

@@ -1,7 +1,5 @@
 namespace FenbeVex.QuateVel.View
 {
-    using Hollywood.Events;
-    using Hollywood.FeaturesEngine.FeaturesModels;
     using FenbeVex.Controllers.Commands.Quests;
     using FenbeVex.IoC;
     using FenbeVex.IoC.Commands;

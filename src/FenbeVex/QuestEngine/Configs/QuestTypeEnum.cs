@@ -17,6 +17,10 @@ namespace FenbeVex.QuestEngine.Configs
         /// </summary>
         Story = 1,
         /// <summary>
+        /// A quest tied to a relationship character.
+        /// </summary>
+        Relationship = 2,
+        /// <summary>
         /// A quest that can be accepted by the player and is available for a specified duration.
         /// </summary>
         Repeatable = 3,

@@ -10,12 +10,13 @@ using static FenbeVex.LocationSystem.LocationSystemUtils;
 using FenbeVex.ResourcesEngine;
 using FenbeVex.Store;
 using FenbeVex.UserResourceEngine.Configs;
-using FenbeVex.Utilities;
 
 using UnityEngine;
 
 namespace FenbeVex.UserResourceEngine.Utils
 {
+    using FenbeVex.Utilities;
+
     /// <summary>
     /// Turns unmet purchase requirements into lock descriptions with an icon and amount for
     /// display.

@@ -262,12 +262,6 @@ namespace Hollywood.Views.DialogSystemViews
             transform.position = pos;
         }
 
-        public Vector3 Position
-        {
-            get { return transform.position; }
-            set { SetPosition(value); }
-        }
-
         public void SetOffset(Vector2 offset)
         {
             offsetPanel.anchoredPosition = new Vector3(offset.x, offset.y, initOffsetPanelPos.z);

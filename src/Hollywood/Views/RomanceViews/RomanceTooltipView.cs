@@ -11,12 +11,6 @@ namespace Hollywood.Views.RomanceViews
         [SerializeField]
         private StandardText messageText;
 
-        public Vector3 Position
-        {
-            get { return transform.position; }
-            set { transform.position = value; }
-        }
-
         public void SetData(string text)
         {
             messageText.text = text;

@@ -81,7 +81,7 @@ namespace Assets.FenbeVex.Core.Migration.MigrationTasks
         /// <param name="globalModel"></param>
         public void FixWaitTimerBalancingChanges(GlobalModel globalModel)
         {
-            TimeProvider timeProvider = new TimeProvider();
+            var timeProvider = new global::FenbeVex.Utilities.TimeUtils.TimeProvider();
 			// A fresh time model is used, so timestamps come from the provider's defaults rather
 			// than saved time data.
 			timeProvider.Model = new TimeProviderModel();

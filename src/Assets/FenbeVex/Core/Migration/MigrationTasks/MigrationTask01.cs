@@ -16,7 +16,7 @@ namespace Assets.FenbeVex.Core.Migration.MigrationTasks
 	public class MigrationTask01 : IMigrationTask, global::FenbeVex.IoC.Injectable
     {
         [global::FenbeVex.IoC.Inject] private IResourceManager resManager;
-		[global::FenbeVex.IoC.Inject] private Hollywood.Configs.Config config;
+		[global::FenbeVex.IoC.Inject] private global::Hollywood.Configs.Config config;
         [global::FenbeVex.IoC.Inject] private IQuestCollectionConfig questCollectionConfig;
 
         public int OldVersion

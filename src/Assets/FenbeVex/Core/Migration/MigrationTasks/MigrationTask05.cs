@@ -8,10 +8,11 @@ using FenbeVex.ResourcesEngine;
 using FenbeVex.UserResourceEngine.Models;
 using Newtonsoft.Json;
 using UnityEngine;
-using FenbeVex.Utilities;
 
 namespace Assets.FenbeVex.Core.Migration.MigrationTasks
 {
+    using global::FenbeVex.Utilities;
+
 	/// <summary>
 	/// Runs the version 2 level fix again, then rebalances relationship points for non-romance
 	/// characters.

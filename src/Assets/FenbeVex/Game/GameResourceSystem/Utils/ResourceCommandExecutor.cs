@@ -14,10 +14,11 @@ using FenbeVex.UserResourceEngine.Configs;
 using FenbeVex.UserResourceEngine.Events;
 using FenbeVex.UserResourceEngine.Models;
 using FenbeVex.UserResourceEngine.Utils;
-using FenbeVex.Utilities;
 
 namespace Assets.FenbeVex.Game.GameResourceSystem.Utils
 {
+    using global::FenbeVex.Utilities;
+
     public class ResourceCommandExecutor : Injectable, IResourceCommandExecutor
     {
 
