@@ -1,0 +1,68 @@
+using FenbeVex.CheckpointSystem;
+using FenbeVex.Game.CheckpointSystem.Helpers;
+using FenbeVex.Game.Characters;
+using FenbeVex.Game.Controller.Commands;
+using FenbeVex.Game.StateMachines;
+using FenbeVex.LocationSystem;
+using FenbeVex.StateMachines;
+using NodeCanvas.StateMachines;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Checkpoints, the first start and the scripted state machines, on the world GameWorldTest builds.
+    /// </summary>
+    public class CommandTests : GameWorldTest
+    {
+        [Fact]
+        public void CheckpointWaitersRunOnceAndItsRewardIsPaidOnce()
+        {
+            int passed = 0;
+            Assert.False(ioc.Resolve<ICheckpointHelper>().ExecuteWhenCheckpointPassed("Intro", () => passed++));
+            Assert.True(executor.Execute(new UpdateCheckpointCommand("Intro", 1)));
+            Assert.True(executor.Execute(new UpdateCheckpointCommand("Intro", 2)));
+            Assert.Equal(1, passed);
+            Assert.True(model.checkpointModel.IsReached("Intro", 2));
+
+            var reward = config.TutorialRewardConfigCollection.Rewards[0];
+            Assert.True(executor.Execute(new ApplyCheckpointRewardCommand(reward)));
+            Assert.False(executor.Execute(new ApplyCheckpointRewardCommand(reward)));
+            Assert.Equal(7, Amount(3));
+            Assert.True(model.checkpointModel.IsReached("FirstReward", 1));
+        }
+
+        [Fact]
+        public void FirstStartGivesTheStartingResourcesCharactersLocationsAndStory()
+        {
+            FirstStart();
+            Assert.Equal(15, resUtils.GetEnergy());
+            Assert.Equal(300, Amount(2));
+            Assert.Equal(20, Amount(3));
+            Assert.Equal(CharacterState.Unlocked, model.user.GetCharacterState("Anna").state);
+            Assert.Equal(CharacterState.Locked, model.user.GetCharacterState("Ben").state);
+            LocationConfigCollection locations = config.Locations;
+            Assert.Equal(LocationState.Unlocked, model.locationsModel.GetLocationState(locations.locations[0]).state);
+            Assert.Equal(LocationState.Locked, model.locationsModel.GetLocationState(locations.locations[1]).state);
+            Assert.Equal("Home", model.locationsModel.QuestCurrentLocationId);
+            Assert.Equal(101, model.questsModel.StoryQuestModel.currentStoryQuestId);
+        }
+
+        [Fact]
+        public void StateMachineFromDataRunsItsActionAndMovesOnWhenItsConditionHolds()
+        {
+            var fsm = Resources.Load<FSM>("StateMachines/TestFSM");
+            GameObject go = ioc.Resolve<IStateMachineHelper>().InstantiateStateMachine("Test", fsm, null);
+            var owner = go.GetComponent<FSMController>();
+            Assert.True(model.checkpointModel.IsReached("fsm.start", 1));
+
+            owner.UpdateBehaviour();
+            Assert.Equal("Start", owner.currentRootStateName);
+            ioc.Resolve<IStateMachineTriggers>().Trigger("go");
+            owner.UpdateBehaviour();
+            Assert.Equal("Done", owner.currentRootStateName);
+            Assert.True(model.checkpointModel.IsReached("fsm.done", 1));
+        }
+    }
+}
