@@ -169,9 +169,6 @@ namespace Game.Tests
             Assert.Equal(1, state.Flushes);
         }
 
-#if CORE_POPUPS_IN_BUILD
-        // Turned on once PopUpManager (needs FenbeVex.ResourcesEngine) and the shell's popups are in the build.
-
         [Fact]
         public void PopUpManagerShowsThePopupAMappedInterfaceNamesAndHidesIt()
         {
@@ -196,6 +193,5 @@ namespace Game.Tests
             Assert.Equal(1, hidden);
             Assert.True((UnityEngine.Object)popup == null);
         }
-#endif
     }
 }
