@@ -41,6 +41,7 @@ namespace Game.Tests
         {
             var shirt = new[] { ioc.Resolve<IClothesLibrary>().GetConfig("Shirt") };
             Assert.DoesNotContain("Shirt", model.dressUpModel.BoughtItems);
+            Assert.False(executor.Execute(new BuyClothesCommand(shirt)));
 
             resUtils.ApplyTransaction(Give(GameResourceEnum.Cash, 200), TransactionBatchType.InGameWithoutDropItem);
             Assert.True(executor.Execute(new BuyClothesCommand(shirt)));

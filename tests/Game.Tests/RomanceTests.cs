@@ -123,10 +123,13 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void RelationshipSlotIsBoughtWithDiamonds()
+        public void RelationshipSlotIsBoughtWithDiamondsAndRefusedWithoutThem()
         {
             Assert.Equal(20, Amount(3));
             Assert.Equal(1, romance.GetPurchasedRomanceSlots());
+            Run("UpgradeReleationshipSlotAction", null);
+            Assert.Equal(2, romance.GetPurchasedRomanceSlots());
+            Assert.Equal(5, Amount(3));
             Run("UpgradeReleationshipSlotAction", null);
             Assert.Equal(2, romance.GetPurchasedRomanceSlots());
             Assert.Equal(5, Amount(3));

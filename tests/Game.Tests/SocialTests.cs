@@ -69,7 +69,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ASoftCurrencyPackIsPaidInCash()
+        public void ASoftCurrencyPackIsPaidInCashAndRefusedWithoutIt()
         {
             var pack = Pack(CurrencyType.SoftCurrency, 200);
             var store = Store(pack);
@@ -79,6 +79,7 @@ namespace Game.Tests
             Assert.Equal(100, Amount(2));
             Assert.Equal(diamonds + 5, Amount(3));
             Assert.False(store.PurchaseInProgress);
+            Assert.False(store.CanBePurchased(pack));
             store.Uninit();
         }
 

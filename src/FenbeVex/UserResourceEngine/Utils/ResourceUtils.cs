@@ -1296,16 +1296,10 @@ namespace FenbeVex.UserResourceEngine.Utils
         }
 
         /// <summary>
-        /// Ids 2 and 3 are never read from the model and always report 999999999, so cost checks
-        /// against them pass for any smaller amount. Energy is computed from the timer. Other ids
-        /// create their model entry on first read.
+        /// Energy is computed from the timer. Other ids create their model entry on first read.
         /// </summary>
         private int GetValue(GameConfig gameConfig, ITimeProvider timeProvider, UserDataModel userDataModel, int id, bool withPending = false)
         {
-            if (id == 2 || id == 3)
-            {
-                return 999999999;
-            }
             if (id == energyId)
             {
                 return GetEnergy(gameConfig, timeProvider, userDataModel);
