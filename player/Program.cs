@@ -25,10 +25,14 @@ namespace Player
                 }
             }
             // The game's social backend, at the address the startup config names (127.0.0.1:8080).
+            int code;
             using (new SocialBackend.SocialBackendServer(8080))
             {
-                return Run(frames);
+                code = Run(frames);
             }
+            // As the engine does at quit: the process ends, whatever threads the game left running (SerialTaskQueue's worker).
+            Environment.Exit(code);
+            return code;
         }
 
         static int Run(int frames)
