@@ -496,7 +496,7 @@ namespace UnityEngine
                 var componentType = IsConcreteComponent(named) && (type == typeof(GameObject) || type.IsAssignableFrom(named)) ? named : IsConcreteComponent(type) ? type : null;
                 if (componentType == null && type != typeof(GameObject)) return null;
                 var go = componentType == null ? NewPlaceholder(name) : Placeholder(componentType, name);
-                if (json != null) AddPrefabParts(go, JObject.Parse(json)["$objects"] as JObject);
+                if (json != null) AddPrefabParts(go, JObject.Parse(json)["$objects"] as JObject, load);
                 keep(go);
                 if (json != null && componentType != null) Populate(go.GetComponent(componentType), json, load);
                 return type == typeof(GameObject) ? (Object)go : go.GetComponent(type);
@@ -544,8 +544,9 @@ namespace UnityEngine
         }
 
         // A prefab's data may name the child objects and engine components that its code expects, by path under the
-        // root ("" is the root): "$objects": {"": ["UnityEngine.Canvas"], "cluePanel/Cell": []}.
-        static void AddPrefabParts(GameObject root, JObject parts)
+        // root ("" is the root): "$objects": {"": ["UnityEngine.Canvas"], "cluePanel/Cell": []}. A component given as
+        // {"$type": "...", field: value} also gets its serialized fields.
+        static void AddPrefabParts(GameObject root, JObject parts, Func<string, Type, Object> load)
         {
             if (parts == null) return;
             foreach (var part in parts.Properties())
@@ -561,11 +562,15 @@ namespace UnityEngine
                     }
                     t = child;
                 }
-                foreach (var typeName in part.Value.Values<string>())
+                foreach (var item in part.Value)
                 {
-                    var type = FindType(typeName);
-                    if (type != null && t.gameObject.GetComponent(type) == null) t.gameObject.AddComponent(type);
+                    var fields = item as JObject;
+                    var type = FindType(fields != null ? fields.Value<string>("$type") : (string)item);
+                    if (type == null) continue;
+                    var component = t.gameObject.GetComponent(type) ?? t.gameObject.AddComponent(type);
+                    if (fields != null) Populate(component, fields.ToString(), load);
                 }
+                FillReferences(t.gameObject, 1);
             }
         }
 
@@ -676,7 +681,9 @@ namespace UnityEngine
             {
                 var contract = base.CreateContract(objectType);
                 if (contract is JsonObjectContract && objectType.GetConstructor(Type.EmptyTypes) == null && !objectType.IsValueType)
-                    contract.DefaultCreator = () => Activator.CreateInstance(objectType, true);
+                    // The engine makes a class without a parameterless constructor without running one.
+                    contract.DefaultCreator = () => objectType.GetConstructor(BindingFlags.Instance | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                        ? Activator.CreateInstance(objectType, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(objectType);
                 return contract;
             }
         }

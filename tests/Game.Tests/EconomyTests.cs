@@ -57,6 +57,7 @@ namespace Game.Tests
             ioc.RegisterSingelton<IWidgetManager, WidgetManager>();
             ioc.RegisterSingelton<PopUpManager, PopUpManager>();
             ioc.RegisterSingelton<IResourceCommandExecutor, ResourceCommandExecutor>();
+            ioc.Register<Timer, Timer>();
             var popups = ioc.Resolve<PopUpManager>();
             popups.Init();
             var resourceExecutor = ioc.Resolve<IResourceCommandExecutor>();

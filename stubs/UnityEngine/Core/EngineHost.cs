@@ -172,7 +172,8 @@ namespace UnityEngine
             if (obj is GameObject go)
             {
                 foreach (Transform child in go.transform) DestroyNow(child.gameObject);
-                foreach (var c in go.components.ToList()) DestroyComponent(c);
+                // The Transform goes last: OnDestroy handlers still reach it.
+                foreach (var c in go.components.Skip(1).Concat(go.components.Take(1)).ToList()) DestroyComponent(c);
                 go.transform.parent?.children.Remove(go.transform);
                 go.transform.parentRef = null;
                 go.destroyed = true;

@@ -4,7 +4,8 @@ using UnityEngine;
 namespace FenbeVex.IoC.MCVS
 {
     /// <summary>
-    /// Base of the game's views: Init injects the view and marks it inited; OnDestroy raises OnDestroyed.
+    /// Base of the game's views: Init injects the view, sets up its widgets (UpdateWidgets) and marks it inited;
+    /// OnDestroy raises OnDestroyed. EditorUpdateWidgets is the editor's refresh and is not called at run time.
     /// </summary>
     public class View : MonoBehaviour, Injectable, IView, FenbeVex.Utilities.IMonoBehaviour
     {
@@ -29,6 +30,7 @@ namespace FenbeVex.IoC.MCVS
         public virtual void Init()
         {
             this.InjectMono();
+            UpdateWidgets();
             Inited = true;
         }
 
