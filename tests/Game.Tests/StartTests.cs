@@ -1,3 +1,15 @@
+using FenbeVex.CheckpointSystem;
+using FenbeVex.Configs;
+using FenbeVex.Controller;
+using FenbeVex.Game.ApplicationModels;
+using FenbeVex.IoC;
+using FenbeVex.RomanceSystem;
+using FenbeVex.StateMachines;
+using Hollywood.Configs;
+using Hollywood.Views.DressUpViews;
+using Hollywood.Views.HeaderViews;
+using Hollywood.Views.IntroSystem;
+using NodeCanvas.StateMachines;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -18,6 +30,70 @@ namespace Game.Tests
             Assert.True(SceneManager.GetSceneByBuildIndex(0).isLoaded);
             // Off Android no permission is asked: the gate destroys itself after starting the game.
             Assert.Null(Object.FindObjectOfType<AndroidGameStart>());
+        }
+
+        // The whole start, as the player runs it, until an object of type T is shown; the game's container with it.
+        static T StartUntilShown<T>(out IContainer container) where T : Object
+        {
+            T shown = null;
+            EngineHost.Start(0);
+            Assert.True(EngineHost.RunUntil(() => (shown = Object.FindObjectOfType<T>()) != null));
+            container = InjectableExtensions.GetContainer();
+            return shown;
+        }
+
+        // The player leaves: the game saves on pause; then the engine starts afresh on the same device.
+        static void LeaveAndRestart()
+        {
+            EngineHost.Pause(true);
+            EngineHost.Pause(false);
+            EngineHost.RunSeconds(2);
+            EngineHost.Quit();
+            EngineHost.Reset();
+            Player.Scenes.Register();
+        }
+
+        [Fact]
+        public void FirstStartPlaysTheIntroOnceAndHandsOnToTheLandingPage()
+        {
+            StartUntilShown<LandingViewDressUp>(out IContainer game);
+            Assert.NotNull(Object.FindObjectOfType<IntroSystemView>());
+            Assert.True(game.Resolve<GlobalViewModel>().IsIntroPlaying);
+            // The HUD waits behind the landing page.
+            Assert.Null(Object.FindObjectOfType<HudView>());
+
+            Assert.True(EngineHost.Click("LandingViewDressUp(Clone)/startGameButton"));
+            Assert.True(game.Resolve<ICheckpointModel>().IsReached("IntroSequence", 1));
+            Assert.False(game.Resolve<GlobalViewModel>().IsIntroPlaying);
+            Assert.NotNull(Object.FindObjectOfType<HudView>());
+
+            LeaveAndRestart();
+            StartUntilShown<HudView>(out game);
+            EngineHost.RunSeconds(1);
+            Assert.Null(Object.FindObjectOfType<IntroSystemView>());
+            Assert.Null(Object.FindObjectOfType<LandingViewDressUp>());
+            Assert.Empty(Errors);
+        }
+
+        [Fact]
+        public void RomanceSystemStartsWithItsConfigsAndAStateMachineForEachCharacterInADate()
+        {
+            StartUntilShown<HudView>(out IContainer game);
+            IRomanceModel romance = game.Resolve<IRomanceModel>();
+            Assert.Equal(3600, romance.Config.dateCooldownTime);
+            Assert.NotNull(romance.GetDateConfig("Dinner"));
+            Transform controller = GameObject.Find("RomanceController").transform;
+            Assert.Equal(0, controller.childCount);
+
+            CharacterConfig nick = game.Resolve<Config>().Characters.GetCharacterConfig("CharacterData_Nick");
+            Assert.True(game.Resolve<ICommandExecutor>().Execute(new RomanceTriggerDateCommand(nick)));
+            LeaveAndRestart();
+            StartUntilShown<HudView>(out game);
+            EngineHost.RunSeconds(1);
+
+            Transform nickFsm = GameObject.Find("RomanceController").transform.Find(nick.id);
+            Assert.Equal("Idle", nickFsm.GetComponent<FSMController>().currentRootStateName);
+            Assert.Equal(RomanceDateState.TriggerDate, game.Resolve<IRomanceModel>().GetCharacterData(nick.id).dateState);
         }
 
         [Fact]

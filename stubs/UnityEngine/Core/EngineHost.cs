@@ -171,9 +171,10 @@ namespace UnityEngine
             if (obj == null) return;
             if (obj is GameObject go)
             {
-                foreach (Transform child in go.transform) DestroyNow(child.gameObject);
-                // The Transform goes last: OnDestroy handlers still reach it.
-                foreach (var c in go.components.Skip(1).Concat(go.components.Take(1)).ToList()) DestroyComponent(c);
+                // As in the engine, an object's OnDestroy handlers still reach its children and its Transform.
+                foreach (var c in go.components.Skip(1).ToList()) DestroyComponent(c);
+                foreach (var child in go.transform.children.ToList()) DestroyNow(child.gameObject);
+                DestroyComponent(go.transform);
                 go.transform.parent?.children.Remove(go.transform);
                 go.transform.parentRef = null;
                 go.destroyed = true;
