@@ -20,7 +20,6 @@ using FenbeVex.UserResourceEngine.Models;
 using Hollywood.Managers;
 using Hollywood.Views.DialogSystemViews;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -52,30 +51,11 @@ namespace Game.Tests
             ioc.RegisterSingelton<IScenesManager, ScenesManager>();
             ioc.RegisterSingelton<ViewUtil, ViewUtil>();
             ioc.RegisterSingelton<ConversationManager, ConversationManager>();
-            CompletePrefab<CharacterConversationView>();
-            CompletePrefab<PhoneConversationView>();
 
             viewModel = ioc.Resolve<GlobalViewModel>();
             conversations = ioc.Resolve<ConversationManager>();
             conversations.Init();
             conversations.HandleSceneLoaded("Test");
-        }
-
-        // What the game's conversation prefabs hold besides their serialized references: a layout group and an image
-        // on the bubble, four clue cells, and buttons on the phone's character frames.
-        static void CompletePrefab<T>() where T : Component
-        {
-            var prefab = Resources.Load<GameObject>(typeof(T).Namespace.Replace('.', '/') + "/" + typeof(T).Name).transform;
-            prefab.Find("dialogView").gameObject.AddComponent<HorizontalLayoutGroup>();
-            prefab.Find("dialogView").gameObject.AddComponent<Image>();
-            for (int i = 0; i < 4; i++)
-            {
-                EngineHost.NewAsset("Clue" + i).transform.SetParent(prefab.Find("cluePanel"), false);
-            }
-            foreach (var frame in new[] { "characterFrame", "userCharacterFrame" })
-            {
-                prefab.Find(frame)?.gameObject.AddComponent<Button>();
-            }
         }
 
         T Node<T>(Conversation conversation, string key, params GameResourceTransaction[] rewards) where T : DialogBase
