@@ -24,9 +24,10 @@ namespace Player
                     default: Console.Error.WriteLine("unknown option " + args[i]); return 2;
                 }
             }
-            // The game's social backend, at the address the startup config names (127.0.0.1:8080).
+            // The game's social backend, at the address the startup config names (127.0.0.1:8080), on the port
+            // GAME_BACKEND_PORT sets (8080 by default).
             int code;
-            using (new SocialBackend.SocialBackendServer(8080))
+            using (new SocialBackend.SocialBackendServer(StandInSettings.BackendPort))
             {
                 code = Run(frames);
             }

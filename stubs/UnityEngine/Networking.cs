@@ -35,6 +35,7 @@ namespace UnityEngine.Networking
             }
             else
             {
+                if (uri.Host == "127.0.0.1" && uri.Port == 8080) uri = new UriBuilder(uri) { Port = StandInSettings.BackendPort }.Uri;
                 running = Task.Run(() => Send(method, uri, body, headers));
                 running.ContinueWith(t => EngineHost.RunOnMainThread(() => Finished()));
                 return;

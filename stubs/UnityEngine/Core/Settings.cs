@@ -21,6 +21,9 @@ namespace UnityEngine
         public static string Permissions = Env("GAME_PERMISSIONS", "granted");
         public static long FreeDiskBytes = long.Parse(Env("GAME_FREE_DISK_MB", "4096")) * 1024 * 1024;
         public static int AndroidSdkInt = int.Parse(Env("GAME_ANDROID_SDK", "28"));
+        // The port on this machine where the backend stand-in listens; the device sends what the game addresses to
+        // 127.0.0.1:8080 (the startup config's servers) there.
+        public static int BackendPort = int.Parse(Env("GAME_BACKEND_PORT", "8080"));
         public static bool ConsoleLog = Env("GAME_CONSOLE_LOG", "1") != "0";
         public static float FrameStep = 1f / 30f;
 
