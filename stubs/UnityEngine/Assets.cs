@@ -588,7 +588,9 @@ namespace UnityEngine
                 if (c is Transform || IsEngineType(c.GetType())) continue;
                 SerializedDefaults(c, 0);
                 if (depth == 0) continue;
-                foreach (var f in Object.SerializedFields(c.GetType()))
+                var names = new HashSet<string>();
+                // As the engine serializes one field of a name: a base class's field that a subclass hides stays empty.
+                foreach (var f in Object.SerializedFields(c.GetType()).Where(f => names.Add(f.Name)))
                 {
                     var ft = f.FieldType;
                     if (f.GetValue(c) as Object != null || ft.IsAbstract || ft.IsInterface || !(ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))) continue;

@@ -97,6 +97,10 @@ namespace FenbeVex.UI
             {
                 okButton.onClick.AddListener(OkButtonClicked);
             }
+            if (closeButton != null)
+            {
+                closeButton.onClick.AddListener(OnClick);
+            }
         }
 
         /// <summary>
@@ -115,6 +119,10 @@ namespace FenbeVex.UI
             if (okButton != null)
             {
                 okButton.onClick.RemoveListener(OkButtonClicked);
+            }
+            if (closeButton != null)
+            {
+                closeButton.onClick.RemoveListener(OnClick);
             }
         }
 
