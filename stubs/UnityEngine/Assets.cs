@@ -578,6 +578,7 @@ namespace UnityEngine
         {
             var go = EngineHost.NewAsset(name);
             go.AddComponent<RectTransform>();
+            go.placeholder = true;
             return go;
         }
 
@@ -588,18 +589,34 @@ namespace UnityEngine
                 if (c is Transform || IsEngineType(c.GetType())) continue;
                 SerializedDefaults(c, 0);
                 if (depth == 0) continue;
-                var names = new HashSet<string>();
-                // As the engine serializes one field of a name: a base class's field that a subclass hides stays empty.
-                foreach (var f in Object.SerializedFields(c.GetType()).Where(f => names.Add(f.Name)))
-                {
-                    var ft = f.FieldType;
-                    if (f.GetValue(c) as Object != null || ft.IsAbstract || ft.IsInterface || !(ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))) continue;
-                    var child = NewPlaceholder(f.Name);
-                    child.transform.SetParent(go.transform, false);
-                    f.SetValue(c, ft == typeof(GameObject) ? (object)child : child.AddComponent(ft));
-                    FillReferences(child, depth - 1);
-                }
+                FillFields(c, depth);
             }
+        }
+
+        static void FillFields(Component c, int depth)
+        {
+            var go = c.gameObject;
+            var names = new HashSet<string>();
+            // As the engine serializes one field of a name: a base class's field that a subclass hides stays empty.
+            foreach (var f in Object.SerializedFields(c.GetType()).Where(f => names.Add(f.Name)))
+            {
+                var ft = f.FieldType;
+                if (f.GetValue(c) as Object != null || ft.IsAbstract || ft.IsInterface || !(ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))) continue;
+                if (depth < 0 && ft != typeof(GameObject) && go.GetComponentInParent(ft) != null) continue;
+                var child = NewPlaceholder(f.Name);
+                var value = ft == typeof(GameObject) ? (object)child : child.AddComponent(ft);
+                if (depth > 0) FillReferences(child, depth - 1);
+                child.transform.SetParent(go.transform, false);
+                f.SetValue(c, value);
+            }
+        }
+
+        // As the engine deserializes a prefab's fields before Awake: a placeholder's component whose references the
+        // fill above left empty (deeper than its levels) gets its placeholders just before its Awake.
+        internal static void FillBeforeAwake(Component c)
+        {
+            if (c is Transform || IsEngineType(c.GetType())) return;
+            FillFields(c, -1);
         }
 
         // The engine's rule for serializable field types.

@@ -24,7 +24,12 @@ namespace UnityEngine
 
         internal virtual void OnHierarchyActivated()
         {
-            if (!awoken) { awoken = true; EngineHost.CallMessage(this, "Awake"); }
+            if (!awoken)
+            {
+                awoken = true;
+                if (gameObjectRef.placeholder) AssetData.FillBeforeAwake(this);
+                EngineHost.CallMessage(this, "Awake");
+            }
             if (IsEnabledForMessages && !enabledState && gameObjectRef.activeInHierarchy && !IsDestroyedObject)
             {
                 enabledState = true;

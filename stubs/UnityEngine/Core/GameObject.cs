@@ -14,6 +14,7 @@ namespace UnityEngine
         internal bool dormant;             // built but not yet activated (scene build, Instantiate)
         bool activeSelfValue = true;
         internal bool activeCached;
+        internal bool placeholder;         // a blank placeholder (and its clones): its empty references are filled before Awake
         string tagValue = "Untagged";
 
         public GameObject() : this("New Game Object") { }
