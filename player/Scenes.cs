@@ -42,8 +42,12 @@ namespace Player
             FillPlaceholders(component);
         }
 
+        // The fields of scene 1's objects that refer to prefabs (the code instantiates them), not to objects of the scene.
+        static readonly string[] PrefabFields = { "errorConfirmPopupPrefab", "sendReportPopup" };
+
         // Every serialized field of a component or GameObject type gets an object of its own, as a child: the prefab
-        // that data/ describes for that type, or a blank placeholder.
+        // that data/ describes for that type, or a blank placeholder. A field that refers to a prefab gets the prefab
+        // itself, inactive and in no scene, as in the engine.
         public static void FillPlaceholders(Component component)
         {
             for (var t = component.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
@@ -54,6 +58,11 @@ namespace Player
                     if (f.GetValue(component) as UnityEngine.Object != null) continue;
                     var isComponent = typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract;
                     if (f.FieldType != typeof(GameObject) && !isComponent) continue;
+                    if (isComponent && PrefabFields.Contains(f.Name))
+                    {
+                        f.SetValue(component, Resources.Load(f.FieldType.FullName.Replace('.', '/'), f.FieldType));
+                        continue;
+                    }
                     var go = isComponent
                         ? (GameObject)UnityEngine.Object.Instantiate(Resources.Load(f.FieldType.FullName.Replace('.', '/'), typeof(GameObject)), component.transform)
                         : new GameObject(f.Name, typeof(RectTransform));
