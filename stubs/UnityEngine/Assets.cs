@@ -311,7 +311,7 @@ namespace UnityEngine
         class Manifest
         {
             public Entry[] assets = new Entry[0];
-            public string[] scenes = new string[0];
+            public JToken[] scenes = new JToken[0];     // a scene's path, or {"name": path, "data": {"$objects": ...}}
         }
 
         static readonly List<AssetBundle> loaded = new List<AssetBundle>();
@@ -344,7 +344,21 @@ namespace UnityEngine
         }
 
         public string[] GetAllAssetNames() { return manifest.assets.Select(a => a.name.ToLowerInvariant()).ToArray(); }
-        public string[] GetAllScenePaths() { return manifest.scenes.ToArray(); }
+        public string[] GetAllScenePaths() { return manifest.scenes.Select(ScenePath).ToArray(); }
+
+        static string ScenePath(JToken scene) { return scene.Type == JTokenType.Object ? scene.Value<string>("name") : (string)scene; }
+
+        // A scene that no builder makes (a location) holds the objects that its entry in a loaded bundle describes.
+        internal static void BuildScene(string name, SceneManagement.SceneData scene)
+        {
+            foreach (var bundle in loaded.ToList())
+                foreach (var entry in bundle.manifest.scenes.Where(e => e.Type == JTokenType.Object))
+                {
+                    var path = ScenePath(entry);
+                    if (path == name || Path.GetFileNameWithoutExtension(path) == name)
+                        AssetData.AddParts(null, scene, entry["data"]?["$objects"] as JObject, Resolve);
+                }
+        }
 
         Entry Find(string name)
         {
@@ -496,7 +510,7 @@ namespace UnityEngine
                 var componentType = IsConcreteComponent(named) && (type == typeof(GameObject) || type.IsAssignableFrom(named)) ? named : IsConcreteComponent(type) ? type : null;
                 if (componentType == null && type != typeof(GameObject)) return null;
                 var go = componentType == null ? NewPlaceholder(name) : Placeholder(componentType, name);
-                if (json != null) AddPrefabParts(go, JObject.Parse(json)["$objects"] as JObject, load);
+                if (json != null) load = AddParts(go.transform, null, JObject.Parse(json)["$objects"] as JObject, load);
                 keep(go);
                 if (json != null && componentType != null) Populate(go.GetComponent(componentType), json, load);
                 return type == typeof(GameObject) ? (Object)go : go.GetComponent(type);
@@ -545,33 +559,66 @@ namespace UnityEngine
 
         // A prefab's data may name the child objects and engine components that its code expects, by path under the
         // root ("" is the root): "$objects": {"": ["UnityEngine.Canvas"], "cluePanel/Cell": []}. A component given as
-        // {"$type": "...", field: value} also gets its serialized fields.
-        static void AddPrefabParts(GameObject root, JObject parts, Func<string, Type, Object> load)
+        // {"$type": "...", field: value} also gets its serialized fields. A location scene's data does the same with
+        // paths from the scene's roots (root null). A reference "./path" names the object at that path (made when
+        // missing), or its component of the field's type; the returned loader resolves those, then asks `load`.
+        internal static Func<string, Type, Object> AddParts(Transform root, SceneManagement.SceneData scene, JObject parts, Func<string, Type, Object> load)
         {
-            if (parts == null) return;
+            Func<string, Type, Object> local = (name, type) => name.StartsWith("./") ? PartRef(PathObject(root, scene, name.Substring(2)), type) : load(name, type);
+            if (parts == null) return local;
+            var made = new List<KeyValuePair<Transform, JToken>>();
             foreach (var part in parts.Properties())
             {
-                var t = root.transform;
-                foreach (var childName in part.Name.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
-                {
-                    var child = t.Find(childName);
-                    if (child == null)
-                    {
-                        child = NewPlaceholder(childName).transform;
-                        child.SetParent(t, false);
-                    }
-                    t = child;
-                }
+                var t = PathObject(root, scene, part.Name);
+                if (t == null) continue;
                 foreach (var item in part.Value)
                 {
                     var fields = item as JObject;
                     var type = FindType(fields != null ? fields.Value<string>("$type") : (string)item);
                     if (type == null) continue;
-                    var component = t.gameObject.GetComponent(type) ?? t.gameObject.AddComponent(type);
-                    if (fields != null) Populate(component, fields.ToString(), load);
+                    if (t.gameObject.GetComponent(type) == null) t.gameObject.AddComponent(type);
                 }
-                FillReferences(t.gameObject, 1);
+                made.Add(new KeyValuePair<Transform, JToken>(t, part.Value));
             }
+            // Fields are read once every named object exists, so that they can refer to each other.
+            foreach (var pair in made)
+            {
+                foreach (var fields in pair.Value.OfType<JObject>())
+                {
+                    var type = FindType(fields.Value<string>("$type"));
+                    if (type != null) Populate(pair.Key.gameObject.GetComponent(type), fields.ToString(), local);
+                }
+                FillReferences(pair.Key.gameObject, 1);
+            }
+            return local;
+        }
+
+        // The object at `path` under root (a root of the scene when root is null), made as a blank placeholder when missing.
+        static Transform PathObject(Transform root, SceneManagement.SceneData scene, string path)
+        {
+            var t = root;
+            foreach (var childName in path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                var child = t != null ? t.Find(childName)
+                    : EngineHost.LiveObjects().Where(g => g.sceneData == scene && g.transform.parent == null && g.name == childName).Select(g => g.transform).FirstOrDefault();
+                if (child == null)
+                {
+                    // A scene's new root is made in the scene being built; a child joins its parent.
+                    var go = t != null ? NewPlaceholder(childName) : new GameObject(childName, typeof(RectTransform)) { placeholder = true };
+                    child = go.transform;
+                    if (t != null) child.SetParent(t, false);
+                }
+                t = child;
+            }
+            return t;
+        }
+
+        static Object PartRef(Transform t, Type type)
+        {
+            if (t == null) return null;
+            if (type == typeof(GameObject) || type == typeof(Object)) return t.gameObject;
+            if (!typeof(Component).IsAssignableFrom(type)) return null;
+            return t.gameObject.GetComponent(type) ?? (IsConcreteComponent(type) ? t.gameObject.AddComponent(type) : null);
         }
 
         static GameObject NewPlaceholder(string name)

@@ -110,7 +110,8 @@ namespace UnityEngine
         {
             var saved = buildingScene;
             assetDepth++;
-            try { return new GameObject(name); }
+            // Not dormant: made during a scene's build and put under one of its objects, it joins the scene.
+            try { return new GameObject(name) { dormant = false }; }
             finally { assetDepth--; buildingScene = saved; }
         }
         static int assetDepth;

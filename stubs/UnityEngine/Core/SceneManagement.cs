@@ -1,5 +1,6 @@
 // Stand-in for the engine's scene management: a scene's objects come from the builder that the start
-// registered for it; a scene with no builder (a location) loads empty. Loads happen on the next frame.
+// registered for it; a scene with no builder (a location) holds what its bundle entry describes (else it loads
+// empty). Loads happen on the next frame.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -147,6 +148,7 @@ namespace UnityEngine.SceneManagement
             {
                 KeyValuePair<string, Action> entry;
                 if (registry.TryGetValue(index, out entry)) entry.Value();
+                else AssetBundle.BuildScene(name, data);
             }
             catch (Exception e) { Debug.LogException(e); }
             finally { EngineHost.BuildDepth--; EngineHost.buildingScene = null; }
