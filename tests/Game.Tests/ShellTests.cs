@@ -205,5 +205,19 @@ namespace Game.Tests
             Assert.Equal("WisteriaLaneCDS_Player_Int_EntryLivingRoom", loaded.locationsModel.QuestCurrentLocationId);
             Assert.Equal(100 + 28800, loaded.user.lastTimeStartedAt);
         }
+
+        [Fact]
+        public void SaveThatCannotBeMigratedGivesANewStateAtTheCurrentVersion()
+        {
+            // Version 0 without its old game config (not in the test data) fails to migrate.
+            IContainer c = Boot();
+            File.WriteAllText(SaveFile(GlobalModel.modelFileName), "{\"stateVersion\": 0}");
+
+            GlobalModel loaded = null;
+            c.Resolve<IStorageManager>().Load((e, m) => loaded = m);
+            Pump(c, () => loaded != null);
+
+            Assert.Equal(6, loaded.stateVersion);
+        }
     }
 }

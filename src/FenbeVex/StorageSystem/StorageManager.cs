@@ -71,8 +71,8 @@ namespace FenbeVex.StorageSystem
             (savedGame) =>
             {
                 var savedGameData = GetSavedGameData(savedGame);
-                // When neither the main nor the backup data is valid, a fresh state is created.
-                onDone(null, savedGameData != null ? MigrateAndParseState(savedGameData) : CreateNewState());
+                // When neither the main nor the backup data is valid, or it cannot be migrated, a fresh state is created.
+                onDone(null, (savedGameData != null ? MigrateAndParseState(savedGameData) : null) ?? CreateNewState());
             },
             OnErrorHandler,
             OnConflictHandler);
