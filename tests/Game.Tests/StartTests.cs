@@ -1,10 +1,13 @@
 using FenbeVex.CheckpointSystem;
 using FenbeVex.Configs;
 using FenbeVex.Controller;
+using FenbeVex.Enums;
 using FenbeVex.Game.ApplicationModels;
 using FenbeVex.IoC;
 using FenbeVex.RomanceSystem;
 using FenbeVex.StateMachines;
+using FenbeVex.UserResourceEngine.Models;
+using FenbeVex.UserResourceEngine.Utils;
 using Hollywood.Configs;
 using Hollywood.Views.DressUpViews;
 using Hollywood.Views.HeaderViews;
@@ -73,6 +76,18 @@ namespace Game.Tests
             Assert.Null(Object.FindObjectOfType<IntroSystemView>());
             Assert.Null(Object.FindObjectOfType<LandingViewDressUp>());
             Assert.Empty(Errors);
+        }
+
+        [Fact]
+        public void TheExperienceBarShowsThePointsTowardTheNextStepAndTheLevel()
+        {
+            StartUntilShown<LandingViewDressUp>(out IContainer game);
+            Assert.True(EngineHost.Click("LandingViewDressUp(Clone)/startGameButton"));
+            var bar = Object.FindObjectOfType<ExperienceBarView>();
+            var xp = game.Resolve<Config>().GameResources.GetGameResource(GameResourceEnum.Experience);
+            game.Resolve<IResourceUtils>().ApplyTransaction(new GameResourceTransaction(xp, 60), TransactionBatchType.InGameWithoutDropItem);
+            Assert.Equal("Level: 0", bar.experienceLevelText.text);
+            Assert.Equal("60 / 100", bar.experiencePointsText.text);
         }
 
         [Fact]

@@ -318,7 +318,7 @@ namespace Hollywood.Views.HeaderViews
 
 		        var level = resUtils.GetValue(GameResourceEnum.ExperienceLevel);
 		        var exp = resUtils.GetValue(GameResourceEnum.Experience);
-		        experienceBarView.SetValue(level, exp);
+		        experienceBarView.SetValue(exp, level);
 		    }
 		}
 		
@@ -504,7 +504,7 @@ namespace Hollywood.Views.HeaderViews
 					{
 						var level = resUtils.GetValue(GameResourceEnum.ExperienceLevel);
 						var exp = resUtils.GetValue(GameResourceEnum.Experience);
-						experienceBarView.SetValue(level, exp);
+						experienceBarView.SetValue(exp, level);
 					}
 					break;
 			}
