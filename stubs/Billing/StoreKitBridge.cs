@@ -1,5 +1,6 @@
 // Stand-in for the store's billing plug-in (Plugins.StoreKitPlugin.StoreKitBridge, Plugins.StoreCommon.StoreProduct): it answers
-// unpaid. A purchase ends cancelled unless a test's own call sets Pays; products are only those a test gave it.
+// unpaid. A purchase ends cancelled unless a test's own call sets Pays; the product query answers from the store's own
+// small catalog (named in the README), which a test may change.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,8 +29,13 @@ namespace Plugins.StoreKitPlugin
         public static event Action<IList<StoreProduct>> onGetProductsDone;
         public static event Action<string> onGetProductsError;
 
-        // Set by a test only: the products the store knows, and whether a purchase is paid.
-        public static readonly List<StoreProduct> Products = new List<StoreProduct>();
+        // The products the store knows (a test may change them), and whether a purchase is paid (set by a test only).
+        public static readonly List<StoreProduct> Products = new List<StoreProduct>
+        {
+            new StoreProduct { productId = "diamonds_50", title = "50 Diamonds", description = "A pouch of diamonds", price = 0.99f, currency = "USD" },
+            new StoreProduct { productId = "diamonds_120", title = "120 Diamonds", description = "A box of diamonds", price = 1.99f, currency = "USD" },
+            new StoreProduct { productId = "diamonds_300", title = "300 Diamonds", description = "A chest of diamonds", price = 4.99f, currency = "USD" }
+        };
         public static bool Pays;
         // Paid purchases not finished yet, by receipt: transaction id and product id.
         public static readonly Dictionary<string, KeyValuePair<string, string>> Unfinished = new Dictionary<string, KeyValuePair<string, string>>();
