@@ -88,6 +88,7 @@ namespace UnityEngine
             if (IsQuitting) return;
             foreach (var b in Behaviours()) CallMessage(b, "OnApplicationQuit");
             IsQuitting = true;
+            KeepClock(true);
         }
 
         // Destroys everything and sets time and scenes back: a fresh engine, for tests.
@@ -97,6 +98,7 @@ namespace UnityEngine
             objects.Clear(); coroutines.Clear(); destroyQueue.Clear(); invokes.Clear();
             lock (mainThreadQueue) mainThreadQueue.Clear();
             SceneManager.ResetAll();
+            KeepClock(false);
             Time.time = Time.unscaledTime = 0; Time.frameCount = 0; Time.timeScale = 1;
             IsQuitting = false; IsPaused = false;
             ResetHooks?.Invoke();
