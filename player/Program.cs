@@ -6,7 +6,7 @@ namespace Player
 {
     /// <summary>
     /// Starts the game: registers the scenes, loads scene 0 and runs frames. Commands on standard input:
-    /// screen, click PATH, wait SECONDS, frames N, pause, resume, quit. Options: --platform NAME
+    /// screen, click PATH, type PATH TEXT, wait SECONDS, frames N, pause, resume, quit. Options: --platform NAME
     /// (e.g. Android), --permissions granted|denied, --frames N (run N frames and end, no input).
     /// </summary>
     public static class Program
@@ -60,12 +60,17 @@ namespace Player
                         Console.WriteLine(EngineHost.Click(arg) ? "clicked " + arg : "nothing to click at " + arg);
                         EngineHost.Run(2);
                         break;
+                    case "type":
+                        var typed = arg.Split(new[] { ' ' }, 2);
+                        Console.WriteLine(EngineHost.Type(typed[0], typed.Length > 1 ? typed[1] : "") ? "typed into " + typed[0] : "nothing to type into at " + typed[0]);
+                        EngineHost.Run(2);
+                        break;
                     case "wait": EngineHost.RunSeconds(float.Parse(arg, CultureInfo.InvariantCulture)); break;
                     case "frames": EngineHost.Run(int.Parse(arg)); break;
                     case "pause": EngineHost.Pause(true); break;
                     case "resume": EngineHost.Pause(false); break;
                     case "quit": EngineHost.Quit(); break;
-                    default: Console.WriteLine("commands: screen, click PATH, wait SECONDS, frames N, pause, resume, quit"); break;
+                    default: Console.WriteLine("commands: screen, click PATH, type PATH TEXT, wait SECONDS, frames N, pause, resume, quit"); break;
                 }
             }
             EngineHost.Quit();

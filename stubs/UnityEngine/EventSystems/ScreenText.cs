@@ -70,8 +70,7 @@ namespace UnityEngine
         // raycasts) can stop it.
         public static bool Click(string path)
         {
-            var all = ActiveInOrder().ToList();
-            var target = all.FirstOrDefault(g => g.transform.Path() == path) ?? all.FirstOrDefault(g => g.transform.Path().EndsWith("/" + path));
+            var target = Find(path);
             if (target == null) return false;
             var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
             data.standInTarget = target;
@@ -89,6 +88,23 @@ namespace UnityEngine
             data.pointerPress = pressed ?? clickHandler;
             ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
             return clickHandler != null && clickHandler == data.pointerPress && ExecuteEvents.Execute(clickHandler, data, ExecuteEvents.pointerClickHandler);
+        }
+    
+        static GameObject Find(string path)
+        {
+            var all = ActiveInOrder().ToList();
+            return all.FirstOrDefault(g => g.transform.Path() == path) ?? all.FirstOrDefault(g => g.transform.Path().EndsWith("/" + path));
+        }
+
+        // Types `text` into the active, interactable input field at `path` (found as Click finds it), as the user does;
+        // true when there was one.
+        public static bool Type(string path, string text)
+        {
+            var target = Find(path);
+            var field = target == null ? null : target.GetComponent<InputField>();
+            if (field == null || !field.IsInteractable()) return false;
+            field.Type(text);
+            return true;
         }
     }
 }

@@ -262,8 +262,21 @@ namespace UnityEngine.UI
         public Graphic placeholder { get { return m_Placeholder; } set { m_Placeholder = value; } }
         public SubmitEvent onEndEdit { get { return UnityEventBase.Of(ref m_OnEndEdit, this); } set { m_OnEndEdit = value; } }
         public OnChangeEvent onValueChanged { get { return UnityEventBase.Of(ref m_OnValueChanged, this); } set { m_OnValueChanged = value; } }
-        // Asked for each typed character; nothing is typed in the stand-in, so only the game's own calls reach it.
+        // Asked for each typed character (the player's `type` command types them).
         public OnValidateInput onValidateInput { get; set; }
+
+        // Stand-in only: the user selects the field's text and types `typed`, as the engine's input does: each character
+        // passes onValidateInput ('\0' drops it), the text changes per character (onValueChanged), then editing ends (onEndEdit).
+        internal void Type(string typed)
+        {
+            text = "";
+            foreach (var ch in typed)
+            {
+                var c = onValidateInput != null ? onValidateInput(m_Text, m_Text.Length, ch) : ch;
+                if (c != '\0') text = m_Text + c;
+            }
+            onEndEdit.Invoke(m_Text);
+        }
 
         // The placeholder shows while the text is empty.
         public string text
