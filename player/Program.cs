@@ -69,12 +69,26 @@ namespace Player
                     case "frames": EngineHost.Run(int.Parse(arg)); break;
                     case "pause": EngineHost.Pause(true); break;
                     case "resume": EngineHost.Pause(false); break;
-                    case "quit": EngineHost.Quit(); break;
+                    case "quit": Settle(); EngineHost.Quit(); break;
                     default: Console.WriteLine("commands: screen, click PATH, type PATH TEXT, wait SECONDS, frames N, pause, resume, quit"); break;
                 }
             }
+            Settle();
             EngineHost.Quit();
             return 0;
+        }
+
+        // A paused app's process lives on in the device, so the game's pending writes (the save that SerialTaskQueue's
+        // worker encrypts and writes, by way of a frame) finish before the process ends: frames run at the real pace
+        // for a second first.
+        static void Settle()
+        {
+            var end = DateTime.UtcNow.AddSeconds(1);
+            while (!EngineHost.IsQuitting && DateTime.UtcNow < end)
+            {
+                EngineHost.Step();
+                System.Threading.Thread.Sleep((int)(StandInSettings.FrameStep * 1000));
+            }
         }
     }
 }
