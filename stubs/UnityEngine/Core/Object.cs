@@ -169,15 +169,20 @@ namespace UnityEngine
                 return copy;
             }
             var type = v.GetType();
+            // A UnityEvent's listeners were added at run time, and the engine copies only persistent ones: a clone's event
+            // starts empty, its own (not one that shares the original's listener list, so a click on one clone's button
+            // would also run the other clones' listeners).
+            if (v is Events.UnityEventBase) return Activator.CreateInstance(type, true);
             if (type.IsClass && type.IsSerializable && !(v is Delegate) && type.Namespace != "System" && depth < 8)
             {
                 // The engine serializes plain [Serializable] classes by value: a clone gets its own copy.
                 var copy = CloneMember.Invoke(v, null);
-                foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                {
-                    var fv = f.GetValue(copy);
-                    if (fv != null && !f.FieldType.IsValueType && !(fv is string)) f.SetValue(copy, MapValue(fv, map, depth + 1));
-                }
+                for (var t = type; t != null && t != typeof(object); t = t.BaseType)
+                    foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        var fv = f.GetValue(copy);
+                        if (fv != null && !f.FieldType.IsValueType && !(fv is string)) f.SetValue(copy, MapValue(fv, map, depth + 1));
+                    }
                 return copy;
             }
             return v;

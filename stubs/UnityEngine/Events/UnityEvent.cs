@@ -13,8 +13,9 @@ namespace UnityEngine.Events
         readonly List<Delegate> listeners = new List<Delegate>();
         object owner;
 
-        // The event of a component. A clone made by Instantiate starts out sharing its original's event; it gets its own,
-        // without the original's listeners (they were added at run time, and the engine copies only persistent ones).
+        // The event of a component. A copy of a component that still shares its original's event gets its own, without
+        // the original's listeners (they were added at run time, and the engine copies only persistent ones); Instantiate
+        // gives a clone a new event of its own.
         internal static T Of<T>(ref T e, object component) where T : UnityEventBase, new()
         {
             if (e == null || (e.owner != null && e.owner != component)) e = new T();
