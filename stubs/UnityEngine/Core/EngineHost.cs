@@ -50,6 +50,8 @@ namespace UnityEngine
             foreach (var b in behaviours) if (!b.started && Runs(b)) { b.started = true; CallMessage(b, "Start"); }
             foreach (var b in behaviours) if (b.started && Runs(b)) CallMessage(b, "Update");
             ResumeCoroutines(false);
+            Animator.running.RemoveAll(a => a.IsDestroyedObject);
+            foreach (var a in Animator.running.ToList()) a.Tick(Time.deltaTime);
             foreach (var b in behaviours) if (b.started && Runs(b)) CallMessage(b, "LateUpdate");
             inEndOfFrame = true;
             ResumeCoroutines(true);
@@ -95,7 +97,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (var go in objects.ToList()) if (go.transform.parent == null) DestroyNow(go);
-            objects.Clear(); coroutines.Clear(); destroyQueue.Clear(); invokes.Clear();
+            objects.Clear(); coroutines.Clear(); destroyQueue.Clear(); invokes.Clear(); Animator.running.Clear();
             lock (mainThreadQueue) mainThreadQueue.Clear();
             SceneManager.ResetAll();
             KeepClock(false);
