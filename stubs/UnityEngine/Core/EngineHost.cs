@@ -50,6 +50,8 @@ namespace UnityEngine
             foreach (var b in behaviours) if (!b.started && Runs(b)) { b.started = true; CallMessage(b, "Start"); }
             foreach (var b in behaviours) if (b.started && Runs(b)) CallMessage(b, "Update");
             ResumeCoroutines(false);
+            Animator.running.RemoveAll(a => a.IsDestroyedObject);
+            foreach (var a in Animator.running.ToList()) a.Tick(Time.deltaTime);
             foreach (var b in behaviours) if (b.started && Runs(b)) CallMessage(b, "LateUpdate");
             inEndOfFrame = true;
             ResumeCoroutines(true);
@@ -88,15 +90,17 @@ namespace UnityEngine
             if (IsQuitting) return;
             foreach (var b in Behaviours()) CallMessage(b, "OnApplicationQuit");
             IsQuitting = true;
+            KeepClock(true);
         }
 
         // Destroys everything and sets time and scenes back: a fresh engine, for tests.
         public static void Reset()
         {
             foreach (var go in objects.ToList()) if (go.transform.parent == null) DestroyNow(go);
-            objects.Clear(); coroutines.Clear(); destroyQueue.Clear(); invokes.Clear();
+            objects.Clear(); coroutines.Clear(); destroyQueue.Clear(); invokes.Clear(); Animator.running.Clear();
             lock (mainThreadQueue) mainThreadQueue.Clear();
             SceneManager.ResetAll();
+            KeepClock(false);
             Time.time = Time.unscaledTime = 0; Time.frameCount = 0; Time.timeScale = 1;
             IsQuitting = false; IsPaused = false;
             ResetHooks?.Invoke();
