@@ -53,7 +53,8 @@ namespace UnityEngine
     {
         public static IntPtr FindClass(string name) { return IntPtr.Zero; }
         public static IntPtr CallObjectMethod(IntPtr obj, IntPtr methodID, jvalue[] args) { return IntPtr.Zero; }
-        public static string CallStringMethod(IntPtr obj, IntPtr methodID, jvalue[] args) { return null; }
+        // The one string the game asks for this way is the app's files folder (File.getAbsolutePath): the persistent data folder.
+        public static string CallStringMethod(IntPtr obj, IntPtr methodID, jvalue[] args) { return Application.persistentDataPath; }
     }
 
     public static class AndroidJNIHelper
