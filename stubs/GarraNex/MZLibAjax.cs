@@ -31,6 +31,13 @@ namespace GarraNex.Services
         NetworkTask Send(string request, Dictionary<string, string> fields)
         {
             Received.Add(new KeyValuePair<string, Dictionary<string, string>>(request, fields));
+            // Shows what it received; long fields (the log, the state) by their length.
+            var shown = new List<string>();
+            foreach (var field in fields)
+            {
+                shown.Add(field.Key + "=" + (field.Value != null && field.Value.Length > 80 ? "(" + field.Value.Length + " chars)" : "\"" + field.Value + "\""));
+            }
+            Debug.Log("[backend] received " + request + ": " + string.Join(", ", shown));
             var task = new NetworkTask { success = true, isDone = true, progress = 1f, result = "{\"status\":true}" };
             task.networkYieldInstruction = new WaitUntil(() => true);
             if (OnDone != null)
