@@ -173,8 +173,7 @@ namespace UnityEngine
             {
                 // The engine serializes plain [Serializable] classes by value: a clone gets its own copy.
                 var copy = CloneMember.Invoke(v, null);
-                for (var bt = type; bt != null && bt != typeof(object); bt = bt.BaseType)
-                foreach (var f in bt.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(f => !f.IsNotSerialized))
+                foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                 {
                     var fv = f.GetValue(copy);
                     if (fv != null && !f.FieldType.IsValueType && !(fv is string)) f.SetValue(copy, MapValue(fv, map, depth + 1));

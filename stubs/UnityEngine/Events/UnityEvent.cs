@@ -11,7 +11,7 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         readonly List<Delegate> listeners = new List<Delegate>();
-        [NonSerialized] object owner;
+        object owner;
 
         // The event of a component. A clone made by Instantiate starts out sharing its original's event; it gets its own,
         // without the original's listeners (they were added at run time, and the engine copies only persistent ones).
