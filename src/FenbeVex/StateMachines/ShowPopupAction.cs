@@ -16,8 +16,7 @@ namespace FenbeVex.StateMachines
 
         protected override void OnExecute()
         {
-            popupManager.Show(popupView.value);
-            popupView.value.OnHideComplete += OnHideComplete;
+            popupManager.Show(popupView.value).OnHideComplete += OnHideComplete;
         }
 
         void OnHideComplete(FenbeVex.Core.UI.IPopUpView x)
