@@ -82,11 +82,9 @@ namespace Game.Tests
             IRomanceModel romance = game.Resolve<IRomanceModel>();
             Assert.Equal(3600, romance.Config.dateCooldownTime);
             Assert.NotNull(romance.GetDateConfig("Dinner"));
-            Transform controller = GameObject.Find("RomanceController").transform;
-            Assert.Equal(0, controller.childCount);
-
+            // The romance state machine meets Nick at the first start and makes his state machine.
             CharacterConfig nick = game.Resolve<Config>().Characters.GetCharacterConfig("CharacterData_Nick");
-            Assert.True(game.Resolve<ICommandExecutor>().Execute(new RomanceTriggerDateCommand(nick)));
+            Assert.NotNull(GameObject.Find("RomanceController").transform.Find(nick.id));
             LeaveAndRestart();
             StartUntilShown<HudView>(out game);
             EngineHost.RunSeconds(1);

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 namespace FenbeVex.UI
 {
     /// <summary>
-    /// Base of the popups that PopUpManager shows. Show completes at once; Hide raises OnHide
+    /// Base of the popups that PopUpManager shows. Show completes at the end of the frame it is shown in; Hide raises OnHide
     /// (the manager lets go of the popup), then HideComplete raises OnHideComplete, then the view
     /// is hidden as a UIView.
     /// </summary>
@@ -131,6 +131,13 @@ namespace FenbeVex.UI
             closingStarted = false;
             base.Show();
             Extension.Dispatch(OnShowOrHideAnimated, true);
+            // As after the show animation: the caller fills the popup in the frame it is shown.
+            StartCoroutine(ShowCompleteAtEndOfFrame());
+        }
+
+        private System.Collections.IEnumerator ShowCompleteAtEndOfFrame()
+        {
+            yield return new WaitForEndOfFrame();
             ShowComplete();
         }
 
