@@ -169,6 +169,8 @@ namespace UnityEngine
                 return copy;
             }
             var type = v.GetType();
+            // An event's listeners were added at run time; the engine copies only persistent ones, so a clone's event starts empty.
+            if (v is Events.UnityEventBase) return Activator.CreateInstance(type);
             if (type.IsClass && type.IsSerializable && !(v is Delegate) && type.Namespace != "System" && depth < 8)
             {
                 // The engine serializes plain [Serializable] classes by value: a clone gets its own copy.
