@@ -99,7 +99,7 @@ namespace FenbeVex.UI
             }
             if (closeButton != null)
             {
-                closeButton.onClick.AddListener(OnClick);
+                closeButton.onClick.AddListener(CloseButtonClicked);
             }
         }
 
@@ -122,7 +122,7 @@ namespace FenbeVex.UI
             }
             if (closeButton != null)
             {
-                closeButton.onClick.RemoveListener(OnClick);
+                closeButton.onClick.RemoveListener(CloseButtonClicked);
             }
         }
 
@@ -176,6 +176,13 @@ namespace FenbeVex.UI
         public override void OnClick()
         {
             Clicked = true;
+            Extension.Dispatch(CloseClickAction);
+            Hide();
+        }
+
+        // The close button only closes: a subclass's OnClick is the popup's own action (confirm, buy).
+        private void CloseButtonClicked()
+        {
             Extension.Dispatch(CloseClickAction);
             Hide();
         }
