@@ -40,6 +40,8 @@ namespace Player
             var context = new GameObject("GameContext");
             var component = context.AddComponent(contextType);
             FillPlaceholders(component);
+            // The scene's main font asset (GameController checks a saved player name against it).
+            Wire(component, "mainFont", Resources.Load("Fonts/MainFont", typeof(TMPro.TMP_FontAsset)));
         }
 
         // The fields of scene 1's objects that refer to prefabs (the code instantiates them), not to objects of the scene.
