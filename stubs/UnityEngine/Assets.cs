@@ -512,7 +512,11 @@ namespace UnityEngine
                 var go = componentType == null ? NewPlaceholder(name) : Placeholder(componentType, name);
                 if (json != null) load = AddParts(go.transform, null, JObject.Parse(json)["$objects"] as JObject, load);
                 keep(go);
-                if (json != null && componentType != null) Populate(go.GetComponent(componentType), json, load);
+                if (json != null && componentType != null)
+                {
+                    Populate(go.GetComponent(componentType), json, load);
+                    DropReplacedPlaceholders(go.GetComponent(componentType));
+                }
                 return type == typeof(GameObject) ? (Object)go : go.GetComponent(type);
             }
             if (declaredType != null && type.IsAssignableFrom(declaredType)) type = declaredType;
@@ -542,6 +546,20 @@ namespace UnityEngine
                 keep(asset);
             }
             return asset;
+        }
+
+        // A placeholder child made for a field that the data then points at another object ("./path") is dropped, as the
+        // engine's prefab holds no such child.
+        static void DropReplacedPlaceholders(Component c)
+        {
+            foreach (var f in Object.SerializedFields(c.GetType()))
+            {
+                var child = c.transform.Find(f.Name);
+                var value = f.GetValue(c) as Object;
+                var valueObject = value as GameObject ?? (value as Component)?.gameObject;
+                if (child != null && child.gameObject.placeholder && valueObject != null && valueObject != child.gameObject)
+                    Object.DestroyImmediate(child.gameObject);
+            }
         }
 
         static bool IsConcreteComponent(Type t) { return t != null && typeof(Component).IsAssignableFrom(t) && !t.IsAbstract; }
