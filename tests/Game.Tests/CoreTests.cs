@@ -193,5 +193,30 @@ namespace Game.Tests
             Assert.Equal(1, hidden);
             Assert.True((UnityEngine.Object)popup == null);
         }
+
+        [Fact]
+        public void PopUpManagerLetsGoOfAClueDropWhenItsCollectEndsAndShowsTheNextPopup()
+        {
+            var canvas = new UnityEngine.GameObject("UICanvas", typeof(UnityEngine.RectTransform)).AddComponent<FenbeVex.UI.UICanvasView>();
+            ioc.RegisterSingelton(canvas);
+            ioc.RegisterSingelton<FenbeVex.ResourcesEngine.IResourceManager, FenbeVex.ResourcesEngine.ResourceManager>();
+            ioc.RegisterSingelton<FenbeVex.UI.PopUpManager, FenbeVex.UI.PopUpManager>();
+            ioc.Resolve<FenbeVex.ResourcesEngine.IResourceManager>().MapInterface<FenbeVex.Game.CommonUI.IOkPopUp, Hollywood.Views.ErrorConfirmPopup>();
+            var popups = ioc.Resolve<FenbeVex.UI.PopUpManager>();
+            popups.Init();
+
+            // As RewardDropItemsView shows a clue: an instance, then a popup that waits for it.
+            var drop = new UnityEngine.GameObject("Drop", typeof(UnityEngine.RectTransform)).AddComponent<FenbeVex.UserResourceEngine.RewardDropDiscoveryItemView>();
+            popups.ShowInstance(drop);
+            var next = popups.Show<FenbeVex.Game.CommonUI.IOkPopUp>(null, true, true, false, true, true);
+            Assert.False(next.gameObject.activeSelf);
+
+            // The end of its collect animation.
+            drop.Collect();
+            UnityEngine.EngineHost.Step();
+            Assert.True((UnityEngine.Object)drop == null);
+            Assert.True(next.gameObject.activeSelf);
+            Assert.True(popups.IsPopupActive<FenbeVex.Game.CommonUI.IOkPopUp>());
+        }
     }
 }

@@ -109,6 +109,17 @@ namespace FenbeVex.UI
             {
                 popup.transform.SetParent(parent, false);
             }
+            // A popup that hides itself (a reward drop, by its collect animation) only reports HideComplete: the
+            // manager then lets go of it and removes it.
+            PopupView view = popup as PopupView;
+            popup.OnHideComplete += x =>
+            {
+                if (shown.Contains(view))
+                {
+                    Closed(view);
+                    UnityEngine.Object.Destroy(view.gameObject);
+                }
+            };
             Open(popup as UIView, false, popup.modal, true, false);
             return popup;
         }
