@@ -121,7 +121,8 @@ namespace FenbeVex.QuestEngine.Managers {
             startNextEpisodeCommand.Inject(null);
 
             if (startNextEpisodeCommand.CanExecute) {
-                SeasonConfig season = questUtils.NextSeason;
+                // The next episode may be in the current season; NextSeason alone is null within the last season.
+                SeasonConfig season = System.Array.IndexOf(questUtils.CurrentSeason.episodes, questUtils.NextEpisode) >= 0 ? questUtils.CurrentSeason : questUtils.NextSeason;
                 EpisodeConfig episode = questUtils.NextEpisode;
 
                 // The flag is set only when the coroutine actually starts, so a missing season or
