@@ -11,9 +11,9 @@ namespace FenbeVex.UI
 {
     /// <summary>
     /// Shows popups under the game's UI canvas. A popup is shown on top of the ones already shown,
-    /// or waits in a queue (popupEnqueue, or while a shown popup blocks the rest) and is shown
-    /// once no popup is left. A popup asked for by interface is the class the resource manager
-    /// maps to it.
+    /// (popupEnqueue too: over the current one, which stays open), or waits in a queue (after
+    /// WaitForOtherModalDialog, or while a shown popup blocks the rest) and is shown once no popup
+    /// is left. A popup asked for by interface is the class the resource manager maps to it.
     /// </summary>
     public class PopUpManager : Injectable
     {
@@ -212,8 +212,8 @@ namespace FenbeVex.UI
                 popup.Init();
             }
             popup.OnHide += () => Closed(popup);
-            // Waits while asked to, or while a shown popup captures the touches.
-            bool wait = (popupEnqueue || waitForOthers || Shown.Exists(blocking.Contains)) && Shown.Count > 0;
+            // Waits after WaitForOtherModalDialog, or while a shown popup captures the touches.
+            bool wait = (waitForOthers || Shown.Exists(blocking.Contains)) && Shown.Count > 0;
             waitForOthers = false;
             if (captureTouches)
             {
