@@ -110,6 +110,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheThirdAppointmentSlotBoughtFromItsPopupOverTheCalendarTakesTheAppointment()
+        {
+            StartUntilShown<LandingViewDressUp>(out IContainer game);
+            Assert.True(EngineHost.Click("LandingViewDressUp(Clone)/startGameButton"));
+            Assert.True(EngineHost.Click("HudView(Clone)/relationshipButton"));
+            for (int i = 0; i < 3; i++)
+            {
+                EngineHost.RunSeconds(1);
+                Assert.True(EngineHost.Click("RomanticAppointmentWidget(Clone)/startButton"));
+            }
+            EngineHost.RunSeconds(1);
+            // The unlock popup opens over the calendar, which stays open behind it.
+            Assert.True(EngineHost.Click("RomanticAppointmentSpeedupUnlockPopup(Clone)/purchaseButton"));
+            EngineHost.RunSeconds(1);
+
+            Assert.NotNull(Object.FindObjectOfType<Hollywood.Views.Relationship.RomanticCalenderView>());
+            Assert.Equal(3, game.Resolve<FenbeVex.RelationshipSystem.RomanticAppointmentsViewModel>().GetActiveAppointments().Count);
+            Assert.DoesNotContain(Errors, e => e.Contains("Exception"));
+        }
+
+        [Fact]
         public void AndroidPermissionGrantedOnRequestReloadsTheStartSceneThenStartsTheGame()
         {
             StandInSettings.Platform = RuntimePlatform.Android;
