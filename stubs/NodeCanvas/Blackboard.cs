@@ -118,12 +118,17 @@ namespace NodeCanvas.Framework
         }
 
         // A value as the asked type: the same object, a number changed to another number, or a data text read into it
-        // (an engine asset from its path, an enum from its name, anything else as JSON).
+        // (an engine asset from its path, an enum from its name, anything else as JSON); a GameObject read as one of its
+        // components, as NodeCanvas converts it.
         public static object Convert(object value, Type type)
         {
             if (value == null || type.IsInstanceOfType(value))
             {
                 return value == null && type.IsValueType ? Activator.CreateInstance(type) : value;
+            }
+            if (value is GameObject && typeof(Component).IsAssignableFrom(type))
+            {
+                return ((GameObject)value).GetComponent(type);
             }
             var text = value as string;
             if (text != null)
