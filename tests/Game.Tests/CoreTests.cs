@@ -208,7 +208,8 @@ namespace Game.Tests
             // As RewardDropItemsView shows a clue: an instance, then a popup that waits for it.
             var drop = new UnityEngine.GameObject("Drop", typeof(UnityEngine.RectTransform)).AddComponent<FenbeVex.UserResourceEngine.RewardDropDiscoveryItemView>();
             popups.ShowInstance(drop);
-            var next = popups.Show<FenbeVex.Game.CommonUI.IOkPopUp>(null, true, true, false, true, true);
+            popups.WaitForOtherModalDialog();
+            var next = popups.Show<FenbeVex.Game.CommonUI.IOkPopUp>(null, true, true, false, true);
             Assert.False(next.gameObject.activeSelf);
 
             // The end of its collect animation.
