@@ -240,7 +240,7 @@ namespace Hollywood.Views.QuestsViews.Sidebar.Quests
                 acceptCoopQuestButton.interactable = false;
 
             // Comparing the friend count text to "1" picks the singular label.
-            acceptCoopQuestButton.GetComponentInChildren<StandardText>().TextKey = viewModel.CoopFriendsCountText == "1" ? "coopquest.callsinglefriend" : "coopquest.callfriends";
+            acceptCoopQuestButton.GetComponentInChildren<StandardText>(true).TextKey = viewModel.CoopFriendsCountText == "1" ? "coopquest.callsinglefriend" : "coopquest.callfriends";
             // The counter starts at zero of the required friend count, e.g. "0/3".
             coopFriendsCount.TextKey = string.Format("0/{0}", viewModel.CoopFriendsCountText);
         }
