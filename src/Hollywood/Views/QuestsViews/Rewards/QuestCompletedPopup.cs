@@ -285,6 +285,7 @@ namespace Hollywood.Views.QuestsViews.Rewards
 				progressBarView.stars = stars;
 				progressBarView.starsAnimator = starsAnimator;
 			}
+			InitInfoText();
 		}
 
 		public override void EditorUpdateWidgets()
