@@ -169,16 +169,24 @@ namespace Game.Tests
             Assert.Equal(1, state.Flushes);
         }
 
-        [Fact]
-        public void PopUpManagerShowsThePopupAMappedInterfaceNamesAndHidesIt()
+        // The popup manager under a UI canvas, with IOkPopUp mapped to the error popup.
+        FenbeVex.UI.PopUpManager NewPopUpManager(out FenbeVex.UI.UICanvasView canvas)
         {
-            var canvas = new UnityEngine.GameObject("UICanvas", typeof(UnityEngine.RectTransform)).AddComponent<FenbeVex.UI.UICanvasView>();
+            canvas = new UnityEngine.GameObject("UICanvas", typeof(UnityEngine.RectTransform)).AddComponent<FenbeVex.UI.UICanvasView>();
             ioc.RegisterSingelton(canvas);
             ioc.RegisterSingelton<FenbeVex.ResourcesEngine.IResourceManager, FenbeVex.ResourcesEngine.ResourceManager>();
             ioc.RegisterSingelton<FenbeVex.UI.PopUpManager, FenbeVex.UI.PopUpManager>();
             ioc.Resolve<FenbeVex.ResourcesEngine.IResourceManager>().MapInterface<FenbeVex.Game.CommonUI.IOkPopUp, Hollywood.Views.ErrorConfirmPopup>();
             var popups = ioc.Resolve<FenbeVex.UI.PopUpManager>();
             popups.Init();
+            return popups;
+        }
+
+        [Fact]
+        public void PopUpManagerShowsThePopupAMappedInterfaceNamesAndHidesIt()
+        {
+            FenbeVex.UI.UICanvasView canvas;
+            var popups = NewPopUpManager(out canvas);
             int hidden = 0;
             popups.OnHideUIView += v => hidden++;
 
@@ -197,13 +205,8 @@ namespace Game.Tests
         [Fact]
         public void PopUpManagerLetsGoOfAClueDropWhenItsCollectEndsAndShowsTheNextPopup()
         {
-            var canvas = new UnityEngine.GameObject("UICanvas", typeof(UnityEngine.RectTransform)).AddComponent<FenbeVex.UI.UICanvasView>();
-            ioc.RegisterSingelton(canvas);
-            ioc.RegisterSingelton<FenbeVex.ResourcesEngine.IResourceManager, FenbeVex.ResourcesEngine.ResourceManager>();
-            ioc.RegisterSingelton<FenbeVex.UI.PopUpManager, FenbeVex.UI.PopUpManager>();
-            ioc.Resolve<FenbeVex.ResourcesEngine.IResourceManager>().MapInterface<FenbeVex.Game.CommonUI.IOkPopUp, Hollywood.Views.ErrorConfirmPopup>();
-            var popups = ioc.Resolve<FenbeVex.UI.PopUpManager>();
-            popups.Init();
+            FenbeVex.UI.UICanvasView canvas;
+            var popups = NewPopUpManager(out canvas);
 
             // As RewardDropItemsView shows a clue: an instance, then a popup that waits for it.
             var drop = new UnityEngine.GameObject("Drop", typeof(UnityEngine.RectTransform)).AddComponent<FenbeVex.UserResourceEngine.RewardDropDiscoveryItemView>();
