@@ -4,6 +4,8 @@ using FenbeVex.Controller;
 using FenbeVex.Enums;
 using FenbeVex.Game.ApplicationModels;
 using FenbeVex.IoC;
+using FenbeVex.QuestEngine.Configs;
+using FenbeVex.QuestEngine.Models;
 using FenbeVex.RomanceSystem;
 using FenbeVex.StateMachines;
 using FenbeVex.UserResourceEngine.Models;
@@ -12,6 +14,7 @@ using Hollywood.Configs;
 using Hollywood.Views.DressUpViews;
 using Hollywood.Views.HeaderViews;
 using Hollywood.Views.IntroSystem;
+using Hollywood.Views.QuestsViews.Sidebar.Quests;
 using NodeCanvas.StateMachines;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -127,6 +130,43 @@ namespace Game.Tests
 
             Assert.NotNull(Object.FindObjectOfType<Hollywood.Views.Relationship.RomanticCalenderView>());
             Assert.Equal(3, game.Resolve<FenbeVex.RelationshipSystem.RomanticAppointmentsViewModel>().GetActiveAppointments().Count);
+            Assert.DoesNotContain(Errors, e => e.Contains("Exception"));
+        }
+
+        // The player's commands: a click (and its two frames) or "wait SECONDS".
+        static void Play(params string[] steps)
+        {
+            foreach (string step in steps)
+            {
+                if (step.StartsWith("wait ")) { EngineHost.RunSeconds(float.Parse(step.Substring(5))); continue; }
+                Assert.True(EngineHost.Click(step), step);
+                EngineHost.Run(2);
+            }
+        }
+
+        [Fact]
+        public void AGrindQuestAcceptedFromThePhoneIsPlayedToItsCollectAndThenAgain()
+        {
+            StartUntilShown<LandingViewDressUp>(out IContainer game);
+            const string option = "DialogOptionView_OptionTypeNumber_1/optionButtonView/button", pin = "TaskPinView(Clone)/pinButton",
+                open = "TaskPinView(Clone)/openedButton", ok = "QuestCompletedPopup(Clone)/okButton";
+            Play("LandingViewDressUp(Clone)/startGameButton", "wait 3", option, "wait 2", "DialogButton_Quest1_CharacterData_Nick/button", "wait 2",
+                "CharacterConversationView(Clone)/nextDialogButton", "wait 2", "PlayerNameSelectorView(Clone)/okButton", "wait 2",
+                "QuestActiveButtonView(Clone)/optionButtonView/button", "wait 2", pin, open, open, "wait 1", pin, open, open, "wait 3", ok, "wait 3",
+                "RewardDropDiscoveryItemView(Clone)/infoComponent/closeButton", "wait 3", "StandardReminderPopUp(Clone)/noButton", "wait 3", option, "wait 3");
+            for (int round = 1; round <= 2; round++)
+            {
+                Play("HudView(Clone)/exitLocationButton", "wait 3", "QuestSidebarViewPhoneItem(Clone)/questButton", "wait 2",
+                    "QuestSidebarGrindQuestCharacterView(Clone)/characterButton", "wait 2", "QuestSidebarGrindQuestItem(Clone)/details/acceptQuestButton", "wait 3");
+                // The accepted quest waits Available at its location; the item has closed with the phone.
+                QuestModel quest = game.Resolve<IQuestsModel>().GetQuest(game.Resolve<IQuestCollectionConfig>().GetQuestById(301));
+                Assert.Equal(QuestStateEnum.Available, quest.State);
+                Assert.Null(Object.FindObjectOfType<QuestSidebarGrindQuestItem>());
+                Play("Doors/DoorWisteriaLane/DoorView(Clone)/button", "wait 5", "QuestActiveButtonView(Clone)/optionButtonView/button", "wait 3",
+                    pin, "wait 1", open, "wait 1", open, "wait 4", ok, "wait 3");
+                Assert.Equal(QuestStateEnum.Collected, quest.State);
+                Assert.Equal(round, quest.vo.timesQuestCompleted);
+            }
             Assert.DoesNotContain(Errors, e => e.Contains("Exception"));
         }
 
