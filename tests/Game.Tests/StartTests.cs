@@ -1,6 +1,9 @@
 using FenbeVex.CheckpointSystem;
 using FenbeVex.Configs;
 using FenbeVex.Controller;
+using FenbeVex.DialogEngine;
+using FenbeVex.DialogEngine.Scripts;
+using FenbeVex.DialogEngine.Scripts.Nodes;
 using FenbeVex.Enums;
 using FenbeVex.Game.ApplicationModels;
 using FenbeVex.IoC;
@@ -128,6 +131,33 @@ namespace Game.Tests
             Assert.NotNull(Object.FindObjectOfType<Hollywood.Views.Relationship.RomanticCalenderView>());
             Assert.Equal(3, game.Resolve<FenbeVex.RelationshipSystem.RomanticAppointmentsViewModel>().GetActiveAppointments().Count);
             Assert.DoesNotContain(Errors, e => e.Contains("Exception"));
+        }
+
+        [Fact]
+        public void ARingingPhoneIsAnsweredByATapAtOnceAndUntouchedByItsTimeout()
+        {
+            StartUntilShown<LandingViewDressUp>(out IContainer game);
+            Assert.True(EngineHost.Click("LandingViewDressUp(Clone)/startGameButton"));
+            var conversation = ScriptableObject.CreateInstance<Conversation>();
+            conversation.name = "Call";
+            var dialog = ScriptableObject.CreateInstance<Dialog>();
+            dialog.character = game.Resolve<Config>().Characters.GetCharacterConfig("CharacterData_Nick");
+            conversation.dialogs.Add(dialog);
+            var quests = game.Resolve<GlobalViewModel>().quests;
+
+            game.Resolve<ConversationManager>().Ring(conversation);
+            EngineHost.RunSeconds(1);
+            Assert.True(quests.PhoneIsRinging);
+            // The view's button calls PhoneView.OnClick as the prefab's data wires it.
+            Assert.True(EngineHost.Click("QuestPhoneView_Call/viewRect"));
+            Assert.False(quests.PhoneIsRinging);
+
+            EngineHost.RunSeconds(4);
+            game.Resolve<ConversationManager>().Ring(conversation);
+            EngineHost.RunSeconds(1);
+            Assert.True(quests.PhoneIsRinging);
+            EngineHost.RunSeconds(game.Resolve<GameConfig>().phoneRingTimeoutSec);
+            Assert.False(quests.PhoneIsRinging);
         }
 
         [Fact]

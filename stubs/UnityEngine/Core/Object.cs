@@ -170,9 +170,14 @@ namespace UnityEngine
             }
             var type = v.GetType();
             // A UnityEvent's listeners were added at run time, and the engine copies only persistent ones: a clone's event
-            // starts empty, its own (not one that shares the original's listener list, so a click on one clone's button
-            // would also run the other clones' listeners).
-            if (v is Events.UnityEventBase) return Activator.CreateInstance(type, true);
+            // starts with the persistent calls alone (their targets in the tree pointed at the clones), its own (not one that
+            // shares the original's listener list, so a click on one clone's button would also run the other clones' listeners).
+            if (v is Events.UnityEventBase ev)
+            {
+                var fresh = (Events.UnityEventBase)Activator.CreateInstance(type, true);
+                fresh.m_PersistentCalls = (Events.PersistentCallGroup)MapValue(ev.m_PersistentCalls, map, depth + 1);
+                return fresh;
+            }
             if (type.IsClass && type.IsSerializable && !(v is Delegate) && type.Namespace != "System" && depth < 8)
             {
                 // The engine serializes plain [Serializable] classes by value: a clone gets its own copy.
