@@ -64,7 +64,7 @@ namespace UnityEngine
             return "[" + s.GetType().Name + "]";
         }
 
-        // Finds the active object whose path is `path` (else the first one whose path ends with "/" + path), presses and
+        // Finds the active object whose path is `path` (else one whose path ends with "/" + path), presses and
         // releases the pointer on it and clicks; true when a click handler ran. When a raycaster on the object's canvases is
         // active, the click goes to what the raycasters hit, so a raycaster that filters hits (or a CanvasGroup that blocks
         // raycasts) can stop it.
@@ -90,10 +90,14 @@ namespace UnityEngine
             return clickHandler != null && clickHandler == data.pointerPress && ExecuteEvents.Execute(clickHandler, data, ExecuteEvents.pointerClickHandler);
         }
     
+        // Of several active objects at that path, the first that takes input (an enabled, interactable Selectable), as
+        // a user clicks what takes the click; else the first.
         static GameObject Find(string path)
         {
             var all = ActiveInOrder().ToList();
-            return all.FirstOrDefault(g => g.transform.Path() == path) ?? all.FirstOrDefault(g => g.transform.Path().EndsWith("/" + path));
+            var found = all.Where(g => g.transform.Path() == path).ToList();
+            if (found.Count == 0) found = all.Where(g => g.transform.Path().EndsWith("/" + path)).ToList();
+            return found.FirstOrDefault(g => g.GetComponents<Selectable>().Any(s => s.enabled && s.IsInteractable())) ?? found.FirstOrDefault();
         }
 
         // Types `text` into the active, interactable input field at `path` (found as Click finds it), as the user does;
