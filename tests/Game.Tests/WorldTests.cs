@@ -75,9 +75,8 @@ namespace Game.Tests
         AssetLoadingView RunUpdater(StartupConfig config)
         {
             ioc.Resolve<StartupConfigModel>().UsingStartupConfig = config;
-            AssetLoadingView view = View<AssetLoadingView>();
-            GameObject rowPrefab = View<AssetBundleView>().gameObject;
-            typeof(AssetLoadingView).GetField("assetBundleViewPrefab", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(view, rowPrefab);
+            // The loading view as the player puts it in scene 1, from its data (with its bundle row prefab).
+            AssetLoadingView view = UnityEngine.Object.Instantiate(Resources.Load<AssetLoadingView>("FenbeVex/AssetLoadingSystem/AssetLoadingView"));
             bool updated = false;
             ioc.Resolve<IAssetBundleUpdaterManager>().Init(() => updated = true, view);
             Assert.True(EngineHost.RunUntil(() => updated, 600), string.Join("\n", Errors));
