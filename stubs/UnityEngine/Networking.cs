@@ -19,7 +19,7 @@ namespace UnityEngine.Networking
 
         Task running;
         Action onDone;
-        bool finished;
+        bool finished, reading;
         public byte[] data;
         public string error;
 
@@ -32,6 +32,10 @@ namespace UnityEngine.Networking
             {
                 try { data = File.ReadAllBytes(uri.LocalPath); }
                 catch (Exception e) { Fail("Cannot connect to destination host: " + e.Message); }
+                // As the engine's, a request is not done in the frame it is made: the next frame sees the read.
+                reading = true;
+                EngineHost.RunOnMainThread(() => { reading = false; Finished(); });
+                return;
             }
             else
             {
@@ -66,7 +70,7 @@ namespace UnityEngine.Networking
         // On the frame loop's thread: true once the answer is in; the completion runs once.
         public bool Finished()
         {
-            if (!finished && (running == null || running.Wait(TimeSpan.FromSeconds(StandInSettings.FrameStep))))
+            if (!finished && !reading && (running == null || running.Wait(TimeSpan.FromSeconds(StandInSettings.FrameStep))))
             {
                 finished = true;
                 onDone();

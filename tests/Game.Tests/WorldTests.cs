@@ -194,7 +194,8 @@ namespace Game.Tests
         [Fact]
         public void OtaDownloadsANewerBundleFromALocalFolderThatReplacesTheShippedOne()
         {
-            RunUpdater(OtaServer("1.0.0.5", "1.0.0"));
+            AssetLoadingView view = RunUpdater(OtaServer("1.0.0.5", "1.0.0"));
+            Assert.Equal("Downloading data_config 0 kbs", view.transform.Find("downloadText").GetComponent<FenbeVex.UI.StandardText>().text);
             AssetBundleModel model = ioc.Resolve<AssetBundleModel>();
             Assert.Equal("1.0.0.5", model.CachedMZAssets.version);
             string cache = Path.Combine(ioc.Resolve<FileStorageManager>().DefaultPath, "AssetBundles");
