@@ -75,9 +75,8 @@ namespace Game.Tests
         AssetLoadingView RunUpdater(StartupConfig config)
         {
             ioc.Resolve<StartupConfigModel>().UsingStartupConfig = config;
-            AssetLoadingView view = View<AssetLoadingView>();
-            GameObject rowPrefab = View<AssetBundleView>().gameObject;
-            typeof(AssetLoadingView).GetField("assetBundleViewPrefab", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(view, rowPrefab);
+            // The loading view as the player puts it in scene 1, from its data (with its bundle row prefab).
+            AssetLoadingView view = UnityEngine.Object.Instantiate(Resources.Load<AssetLoadingView>("FenbeVex/AssetLoadingSystem/AssetLoadingView"));
             bool updated = false;
             ioc.Resolve<IAssetBundleUpdaterManager>().Init(() => updated = true, view);
             Assert.True(EngineHost.RunUntil(() => updated, 600), string.Join("\n", Errors));
@@ -195,7 +194,8 @@ namespace Game.Tests
         [Fact]
         public void OtaDownloadsANewerBundleFromALocalFolderThatReplacesTheShippedOne()
         {
-            RunUpdater(OtaServer("1.0.0.5", "1.0.0"));
+            AssetLoadingView view = RunUpdater(OtaServer("1.0.0.5", "1.0.0"));
+            Assert.Equal("Downloading data_config 0 kbs", view.transform.Find("downloadText").GetComponent<FenbeVex.UI.StandardText>().text);
             AssetBundleModel model = ioc.Resolve<AssetBundleModel>();
             Assert.Equal("1.0.0.5", model.CachedMZAssets.version);
             string cache = Path.Combine(ioc.Resolve<FileStorageManager>().DefaultPath, "AssetBundles");
