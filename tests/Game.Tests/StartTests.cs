@@ -1,3 +1,4 @@
+using System.Linq;
 using FenbeVex.CheckpointSystem;
 using FenbeVex.Configs;
 using FenbeVex.Controller;
@@ -12,9 +13,11 @@ using Hollywood.Configs;
 using Hollywood.Views.DressUpViews;
 using Hollywood.Views.HeaderViews;
 using Hollywood.Views.IntroSystem;
+using Hollywood.Views.StoreViews;
 using NodeCanvas.StateMachines;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -128,6 +131,25 @@ namespace Game.Tests
             Assert.NotNull(Object.FindObjectOfType<Hollywood.Views.Relationship.RomanticCalenderView>());
             Assert.Equal(3, game.Resolve<FenbeVex.RelationshipSystem.RomanticAppointmentsViewModel>().GetActiveAppointments().Count);
             Assert.DoesNotContain(Errors, e => e.Contains("Exception"));
+        }
+
+        [Fact]
+        public void StoreTabsExcludeEachOtherAndEachBarShowsItsTab()
+        {
+            StartUntilShown<LandingViewDressUp>(out IContainer game);
+            Assert.True(EngineHost.Click("LandingViewDressUp(Clone)/startGameButton"));
+            Assert.True(EngineHost.Click("HudView(Clone)/headerPanel/cashBarPanel/cashBarView/button"));
+            EngineHost.RunSeconds(1);
+            Assert.True(EngineHost.Click("StoreView2(Clone)/energyToggle"));
+            EngineHost.RunSeconds(1);
+            Assert.NotNull(Object.FindObjectOfType<StoreResourcePurchaseItemEnergy>());
+
+            // The store's own cash bar goes back to the cash tab, which the energy toggle had turned off.
+            Assert.True(EngineHost.Click("StoreView2(Clone)/cashBarPanel/CashBarView(Clone)/button"));
+            EngineHost.RunSeconds(1);
+            var on = Object.FindObjectOfType<StoreView2>().GetComponentsInChildren<Toggle>().Where(t => t.isOn);
+            Assert.Equal(new[] { "cashToggle" }, on.Select(t => t.name));
+            Assert.Null(Object.FindObjectOfType<StoreResourcePurchaseItemEnergy>());
         }
 
         [Fact]
