@@ -6,10 +6,12 @@ using FenbeVex.Enums;
 using FenbeVex.Game.ApplicationModels;
 using FenbeVex.IoC;
 using FenbeVex.RomanceSystem;
+using FenbeVex.SceneSystem;
 using FenbeVex.StateMachines;
 using FenbeVex.UserResourceEngine.Models;
 using FenbeVex.UserResourceEngine.Utils;
 using Hollywood.Configs;
+using Hollywood.Views.DecorationViews;
 using Hollywood.Views.DressUpViews;
 using Hollywood.Views.HeaderViews;
 using Hollywood.Views.IntroSystem;
@@ -150,6 +152,25 @@ namespace Game.Tests
             var on = Object.FindObjectOfType<StoreView2>().GetComponentsInChildren<Toggle>().Where(t => t.isOn);
             Assert.Equal(new[] { "cashToggle" }, on.Select(t => t.name));
             Assert.Null(Object.FindObjectOfType<StoreResourcePurchaseItemEnergy>());
+        }
+
+        [Fact]
+        public void ClosingTheDecorationShopGivesTheNormalModeBack()
+        {
+            StartUntilShown<LandingViewDressUp>(out IContainer game);
+            Assert.True(EngineHost.Click("LandingViewDressUp(Clone)/startGameButton"));
+            EngineHost.RunSeconds(3);
+            Assert.True(EngineHost.Click("CharacterConversationView(Clone)/optionsPanel/DialogOptionView_OptionTypeNumber_1/optionButtonView/button"));
+            EngineHost.RunSeconds(3);
+            Assert.True(EngineHost.Click("HudView(Clone)/homeImageButton"));
+            EngineHost.RunSeconds(2);
+            Assert.Equal(SceneMode.Decoration, game.Resolve<IScenesManager>().CurrentSceneMode);
+
+            Assert.True(EngineHost.Click("DecorationShopView(Clone)/closeButton"));
+            EngineHost.RunSeconds(1);
+            Assert.Equal(SceneMode.Normal, game.Resolve<IScenesManager>().CurrentSceneMode);
+            Assert.Null(Object.FindObjectOfType<DecorationShopView>());
+            Assert.True(EngineHost.Click("HudView(Clone)/homeImageButton"));
         }
 
         [Fact]
