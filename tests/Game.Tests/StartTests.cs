@@ -1,3 +1,4 @@
+using System.Linq;
 using FenbeVex.CheckpointSystem;
 using FenbeVex.Configs;
 using FenbeVex.Controller;
@@ -10,17 +11,21 @@ using FenbeVex.IoC;
 using FenbeVex.QuestEngine.Configs;
 using FenbeVex.QuestEngine.Models;
 using FenbeVex.RomanceSystem;
+using FenbeVex.SceneSystem;
 using FenbeVex.StateMachines;
 using FenbeVex.UserResourceEngine.Models;
 using FenbeVex.UserResourceEngine.Utils;
 using Hollywood.Configs;
+using Hollywood.Views.DecorationViews;
 using Hollywood.Views.DressUpViews;
 using Hollywood.Views.HeaderViews;
 using Hollywood.Views.IntroSystem;
 using Hollywood.Views.QuestsViews.Sidebar.Quests;
+using Hollywood.Views.StoreViews;
 using NodeCanvas.StateMachines;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -198,6 +203,44 @@ namespace Game.Tests
             Assert.True(quests.PhoneIsRinging);
             EngineHost.RunSeconds(game.Resolve<GameConfig>().phoneRingTimeoutSec);
             Assert.False(quests.PhoneIsRinging);
+        }
+
+        [Fact]
+        public void StoreTabsExcludeEachOtherAndEachBarShowsItsTab()
+        {
+            StartUntilShown<LandingViewDressUp>(out IContainer game);
+            Assert.True(EngineHost.Click("LandingViewDressUp(Clone)/startGameButton"));
+            Assert.True(EngineHost.Click("HudView(Clone)/headerPanel/cashBarPanel/cashBarView/button"));
+            EngineHost.RunSeconds(1);
+            Assert.True(EngineHost.Click("StoreView2(Clone)/energyToggle"));
+            EngineHost.RunSeconds(1);
+            Assert.NotNull(Object.FindObjectOfType<StoreResourcePurchaseItemEnergy>());
+
+            // The store's own cash bar goes back to the cash tab, which the energy toggle had turned off.
+            Assert.True(EngineHost.Click("StoreView2(Clone)/cashBarPanel/CashBarView(Clone)/button"));
+            EngineHost.RunSeconds(1);
+            var on = Object.FindObjectOfType<StoreView2>().GetComponentsInChildren<Toggle>().Where(t => t.isOn);
+            Assert.Equal(new[] { "cashToggle" }, on.Select(t => t.name));
+            Assert.Null(Object.FindObjectOfType<StoreResourcePurchaseItemEnergy>());
+        }
+
+        [Fact]
+        public void ClosingTheDecorationShopGivesTheNormalModeBack()
+        {
+            StartUntilShown<LandingViewDressUp>(out IContainer game);
+            Assert.True(EngineHost.Click("LandingViewDressUp(Clone)/startGameButton"));
+            EngineHost.RunSeconds(3);
+            Assert.True(EngineHost.Click("CharacterConversationView(Clone)/optionsPanel/DialogOptionView_OptionTypeNumber_1/optionButtonView/button"));
+            EngineHost.RunSeconds(3);
+            Assert.True(EngineHost.Click("HudView(Clone)/homeImageButton"));
+            EngineHost.RunSeconds(2);
+            Assert.Equal(SceneMode.Decoration, game.Resolve<IScenesManager>().CurrentSceneMode);
+
+            Assert.True(EngineHost.Click("DecorationShopView(Clone)/closeButton"));
+            EngineHost.RunSeconds(1);
+            Assert.Equal(SceneMode.Normal, game.Resolve<IScenesManager>().CurrentSceneMode);
+            Assert.Null(Object.FindObjectOfType<DecorationShopView>());
+            Assert.True(EngineHost.Click("HudView(Clone)/homeImageButton"));
         }
 
         [Fact]
