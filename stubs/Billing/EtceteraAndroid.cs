@@ -1,5 +1,7 @@
-// Stand-in for Prime31's Etcetera plug-in, its local notifications: it keeps what is scheduled and shows nothing.
+// Stand-in for Prime31's Etcetera plug-in, its local notifications: it keeps what is scheduled and logs each one
+// scheduled and cancelled (its delay and text) instead of showing it.
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace Prime31
 {
@@ -38,17 +40,26 @@ namespace Prime31
         public static int scheduleNotification(AndroidNotificationConfiguration config)
         {
             Scheduled[++lastId] = config;
+            Debug.Log($"[EtceteraAndroid] notification {lastId} scheduled in {config.secondsFromNow} s: \"{config.title}\" ({config.subtitle})");
             return lastId;
         }
 
         public static void cancelNotification(int notificationId)
         {
-            Scheduled.Remove(notificationId);
+            AndroidNotificationConfiguration config;
+            if (Scheduled.TryGetValue(notificationId, out config))
+            {
+                Scheduled.Remove(notificationId);
+                Debug.Log($"[EtceteraAndroid] notification {notificationId} cancelled (in {config.secondsFromNow} s: \"{config.title}\")");
+            }
         }
 
         public static void cancelAllNotifications()
         {
-            Scheduled.Clear();
+            foreach (var id in new List<int>(Scheduled.Keys))
+            {
+                cancelNotification(id);
+            }
         }
     }
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using FenbeVex.CheckpointSystem;
 using FenbeVex.Configs;
 using FenbeVex.Controller;
@@ -13,6 +14,7 @@ using Hollywood.Views.DressUpViews;
 using Hollywood.Views.HeaderViews;
 using Hollywood.Views.IntroSystem;
 using NodeCanvas.StateMachines;
+using Prime31;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -128,6 +130,27 @@ namespace Game.Tests
             Assert.NotNull(Object.FindObjectOfType<Hollywood.Views.Relationship.RomanticCalenderView>());
             Assert.Equal(3, game.Resolve<FenbeVex.RelationshipSystem.RomanticAppointmentsViewModel>().GetActiveAppointments().Count);
             Assert.DoesNotContain(Errors, e => e.Contains("Exception"));
+        }
+
+        [Fact]
+        public void LeavingTheGameSchedulesTheEpisodeAndEnergyFullRemindersUnlessNotificationsAreOff()
+        {
+            StartUntilShown<LandingViewDressUp>(out IContainer game);
+            Assert.True(EngineHost.Click("LandingViewDressUp(Clone)/startGameButton"));
+            var energy = game.Resolve<Config>().GameResources.GetGameResource(GameResourceEnum.Energy);
+            game.Resolve<IResourceUtils>().ApplyTransaction(new GameResourceTransaction(energy, -15), TransactionBatchType.InGameWithoutDropItem);
+            EtceteraAndroid.cancelAllNotifications();
+
+            EngineHost.Pause(true);
+            Assert.Equal(new[] { "86400 Your story is waiting for you on Wisteria Lane!", "400 Your energy is full!" },
+                EtceteraAndroid.Scheduled.OrderBy(n => n.Key).Select(n => n.Value.secondsFromNow + " " + n.Value.title));
+            EngineHost.Pause(false);
+            Assert.Empty(EtceteraAndroid.Scheduled);
+
+            Assert.True(EngineHost.Click("HudView(Clone)/settingsButton"));
+            Assert.True(EngineHost.Click("GameSettingsPopup(Clone)/notificationToggle"));
+            EngineHost.Pause(true);
+            Assert.Empty(EtceteraAndroid.Scheduled);
         }
 
         [Fact]
