@@ -23,6 +23,7 @@ using Hollywood.Views.IntroSystem;
 using Hollywood.Views.QuestsViews.Sidebar.Quests;
 using Hollywood.Views.StoreViews;
 using NodeCanvas.StateMachines;
+using Prime31;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -241,6 +242,27 @@ namespace Game.Tests
             Assert.Equal(SceneMode.Normal, game.Resolve<IScenesManager>().CurrentSceneMode);
             Assert.Null(Object.FindObjectOfType<DecorationShopView>());
             Assert.True(EngineHost.Click("HudView(Clone)/homeImageButton"));
+        }
+
+        [Fact]
+        public void LeavingTheGameSchedulesTheEpisodeAndEnergyFullRemindersUnlessNotificationsAreOff()
+        {
+            StartUntilShown<LandingViewDressUp>(out IContainer game);
+            Assert.True(EngineHost.Click("LandingViewDressUp(Clone)/startGameButton"));
+            var energy = game.Resolve<Config>().GameResources.GetGameResource(GameResourceEnum.Energy);
+            game.Resolve<IResourceUtils>().ApplyTransaction(new GameResourceTransaction(energy, -15), TransactionBatchType.InGameWithoutDropItem);
+            EtceteraAndroid.cancelAllNotifications();
+
+            EngineHost.Pause(true);
+            Assert.Equal(new[] { "86400 Your story is waiting for you on Wisteria Lane!", "400 Your energy is full!" },
+                EtceteraAndroid.Scheduled.OrderBy(n => n.Key).Select(n => n.Value.secondsFromNow + " " + n.Value.title));
+            EngineHost.Pause(false);
+            Assert.Empty(EtceteraAndroid.Scheduled);
+
+            Assert.True(EngineHost.Click("HudView(Clone)/settingsButton"));
+            Assert.True(EngineHost.Click("GameSettingsPopup(Clone)/notificationToggle"));
+            EngineHost.Pause(true);
+            Assert.Empty(EtceteraAndroid.Scheduled);
         }
 
         [Fact]
