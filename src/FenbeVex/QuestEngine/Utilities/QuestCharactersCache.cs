@@ -66,9 +66,10 @@ namespace FenbeVex.QuestEngine.Utilities
         // and reported as missing.
         if (characterView != null)
         {
-          // Throws when the view came from the two-argument AddCharacter, which creates no
-          // reference set.
-          characterToQuests[config].Add(requester);
+          // A view from the two-argument AddCharacter has no reference set and stays out of it.
+          HashSet<QuestModel> referenceHolders;
+          if (characterToQuests.TryGetValue(config, out referenceHolders))
+            referenceHolders.Add(requester);
         }
         else
         {
