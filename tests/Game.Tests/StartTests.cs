@@ -3,11 +3,13 @@ using FenbeVex.Configs;
 using FenbeVex.Controller;
 using FenbeVex.Enums;
 using FenbeVex.Game.ApplicationModels;
+using FenbeVex.Game.DynamicPins.FinitePin;
 using FenbeVex.IoC;
 using FenbeVex.RomanceSystem;
 using FenbeVex.StateMachines;
 using FenbeVex.UserResourceEngine.Models;
 using FenbeVex.UserResourceEngine.Utils;
+using FenbeVex.Utilities;
 using Hollywood.Configs;
 using Hollywood.Views.DressUpViews;
 using Hollywood.Views.HeaderViews;
@@ -107,6 +109,42 @@ namespace Game.Tests
             Transform nickFsm = GameObject.Find("RomanceController").transform.Find(nick.id);
             Assert.Equal("Idle", nickFsm.GetComponent<FSMController>().currentRootStateName);
             Assert.Equal(RomanceDateState.TriggerDate, game.Resolve<IRomanceModel>().GetCharacterData(nick.id).dateState);
+        }
+
+        [Fact]
+        public void ADeclinedDateCallStartsNoDateAndADateLeftMidwayGoesOnWithItsPinsAfterARestart()
+        {
+            StartUntilShown<LandingViewDressUp>(out IContainer game);
+            Assert.True(EngineHost.Click("LandingViewDressUp(Clone)/startGameButton"));
+            IRomanceModel romance = game.Resolve<IRomanceModel>();
+            CharacterConfig nick = game.Resolve<Config>().Characters.GetCharacterConfig("CharacterData_Nick");
+            // Nick calls once the call time has come.
+            romance.CallTimestamp = romance.CooldownTimestamp = 0;
+            EngineHost.RunSeconds(2);
+            Assert.True(EngineHost.Click("DateStartPopup(Clone)/closeButton"));
+            EngineHost.RunSeconds(2);
+            Assert.Equal(RomanceDateState.TriggerDate, romance.GetCharacterData(nick.id).dateState);
+            Assert.Null(Object.FindObjectOfType<SimpleFinitePinView>());
+            Assert.True(romance.CallTimestamp > game.Resolve<ITimeProvider>().Timestamp);
+
+            romance.CallTimestamp = 0;
+            EngineHost.RunSeconds(2);
+            Assert.True(EngineHost.Click("DateStartPopup(Clone)/okButton"));
+            EngineHost.RunSeconds(2);
+            for (int i = 0; i < 4; i++)
+            {
+                Assert.True(EngineHost.Click("DatePinView(Clone)/pinButton"));
+                EngineHost.RunSeconds(1);
+            }
+            EngineHost.RunSeconds(2);
+            Assert.Equal(RomanceDateState.Date, romance.GetCharacterData(nick.id).dateState);
+
+            // The date's state machine waits for the location scene before it shows the pins again.
+            LeaveAndRestart();
+            StartUntilShown<HudView>(out game);
+            EngineHost.RunSeconds(3);
+            Assert.Equal(4, Object.FindObjectsOfType<SimpleFinitePinView>().Length);
+            Assert.DoesNotContain(Errors, e => e.Contains("Exception"));
         }
 
         [Fact]
