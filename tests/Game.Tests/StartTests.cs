@@ -16,7 +16,6 @@ using FenbeVex.SceneSystem;
 using FenbeVex.StateMachines;
 using FenbeVex.UserResourceEngine.Models;
 using FenbeVex.UserResourceEngine.Utils;
-using FenbeVex.Utilities;
 using Hollywood.Configs;
 using Hollywood.Views.DecorationViews;
 using Hollywood.Views.DressUpViews;
@@ -137,7 +136,7 @@ namespace Game.Tests
             EngineHost.RunSeconds(2);
             Assert.Equal(RomanceDateState.TriggerDate, romance.GetCharacterData(nick.id).dateState);
             Assert.Null(Object.FindObjectOfType<SimpleFinitePinView>());
-            Assert.True(romance.CallTimestamp > game.Resolve<ITimeProvider>().Timestamp);
+            Assert.True(romance.CallTimestamp > game.Resolve<FenbeVex.Utilities.ITimeProvider>().Timestamp);
 
             romance.CallTimestamp = 0;
             EngineHost.RunSeconds(2);
