@@ -184,7 +184,7 @@ namespace Game.Tests
         {
             foreach (string step in steps)
             {
-                if (step.StartsWith("wait ")) { EngineHost.RunSeconds(float.Parse(step.Substring(5))); continue; }
+                if (step.StartsWith("wait ")) { EngineHost.RunSeconds(float.Parse(step.Substring(5), System.Globalization.CultureInfo.InvariantCulture)); continue; }
                 Assert.True(EngineHost.Click(step), step);
                 EngineHost.Run(2);
             }
