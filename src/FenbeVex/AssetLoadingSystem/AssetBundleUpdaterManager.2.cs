@@ -188,6 +188,7 @@ namespace FenbeVex.AssetLoadingSystem
 				}
 			}
 
+			model.newAssetVersionAvailable = false;
 			if (model.serverOtaConfig != null && model.cachedOtaConfig != null)
 			{
 				view.AddDebugText("Cached OTA Config Version: " + model.cachedOtaConfig.version.Number);
