@@ -288,8 +288,10 @@ namespace FenbeVex.AssetLoadingSystem
 
 			if (model.DefaultMZAssets != null && model.CachedMZAssets != null)
 			{
-				MZAssetsFile cachedFile = model.CachedMZAssets.files[bundleName];
-				MZAssetsFile defaultFile = model.DefaultMZAssets.files[bundleName];
+				MZAssetsFile cachedFile;
+				MZAssetsFile defaultFile;
+				model.CachedMZAssets.files.TryGetValue(bundleName, out cachedFile);
+				model.DefaultMZAssets.files.TryGetValue(bundleName, out defaultFile);
 
 				if (cachedFile != null && defaultFile != null)
 				{
