@@ -28,7 +28,7 @@ namespace FenbeVex.Audio
             {
                 // The start time is truncated to whole seconds so it can be compared with tick
                 // times.
-                playingTracks.Add(new AmbientTrackPlayback { track = track, startTime = (int)Time.time });
+                playingTracks.Add(new AmbientTrackPlayback { track = track, startTime = (int)Time.time, playHead = (int)Time.time - 1 });
             }
         }
         public bool IsPlaying(AmbientTrack track)
@@ -64,10 +64,11 @@ namespace FenbeVex.Audio
         {
             foreach (var slot in pb.track.slots)
             {
-                // A slot starts only on the tick whose whole second equals start + startDelay.
-                // With a start of 10 and a delay of 3, it starts on the tick at second 13. Only
-                // the first clip is used.
-                if (pb.playbackList.Find(x => x.slot == slot) == null && now == pb.startTime + slot.startDelay)
+                // A slot starts only on the first tick whose whole second reaches start + startDelay.
+                // With a start of 10 and a delay of 3, it starts on the first tick at second 13 or
+                // later. Only the first clip is used.
+                int due = pb.startTime + slot.startDelay;
+                if (pb.playbackList.Find(x => x.slot == slot) == null && due > pb.playHead && due <= now)
                 {
                     AudioSource source = audioManager.CreateNewAmientSoundSource(slot.loop);
                     source.clip = slot.clips[0];
@@ -76,6 +77,7 @@ namespace FenbeVex.Audio
                     pb.playbackList.Add(new PlaybackInfo { slot = slot, source = source, repeatCount = 0 });
                 }
             }
+            pb.playHead = now;
         }
         private void RestartNonPlaying(AmbientTrackPlayback pb)
         {
