@@ -118,7 +118,7 @@ namespace FenbeVex.Audio
             {
                 clip = conversationClip;
             }
-            else if (questWithAudio != null)
+            else if (questWithAudio != null && ((questWithAudio.State == QuestStateEnum.Active && questWithAudio.HasEventMusic) || (questWithAudio.State == QuestStateEnum.Finished && questWithAudio.HasFinishMusic)))
             {
                 if (questWithAudio.State == QuestStateEnum.Active && questWithAudio.HasEventMusic)
                 {
@@ -150,7 +150,7 @@ namespace FenbeVex.Audio
                 // delay.
                 mainThemeClip = null;
                 conversationClip = clip;
-                this.hasLocationTransition = true;
+                this.hasLocationTransition = hasLocationTransition;
                 audioManager.PlayMusic(conversationClip, true, 1f);
             }
         }
