@@ -47,6 +47,9 @@ namespace FenbeVex.Audio
 			e.floatParameter = floatParameter;
 			e.time = time;
 			AnimationClip clip = animator.runtimeAnimatorController.animationClips[MyClip];
+			foreach(AnimationEvent existing in clip.events)
+				if(existing.functionName == functionName && existing.time == time)
+					return;
 			clip.AddEvent(e);
 		}
 
