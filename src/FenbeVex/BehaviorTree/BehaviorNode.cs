@@ -54,8 +54,21 @@ namespace FenbeVex.BehaviorTree
 		private List<BehaviorNode> GetBehaviorNodeConnections<T>(List<T> list) where T : NodeKnob
 		{
 			var nodes = new List<BehaviorNode>();
-			Outputs.ForEach(x => {
-				
+			list.ForEach(k => {
+				var x = k as NodeOutput;
+				if (x == null)
+				{
+					var i = k as NodeInput;
+					if (i != null && i.connection != null)
+					{
+						var b = i.connection.body as BehaviorNode;
+						if (b != null)
+						{
+							nodes.Add(b);
+						}
+					}
+					return;
+				}
 				if (x.connections != null && x.connections.Count > 0)
 				{
 					x.connections.ForEach(y => { 
