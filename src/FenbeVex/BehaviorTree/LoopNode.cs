@@ -48,6 +48,13 @@ namespace FenbeVex.BehaviorTree
 						}
 					);
 				}
+
+				if (loopNumber <= 0)
+				{
+					customText = string.Empty;
+					State = BehaviorState.Succeded;
+					completeEvent.Dispatch(State);
+				}
 			}
 			else
 			{
