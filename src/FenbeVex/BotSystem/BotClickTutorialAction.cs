@@ -52,10 +52,10 @@ namespace FenbeVex.BotSystem
                     Toggle uiViewToggle = parentTransform.GetComponent<Toggle>();
                     if(uiViewToggle != null)
                     {
-                        // The highlighted map toggle ends the coroutine without setting State or
-                        // dispatching completion.
+                        // The highlighted map toggle is not tapped; the search stops here and the
+                        // node completes without a target.
                         if(uiViewToggle.gameObject.name == "MapButton")
-                            yield break;
+                            break;
                         
                         // Toggles are flipped directly instead of through a simulated click.
                         uiViewToggle.isOn = !uiViewToggle.isOn;
