@@ -100,10 +100,12 @@ namespace FenbeVex.BotSystem
                             var toggle = targetObject.GetComponent<Toggle>();
                             if (toggle != null)
                             {
-                                // A Toggle with this exact name ends the coroutine without setting
-                                // a state or dispatching completion.
+                                // A Toggle with this exact name is not clicked; the node fails and
+                                // completes at once.
                                 if (toggle.gameObject.name == "MapButton")
                                 {
+                                    this.State = BehaviorState.Failed;
+                                    completeEvent.Dispatch(this.State);
                                     yield break;
                                 }
 
