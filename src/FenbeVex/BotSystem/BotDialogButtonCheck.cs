@@ -43,7 +43,7 @@ namespace FenbeVex.BotSystem
                 {
                     var quest = dialogButtonView.Quest;
                     // A null quest is never added to the list, so such a button stays clickable.
-                    // The log line below then reads quest.config.
+                    // The log line below then reads quest.config only when quest is set.
                     if (!lastDialogButtonsClicked.Contains(quest))
                     {
                         resultPosition = dialogButtonView.transform.position;
@@ -55,7 +55,7 @@ namespace FenbeVex.BotSystem
                             lastDialogButtonsClicked.Add(quest);
                         }
 
-                        Log("dialogButtonView: " + quest.config.name);
+                        Log("dialogButtonView: " + (quest != null ? quest.config.name : "null"));
                         result = dialogButtonView;
                         yield break;
                     }
