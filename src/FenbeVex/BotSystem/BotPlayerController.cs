@@ -25,6 +25,7 @@ namespace FenbeVex.BotSystem {
 
 		private bool active = false;
 		private bool started = false;
+		private int botRun = 0;
 
 		private List<BotCheck> firstCheckList;
 		private List<BotCheck> secondCheckList;
@@ -111,6 +112,7 @@ namespace FenbeVex.BotSystem {
 			viewModel.botMode = value;
 			view.gameObject.SetActive(value);
 			active = value;
+			botRun++;
 
 			if (active) {
 				CoroutineExecutor.StartCoroutine(StartBot());
@@ -123,10 +125,14 @@ namespace FenbeVex.BotSystem {
 		/// </summary>
 		private IEnumerator StartBot() {
 			WaitForSeconds delay = new WaitForSeconds(firstDelay);
-			while (active) {
+			int run = botRun;
+			while (active && run == botRun) {
 				found = false;
 
 				yield return delay;
+				if (run != botRun) {
+					yield break;
+				}
 
 				// A pass is skipped while the transition window shows or a scene loads, and is
 				// retried after the next delay.
@@ -143,6 +149,9 @@ namespace FenbeVex.BotSystem {
 				// and no quest, conversation, camera move or load is in progress.
 				if (CanCheck) {
 					yield return new WaitForSeconds(secondDelay);
+					if (run != botRun) {
+						yield break;
+					}
 
 					if (SceneTransition) {
 						continue;
