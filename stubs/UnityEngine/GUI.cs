@@ -53,6 +53,7 @@ namespace UnityEngine
     {
         public static void Label(string text, params GUILayoutOption[] options) { }
         public static bool Button(string text, params GUILayoutOption[] options) { return false; }
+        public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return false; }
         public static string TextArea(string text, params GUILayoutOption[] options) { return text; }
         public static void BeginArea(Rect screenRect) { }
         public static void EndArea() { }

@@ -38,7 +38,7 @@ namespace FenbeVex.Common
                     name = (fileSystemInfo as DirectoryInfo).Name;
                 else
                     name = fileSystemInfo.ToString();
-                if (GUILayout.Button(name))
+                if (GUILayout.Button(name, selected == fileSystemInfo ? selectedStyle : defaultStyle))
                 {
                     if (selected == fileSystemInfo)
                         selected = null;
