@@ -146,8 +146,11 @@ namespace FenbeVex.Controllers.Commands.Quests
                             "Attachable characters not defined"));
                     }
 
-                    attachableCharacter =
-                        quest.config.attachableCharacters.Find(x => x.character == characterConfig);
+                    else
+                    {
+                        attachableCharacter =
+                            quest.config.attachableCharacters.Find(x => x.character == characterConfig);
+                    }
                     if (attachableCharacter == null)
                     {
                         errors.Add(new CharacterError(
