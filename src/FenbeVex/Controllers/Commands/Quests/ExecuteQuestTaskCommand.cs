@@ -61,8 +61,10 @@ namespace FenbeVex.Controllers.Commands.Quests {
 			// A tap on an already full task is only allowed when it carries a discovery item;
 			// otherwise it throws so progress never exceeds maxProgress.
 			var taskProgress = vo.tasksProgress[taskId];
+			var reachedMaxThisTap = false;
 			if (taskProgress.currentProgress < taskProgress.maxProgress) {
 				taskProgress.currentProgress++;
+				reachedMaxThisTap = taskProgress.currentProgress == taskProgress.maxProgress;
 			} else {
 				if (discoveryItem == null) {
 					throw new Exception("Task " + taskId + " of quest " + questModel.config.name + 
@@ -70,9 +72,8 @@ namespace FenbeVex.Controllers.Commands.Quests {
 				}
 			}
 
-			// The discovery item is granted on every tap that leaves the task at max, so a
-			// repeated tap on a full clue pin grants it again.
-			if (discoveryItem != null && taskProgress.currentProgress == taskProgress.maxProgress) {
+			// The discovery item is granted only on the tap that brings the task to max.
+			if (discoveryItem != null && reachedMaxThisTap) {
 				ApplyTransactions(new[]{ new GameResourceTransaction(discoveryItem, 1)  });
 			}
 
@@ -96,7 +97,7 @@ namespace FenbeVex.Controllers.Commands.Quests {
 
 
 			taskComplete = taskProgress.currentProgress >= taskProgress.maxProgress;
-			if (taskComplete) {
+			if (taskComplete && reachedMaxThisTap) {
 				// Tracking fires only on every other completed task, or when the quest is about to
 				// finish, or for the clue pin.
 				if (vo.completedTasks % 2 == 0 || 
