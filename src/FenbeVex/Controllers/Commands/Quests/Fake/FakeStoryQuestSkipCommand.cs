@@ -446,11 +446,13 @@ namespace FenbeVex.Controllers.Commands.Quests.Fake
 			storyQuests.Reverse();
 
 			// Found by reference equality; when the grind quest is absent this is null and is
-			// still concatenated.
+			// left out of the returned list.
 			QuestConfig grindQuestConfig = Array.Find(allQuests, x => x == this.grindQuest);
 
 			List<QuestConfig> eventQuests =
 				FenbeVex.Utilities.CollectionExtensions.Concat(romanceQuests.Concat(grindQuestConfig), storyQuests);
+			if (grindQuestConfig == null)
+				eventQuests.Remove(null);
 			return eventQuests;
 		}
 
