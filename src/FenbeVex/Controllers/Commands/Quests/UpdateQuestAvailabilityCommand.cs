@@ -85,17 +85,17 @@ namespace FenbeVex.Controllers.Commands.Quests
 
             if(type == QuestTypeEnum.Story)
             {
-                // Once the first loop has changed anything, || skips the refresh call, so the
-                // story quest is not updated on this run.
-                dispatchUpdated = dispatchUpdated || questUtils.UpdateAvailableStoryQuest();
+                // The refresh call runs even when the first loop has already changed anything,
+                // so the story quest is updated on this run.
+                dispatchUpdated |= questUtils.UpdateAvailableStoryQuest();
             }
             else if(type == QuestTypeEnum.Repeatable)
             {
-                dispatchUpdated = dispatchUpdated || questUtils.UpdateAvailableRepeatableQuests();
+                dispatchUpdated |= questUtils.UpdateAvailableRepeatableQuests();
             }
             else if (type == QuestTypeEnum.Tappable)
             {
-                dispatchUpdated = dispatchUpdated || questUtils.UpdateAvailableTappableQuests(random);
+                dispatchUpdated |= questUtils.UpdateAvailableTappableQuests(random);
             }
 
             return new CommandResult(true, dispatchUpdated);
