@@ -137,7 +137,7 @@ namespace FenbeVex.Core.Network
                     }
 
                     // Checked only after yielding, so a request always gets at least one frame.
-                    timeoutHappened = (Time.realtimeSinceStartup - startTime) >= timeoutSeconds;
+                    timeoutHappened = timeoutSeconds > 0 && (Time.realtimeSinceStartup - startTime) >= timeoutSeconds;
                 }
 
                 if (cancelled)
