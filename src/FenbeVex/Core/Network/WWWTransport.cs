@@ -108,13 +108,14 @@ namespace FenbeVex.Core.Network
                     }
                     else
                     {
-                        // Cancelling ends the routine here without calling onDone, so the task
+                        // Cancelling ends the routine here; onDone still runs, so the task
                         // gets no error and no result.
+                        onDone.Dispatch(task);
                         yield break;
                     }
 
                     // Checked only after a yield, so every attempt gets at least one frame.
-                    timeoutHappened = (Time.realtimeSinceStartup - startTime) >= timeoutSeconds; 
+                    timeoutHappened = timeoutSeconds > 0 && (Time.realtimeSinceStartup - startTime) >= timeoutSeconds; 
                 }
                 
                 // Only a completed, error-free attempt counts as success. Any other outcome starts
