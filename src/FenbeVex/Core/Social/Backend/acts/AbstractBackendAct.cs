@@ -61,7 +61,7 @@ namespace FenbeVex.Core.Social.Backend.acts
 
     protected override void UrlActCompleteHandler(BackendResponse response)
     {
-      if(IsResponseValid(response))
+      if(response.body != null && IsResponseValid(response))
       {
         Response = response;
         SetComplete(true);
