@@ -177,16 +177,30 @@ namespace FenbeVex.Core.Social.Common.Acts
 
       if(_ticket != null)
       {
-        // if ticket is active so we have gotten it, then release it, otherwise we are waiting it, don't release here
+        // if ticket is active so we have gotten it, then release it, otherwise we are waiting it, release it once it becomes active
         if(_ticket.Active)
         {
           _ticket.Release();
+          _ticket = null;
         }
-
-        _ticket = null;
+        else
+        {
+          _ticket.OnActive -= Start;
+          _ticket.OnActive -= ReleaseWhenActive;
+          _ticket.OnActive += ReleaseWhenActive;
+        }
       }
 
       onComplete = null;
+    }
+
+    private void ReleaseWhenActive()
+    {
+      if(_ticket == null) return;
+
+      _ticket.OnActive -= ReleaseWhenActive;
+      _ticket.Release();
+      _ticket = null;
     }
 
     /// <summary>
