@@ -69,14 +69,17 @@ namespace FenbeVex.Core.Social.Common.Tickets
             Ticket ticket = (Ticket)pTicket;
 
             int index = _activeTickets.IndexOf(ticket);
-            // Tickets not in the active list are ignored, so releasing twice does not pool the
-            // same ticket twice.
+            // Tickets in neither the active nor the queued list are ignored, so releasing twice
+            // does not pool the same ticket twice.
             if (index >= 0) {
                 _activeTickets.RemoveAt(index);
                 _releasedTickets.Add(ticket);
 
                 // The freed slot is filled from the queue straight away.
                 CheckActiveTickets();
+            }
+            else if (_queuedTickets.Remove(ticket)) {
+                _releasedTickets.Add(ticket);
             }
         }
     }
