@@ -141,7 +141,7 @@ namespace FenbeVex.Core.Social.Impl.Auth.Acts
         private void BackEndLoginCompleteHandler(IBackendLoginAct act)
         {
             // An uninited backend act gives no completion here, so this act stays incomplete.
-            if (!act.Uninited)
+            if (!act.Uninited && !Uninited)
             {
                 if (act.Success)
                 {
