@@ -53,7 +53,7 @@ namespace FenbeVex.Core.SocialSystem
 			// set model values
 			RewardTransactions = transactions.ToArray();
 			// The configs are read in reverse order as given, without sorting, so they must
-			// already be in ascending order; the strict < skips a milestone that equals the count.
+			// already be in ascending order; a milestone that equals the count counts as reached.
 			MaxInstallsCount = GetLastReachedMileStoneMaxInstalls(currentInstallsCount, rewardConfigs);
 			// The count shown is capped at that milestone.
 			InstallsCount = currentInstallsCount < MaxInstallsCount ? currentInstallsCount : MaxInstallsCount;
@@ -64,7 +64,7 @@ namespace FenbeVex.Core.SocialSystem
 		{
 			foreach (var rewardConfig in rewardConfigs.Reverse())
 			{
-				if (rewardConfig.requiredInstalls < installsCount)
+				if (rewardConfig.requiredInstalls <= installsCount)
 				{
 					return rewardConfig.requiredInstalls;
 				}
