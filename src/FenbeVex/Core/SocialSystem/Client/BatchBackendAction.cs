@@ -19,9 +19,14 @@ namespace FenbeVex.Core.SocialSystem.Client
         public BatchBackendAction(IEnumerable<IBackendAct> actions) : base()
         {
             // The sequence is counted before handlers are attached; with no actions the count is
-            // zero and the batch never completes.
+            // zero and the batch completes at once.
             List<IBackendAct> requests = new List<IBackendAct>(actions);
             this.requestsCount = requests.Count;
+
+            if(requestsCount == 0)
+            {
+                SetComplete();
+            }
 
             actions.ForEach((IBackendAct action) =>
             {
