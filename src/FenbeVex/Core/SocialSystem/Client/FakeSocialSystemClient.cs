@@ -159,9 +159,9 @@ namespace FenbeVex.Core.SocialSystem.Client
             switch (action.errorCode)
             {
                 case STATUS_AUTH_ERROR:
-                    // Raises the event directly, so it throws if nothing has subscribed to
+                    // Raises the event only when something has subscribed to
                     // OnForceLogout.
-                    OnForceLogout();
+                    OnForceLogout?.Invoke();
                     break;
                 case WrongMzTokenErrorCode:
                     Debug.LogError(string.Format("[{0}] {1}", this, "Wrong GARTALIN Token!"));
