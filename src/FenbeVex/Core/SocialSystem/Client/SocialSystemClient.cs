@@ -63,8 +63,12 @@ namespace FenbeVex.Core.SocialSystem.Client
             {
                 case STATUS_AUTH_ERROR:
                     Debug.Log("User logged in on 2 devices. Will log out!");
-                    // Raises the event directly, so it throws if no subscriber is attached.
-                    OnForceLogout();
+                    // Raises the event only when a subscriber is attached.
+                    var forceLogout = OnForceLogout;
+                    if (forceLogout != null)
+                    {
+                        forceLogout();
+                    }
                     break;
                 case WrongMzTokenErrorCode:
                     Debug.LogError(string.Format("[{0}] {1}", this, "Wrong GARTALIN Token!"));
