@@ -91,7 +91,7 @@ namespace FenbeVex.Core.SocialSystem.Messaging
 			{
 				cachedRemoteMessages.Clear();
 			}
-			if (incomeVisibleMessages != null)
+			if (incomeVisibleMessages != null && !incomeVisibleMessages.IsReadOnly)
 			{
 				incomeVisibleMessages.Clear();
 			}
