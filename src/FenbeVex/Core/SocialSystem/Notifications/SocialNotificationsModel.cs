@@ -28,8 +28,7 @@ namespace FenbeVex.Core.SocialSystem.Notifications {
 			this.socialSystemModel = socialSystemModel;
 			this.config = config;
 			this.friends = friends;
-			// Init starts the list empty, but Update only ever appends to it, so repeated Update
-			// calls build up duplicates.
+			// Init starts the list empty; each Update rebuilds it from scratch.
 			Notifications = new List<SocialNotification>();
 		}
 
@@ -53,6 +52,7 @@ namespace FenbeVex.Core.SocialSystem.Notifications {
 		/// </summary>
 		public void Update(bool grindquestWasCoop) {
 			if (socialSystemModel != null && messagesModel != null && friends != null) {
+				Notifications = new List<SocialNotification>();
 				CheckFriendGiftingCooldownState();
 				CheckMessageCenterClosed();
 				CheckGrindQuestPlayed(grindquestWasCoop);
