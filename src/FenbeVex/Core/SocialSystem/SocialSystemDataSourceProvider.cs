@@ -33,6 +33,20 @@ namespace FenbeVex.Core.SocialSystem
 		public event Action OnLoginFailed;
 		public event Action OnForceLogout;
 
+		private void ForwardForceLogout()
+		{
+			var handler = OnForceLogout;
+			if (handler != null)
+				handler();
+		}
+
+		private void ForwardLoginFailed()
+		{
+			var handler = OnLoginFailed;
+			if (handler != null)
+				handler();
+		}
+
 		public bool IsSocialSystemEnabled
 		{
 			get { return false; }
@@ -59,9 +73,9 @@ namespace FenbeVex.Core.SocialSystem
 		/// </summary>
 		public void Login(Action<IAct> onComplete)
 		{
-			// Each call adds the handler again, so repeated logins raise OnLoginFailed more than
-			// once per failure.
-			authModel.OnLoginFailed += OnLoginFailed;
+			// The login failure forwarder is kept subscribed once across logins.
+			authModel.OnLoginFailed -= ForwardLoginFailed;
+			authModel.OnLoginFailed += ForwardLoginFailed;
 			authModel.PersistentModel = persistentModel;
 
 			var loginAct = authModel.Login(FacebookPermissions.PublicProfile);
@@ -74,9 +88,9 @@ namespace FenbeVex.Core.SocialSystem
 					return;
 				}
 
-				// OnForceLogout is subscribed again on every request, so one force logout can fire
-				// it several times.
-				client.OnForceLogout += OnForceLogout;
+				// The force logout forwarder is kept subscribed once across requests.
+				client.OnForceLogout -= ForwardForceLogout;
+				client.OnForceLogout += ForwardForceLogout;
 				var loadingFriendsAct = new FriendsAct(client, facebookClient, authModel);
 
 				loadingFriendsAct.Perform().TriggerOnComplete<IFriendsAct>((act) =>
@@ -98,7 +112,8 @@ namespace FenbeVex.Core.SocialSystem
 
 		public void Invite(string[] ids, Action<IAct> onComplete)
 		{
-			client.OnForceLogout += OnForceLogout;
+			client.OnForceLogout -= ForwardForceLogout;
+			client.OnForceLogout += ForwardForceLogout;
 			var act = new InviteFriendsAct(ids, client);
 			// The completion handler is attached before Perform so a result that finishes at once
 			// is not missed.
@@ -125,7 +140,8 @@ namespace FenbeVex.Core.SocialSystem
 
 		public void SetDressUpItems(FriendsItems items, Action<IAct> onComplete = null)
 		{
-			client.OnForceLogout += OnForceLogout;
+			client.OnForceLogout -= ForwardForceLogout;
+			client.OnForceLogout += ForwardForceLogout;
 			// Sends bought and worn items with their colors in one request; onComplete may be
 			// null.
 			var act = client.MakeRequest(new SetDressUpItems(items.boughtItems, items.boughtColors, items.wornItems, items.wornColors));
@@ -134,14 +150,16 @@ namespace FenbeVex.Core.SocialSystem
 
 		public void SetXPLevel(int XPlevel)
 		{
-			client.OnForceLogout += OnForceLogout;
+			client.OnForceLogout -= ForwardForceLogout;
+			client.OnForceLogout += ForwardForceLogout;
 			// No completion handler is attached, so the result of this request is not observed.
 			client.MakeRequest(new SetXPLevel(XPlevel));
 		}
 
 		public void Send(SocialSystemMessage data, Action<IAct> onComplete)
 		{
-			client.OnForceLogout += OnForceLogout;
+			client.OnForceLogout -= ForwardForceLogout;
+			client.OnForceLogout += ForwardForceLogout;
 			var act = client.MakeRequest(new SendBackendRequest(data));
 			act.TriggerOnComplete<IAct>(onComplete);
 		}
