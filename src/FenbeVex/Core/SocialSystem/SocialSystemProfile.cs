@@ -13,8 +13,8 @@ using UnityEngine;
 
 namespace FenbeVex.Core.SocialSystem {
 	/// <summary>
-	/// The item collections start null; Clone calls ToList on each of them and throws until all
-	/// four are set.
+	/// The item collections start null; Clone copies each one that is set and keeps null for the
+	/// rest.
 	/// </summary>
 	public class FriendsItems {
 		public IEnumerable<string> boughtItems;
@@ -27,10 +27,10 @@ namespace FenbeVex.Core.SocialSystem {
 		public FriendsItems Clone() {
 			var clone = new FriendsItems();
 
-			clone.boughtItems = boughtItems.ToList<string>();
-			clone.boughtColors = boughtColors.ToList<string>();
-			clone.wornColors = wornColors.ToList<string>();
-			clone.wornItems = wornItems.ToList<string>();
+			clone.boughtItems = boughtItems == null ? null : boughtItems.ToList<string>();
+			clone.boughtColors = boughtColors == null ? null : boughtColors.ToList<string>();
+			clone.wornColors = wornColors == null ? null : wornColors.ToList<string>();
+			clone.wornItems = wornItems == null ? null : wornItems.ToList<string>();
 
 			return clone;
 		}
