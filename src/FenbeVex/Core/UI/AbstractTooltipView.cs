@@ -202,9 +202,11 @@ namespace FenbeVex.Core.UI
 
             var localPos = view.localPosition;
             localPos.Set(view.localPosition.x, view.localPosition.y, 0);
+            view.localPosition = localPos;
 
             var localPos2 = transform.localPosition;
             localPos2.Set(localPos2.x, transform.localPosition.y, 0);
+            transform.localPosition = localPos2;
 
             StartCoroutine(ShowAnimated());
         }
