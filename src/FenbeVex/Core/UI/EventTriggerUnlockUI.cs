@@ -50,6 +50,7 @@ namespace FenbeVex.Core.UI
         private Sprite disabledSprite;
         [SerializeField]
         private GameObject extraLockIcon;
+        private Sprite originalSprite;
 
         private void Awake()
         {
@@ -78,6 +79,10 @@ namespace FenbeVex.Core.UI
             // Captured before the first ChangeState so unlocking restores the authored scale, not
             // 1.
             normalScale = gameObject.transform.localScale;
+            if (iconToChange != null)
+            {
+                originalSprite = iconToChange.sprite;
+            }
 
             // CanShow throws when trigger or its checkpoint is missing, so a misconfigured element
             // fails here in Awake.
@@ -159,6 +164,10 @@ namespace FenbeVex.Core.UI
                         if (!state && iconToChange != null && disabledSprite != null)
                         {
                             iconToChange.sprite = disabledSprite;
+                        }
+                        else if (state && iconToChange != null && originalSprite != null)
+                        {
+                            iconToChange.sprite = originalSprite;
                         }
                     }
                     else
