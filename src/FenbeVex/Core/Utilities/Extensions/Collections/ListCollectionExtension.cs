@@ -35,10 +35,11 @@ namespace FenbeVex.Core.Utilities.Extensions.Collections
 
             while (n > 1)
             {
-                byte[] box = new byte[1];
-                do provider.GetBytes(box);
-                while (!(box[0] < n * (Byte.MaxValue / n)));
-                int k = (box[0] % n);
+                byte[] box = new byte[4];
+                uint r;
+                do { provider.GetBytes(box); r = BitConverter.ToUInt32(box, 0); }
+                while (!(r < n * (UInt32.MaxValue / n)));
+                int k = (int)(r % n);
                 n--;
                 T value = list[k];
                 list[k] = list[n];
