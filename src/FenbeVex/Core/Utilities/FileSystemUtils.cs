@@ -29,8 +29,13 @@ namespace FenbeVex.Core.Utilities
             var dirName = Path.GetDirectoryName(sourcePath);
             var fileNameWithoutExtension = Path.GetFileNameWithoutExtension(sourcePath);
 
-            // Always joins with '/'. A bare file name has an empty directory, so "b.txt" becomes
-            // "/b.json".
+            // Joins with '/'. A bare file name has an empty directory, so "b.txt" becomes
+            // "b.json".
+            if (dirName == string.Empty)
+            {
+                return fileNameWithoutExtension + newExtension;
+            }
+
             return dirName + "/" + fileNameWithoutExtension + newExtension;
         }
 
