@@ -69,6 +69,7 @@ namespace FenbeVex.DataStructures.BinaryTree
                 {
                     numNeighbors = 0;
 
+                    if (Neighbors != null)
                     foreach(Node<T> n in Neighbors)
                     {
                         numNeighbors ++;
