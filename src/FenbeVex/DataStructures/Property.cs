@@ -10,7 +10,7 @@ namespace FenbeVex.DataStructures
         /// removed.
         /// </summary>
         public static string AllowedKeyCharacters = "[^a-zA-Z0-9._-]";
-        public static string AllowedCharacters = "[^a-zA-Z0-9'#*.,-_:;?!\\§$%&/()=[]ß@ ]";
+        public static string AllowedCharacters = "[^a-zA-Z0-9'#*.,-_:;?!\\§$%&/()=[\\]ß@ ]";
 
         internal string key;
         internal string value;
