@@ -335,6 +335,7 @@ namespace FenbeVex.DialogEngine
                     var next = GetNextDialog(dialog);
                     if (next != null)
                     {
+                        this.currentDialog = next;
                         SetDialogData(next, showDialogResources);
                         CoroutineExecutor.StartCoroutine(SetDialogPositionCoroutiune(next));
                     }
