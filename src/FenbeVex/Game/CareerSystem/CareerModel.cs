@@ -31,9 +31,13 @@ namespace FenbeVex.Game.CareerSystem
         {
             var clone = new CareerLocalStorageEntity();
             clone.CareerTypeStorageCollection = CareerTypeStorageCollection.CloneArray();
-            // The dictionary is new, but its CareerJobMetadata entries are shared with the source,
-            // so changing progress on the clone also changes the original.
-            clone.jobsMetadata = new Dictionary<string, CareerJobMetadata>(jobsMetadata);
+            // The dictionary and its CareerJobMetadata entries are copied,
+            // so changing progress on the clone leaves the original as it was.
+            clone.jobsMetadata = new Dictionary<string, CareerJobMetadata>(jobsMetadata.Count);
+            foreach (var pair in jobsMetadata)
+            {
+                clone.jobsMetadata[pair.Key] = new CareerJobMetadata { PinsProgress = pair.Value.PinsProgress, SpentEnergy = pair.Value.SpentEnergy };
+            }
             return clone;
         }
 
