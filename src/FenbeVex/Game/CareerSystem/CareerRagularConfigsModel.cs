@@ -17,6 +17,7 @@ namespace FenbeVex.Game.CareerSystem {
 
         private int tier;
         private int tierJobCount;
+        private bool tierJobCountReady;
 
         public CareerRagularConfigsModel(CareerSpecializationConfig careerTypeConfig,
                                         CareerTypeStorage storage,
@@ -113,10 +114,11 @@ namespace FenbeVex.Game.CareerSystem {
         private void UpdateTier() {
             int newTier = tiersModel.GetTier();
 
-            if(tier == newTier) {
+            if(tierJobCountReady && tier == newTier) {
                 return;
             }
 
+            tierJobCountReady = true;
             tier = newTier;
             tierJobCount = 0;
 
