@@ -77,12 +77,18 @@ namespace FenbeVex.Game.CareerSystem
                 return;
             }
 
+            if ( helper != null )
+            {
+                helper.Dispose();
+            }
+
             var activeHelper = new ActiveCareerTutorialHelper();
             activeHelper.Inject();
             
             this.helper = activeHelper;
             // The -= in the complete branch removes this subscription once the checkpoint is
             // reached.
+            checkpointModel.OnCheckpointChanged -= CheckpointModelOnOnCheckpointChanged;
             checkpointModel.OnCheckpointChanged += CheckpointModelOnOnCheckpointChanged;
         }
 
