@@ -77,6 +77,10 @@ namespace FenbeVex.Game.CareerSystem.Notifications
 
             careerModel.OnJobActived -= AddJobAndUpdate;
             careerModel.OnJobComplete -= RemoveJobAndUpdate;
+            foreach (var job in careerModel.GetAllActiveJobs())
+            {
+                RemoveJob(job);
+            }
             careerModel = null;
         }
 
@@ -99,19 +103,19 @@ namespace FenbeVex.Game.CareerSystem.Notifications
                 notifications.Add(new CareerNotification(job.Config.JobType, job.CurrentStateStartAt + job.Config.WaitingDuration));
             }
 
-            // OnUpdate fires only when the number of notifications changes; a change of ReadyAt
-            // alone raises nothing.
-            if (notificationCount == notifications.Count)
-            {
-                return;
-            }
-            
             if (notifications.Count > 1)
             {
                 notifications.Sort((n1, n2) => {
                     // Descending by ReadyAt, latest first.
                     return n2.ReadyAt - n1.ReadyAt;
                 });
+            }
+
+            // OnUpdate fires only when the number of notifications changes; a change of ReadyAt
+            // alone raises nothing.
+            if (notificationCount == notifications.Count)
+            {
+                return;
             }
 
             OnUpdate.Dispatch();
