@@ -56,6 +56,11 @@ namespace FenbeVex.Game.CareerSystem
             OnJobActived = null;
             OnJobComplete = null;
 
+            if (tutorialModel != null)
+            {
+                tutorialModel.OnComplete -= Update;
+            }
+
             foreach (var job in newJobs)
             {
                 job.Dispose();
