@@ -80,9 +80,14 @@ namespace FenbeVex.Game.Characters
 			}
 
 			// Named after the prefab so RemoveObjectByName can find it; attaching the same prefab
-			// twice before removal repeats the dictionary key.
+			// again before removal replaces the earlier instance.
 			obj.name = something.name;
-			attachedObjects.Add(obj.name, obj);
+			GameObject previous;
+			if (attachedObjects.TryGetValue(obj.name, out previous) && previous != null)
+			{
+				Destroy(previous);
+			}
+			attachedObjects[obj.name] = obj;
 		}
 
 		public void RemoveObjectByName(string objectName)
