@@ -17,6 +17,7 @@ namespace FenbeVex.Game.Characters
 		
 		private Animator animator;
 		private string previousAnimation;
+		private int previousAnimationFrame = -1;
 		private string characterName;
 
 		private CharacterConfig character;
@@ -131,8 +132,8 @@ namespace FenbeVex.Game.Characters
 		/// </summary>
 		public void PlayAnimation(string anim)
 		{
-			// Clears the last trigger so an unconsumed one cannot fire after the new one.
-			if (previousAnimation != null)
+			// Clears a trigger from an earlier frame so an unconsumed one cannot fire after the new one.
+			if (previousAnimation != null && previousAnimationFrame != Time.frameCount)
 			{
 				animator.ResetTrigger(previousAnimation);
 			}
@@ -146,6 +147,7 @@ namespace FenbeVex.Game.Characters
 				{
 					animator.SetTrigger(anim);
 					previousAnimation = anim;
+					previousAnimationFrame = Time.frameCount;
 				}
 			}
 		}
