@@ -118,6 +118,7 @@ namespace UnityEngine
 
         public int blendShapeCount { get { return blendShapes.Length; } }
         public string GetBlendShapeName(int shapeIndex) { return blendShapes[shapeIndex]; }
+        public int GetBlendShapeIndex(string blendShapeName) { return Array.IndexOf(blendShapes, blendShapeName); }
     }
 
     public partial class Texture : Object
@@ -196,6 +197,8 @@ namespace UnityEngine
             this.depth = depth;
             this.format = format;
         }
+
+        public void Release() { }
     }
 
     public partial class Sprite : Object

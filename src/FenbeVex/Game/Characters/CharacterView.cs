@@ -270,18 +270,19 @@ namespace FenbeVex.Game.Characters
 
                 foreach (var blendShape in config.BlendShapesWeight)
                 {
-                    // The index comes from a single name map built over all body meshes, so it is
-                    // range-checked against each mesh before use.
+                    // The index is looked up by name on each mesh, since body meshes may list
+                    // their blend shapes differently.
                     if (blendShapeNameMap.TryGetValue(blendShape.name, out var index))
                     {
                         foreach (var render in meshRenderers)
                         {
-                            if (index >= render.sharedMesh.blendShapeCount)
+                            var meshIndex = render.sharedMesh.GetBlendShapeIndex(blendShape.name);
+                            if (meshIndex < 0)
                             {
                                 continue;
                             }
 
-                            render.SetBlendShapeWeight(index, (float)blendShape.weight);
+                            render.SetBlendShapeWeight(meshIndex, (float)blendShape.weight);
                         }
                     }
                 }
@@ -664,6 +665,11 @@ namespace FenbeVex.Game.Characters
             foreach (var renderer in renderers)
             {
                 UpdateSortingLayer(renderer, sortingOrder);
+            }
+
+            foreach (var pair in clothesMap)
+            {
+                UpdateSortingLayer(pair.Value.renderer, pair.Key.sortingOrder);
             }
         }
 
