@@ -144,6 +144,8 @@ namespace FenbeVex.Game.Characters
             // Recorded after placement so the next load can place the player by this location's
             // door.
             previousLocation = para.currentLocation;
+
+            cb?.Invoke();
         }
 
         public void Uninit()
