@@ -31,9 +31,10 @@ namespace FenbeVex.Game.Characters
             CharacterConfig characterConfig = config.Characters.GetCharacterConfig(characterView.CharacterId);
             IEnumerable<string> wornClothesIds = globalModel.dressUpModel.GetItemsForCharacter(characterConfig);
             IEnumerable<string> wornColorsIds = globalModel.dressUpModel.GetColorsForCharacter(characterConfig);
-            // A null id list from the model becomes an empty list here, so the overload below
-            // receives no null and the defaults are filled in by the restriction step.
-            IList<ClothesConfig> wornClothesConfig = wornClothesIds == null ? new List<ClothesConfig>() : new List<ClothesConfig>(clothesLibrary.GetConfigs(wornClothesIds));
+            // A null clothes id list from the model is passed on as null, so the overload below
+            // wears the full default outfit; a null colour id list becomes an empty list and the
+            // default colours are filled in by the restriction step.
+            IList<ClothesConfig> wornClothesConfig = wornClothesIds == null ? null : new List<ClothesConfig>(clothesLibrary.GetConfigs(wornClothesIds));
             IList<ColorConfig> wornColorsConfig = wornColorsIds == null ? new List<ColorConfig>() : new List<ColorConfig>(colorsLibrary.GetConfigs(wornColorsIds));
 
             DressUpCharacter(characterView, wornClothesConfig, wornColorsConfig);
