@@ -528,7 +528,7 @@ namespace FenbeVex.Game.Clothes
                 var hasUnlockedRomance = checkpointModel.HasCheckpoint("UnlockRomanceCharacters");
                 string iconPath = string.Empty;
 
-                if (!hasUnlockedRomance & character.IsRomanceCharacter){
+                if (character != null && !hasUnlockedRomance && character.IsRomanceCharacter){
                     iconPath = character.relationshipGenericIconPath ?? character.characterRelationshipIconPath;
                 } 
                 else if (character != null)
