@@ -52,7 +52,7 @@ namespace FenbeVex.Game.DynamicPins
             // on every add.
             Vector3 position = BasePosition + viewConfig.Value.pinsOffsets[index];
             pinView.transform.SetParent(globalViewModel.TaskPinsView.transform, false);
-            pinView.transform.position = position;
+            pinView.transform.localPosition = position;
             Pins[index] = pinView;
             count++;
         }
