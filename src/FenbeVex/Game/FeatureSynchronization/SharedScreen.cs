@@ -13,7 +13,7 @@ namespace FenbeVex.Game.FeatureSynchronization
         [Inject]
         private IScenesManager scenesManager;
 
-        private bool currentFeaturesVisibility;
+        private bool currentFeaturesVisibility = true;
         private readonly List<IFeatureOnTheScreen> features = new List<IFeatureOnTheScreen>();
 
         public void Init()
