@@ -42,14 +42,18 @@ namespace FenbeVex.Game.QuestSystem
 
             // One pin per tracked task, looked up by task id from the Accepted-state pins.
             // GetTaskPins returns null when there is no Accepted scene object or it has no pins,
-            // and an unknown task id is not guarded here.
-            model.taskPins = quest.vo.tasksProgress.Select(x => taskPins[x.taskId]);
-            // Pin height is kept inside the band given by the y and z parts of MaxPinYPosition, y
-            // as the lower bound and z as the upper one.
-            model.taskPins.ForEach(x => x.pinPosY = Mathf.Clamp(
-                x.pinPosY,
-                QuestSceneObjects.MaxPinYPosition.y,
-                QuestSceneObjects.MaxPinYPosition.z));
+            // and then the pin list stays empty; an unknown task id is not guarded here.
+            model.taskPins = new List<QuestTaskPin>();
+            if (taskPins != null)
+            {
+                model.taskPins = quest.vo.tasksProgress.Select(x => taskPins[x.taskId]);
+                // Pin height is kept inside the band given by the y and z parts of MaxPinYPosition, y
+                // as the lower bound and z as the upper one.
+                model.taskPins.ForEach(x => x.pinPosY = Mathf.Clamp(
+                    x.pinPosY,
+                    QuestSceneObjects.MaxPinYPosition.y,
+                    QuestSceneObjects.MaxPinYPosition.z));
+            }
 
             model.characters = new List<MZTuple<QuestCharacter, ObjectTransform, bool>>();
             // A scene counts as outside only when the location is outdoor and no location
@@ -117,12 +121,12 @@ namespace FenbeVex.Game.QuestSystem
             {
                 // The placeholder character id marks where the character attached to a repeatable
                 // quest stands; it is only looked for when the quest has an attached character id.
-                var repeatableQuestSceneObject = sceneObjects.Find(x => x.questCharacters.Contains(z => z.character.id == REPEATABLE_QUEST_CHARACTER_PLACEHOLDER));
+                var repeatableQuestSceneObject = sceneObjects.Find(x => x.questCharacters.Contains(z => z.character != null && z.character.id == REPEATABLE_QUEST_CHARACTER_PLACEHOLDER));
 
                 if (repeatableQuestSceneObject != null)
                 {
                     var placeholderQuestCharacter = repeatableQuestSceneObject
-                        .questCharacters.Find(x => x.character.id == REPEATABLE_QUEST_CHARACTER_PLACEHOLDER);
+                        .questCharacters.Find(x => x.character != null && x.character.id == REPEATABLE_QUEST_CHARACTER_PLACEHOLDER);
                     var placeholderTransform = GetCharacterTransform(placeholderQuestCharacter);
 
                     model.repeatableQuestCharacter = new MZTuple<QuestCharacter, ObjectTransform>(placeholderQuestCharacter,
