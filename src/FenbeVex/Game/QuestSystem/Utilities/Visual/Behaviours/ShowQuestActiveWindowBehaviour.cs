@@ -158,6 +158,10 @@ namespace FenbeVex.Game.QuestSystem.Utilities.Visual.Behaviours
 
             QuestSceneObjects stateCharacters =
                 quest.config.GetQuestSceneObjects().Find(x => x.state == state);
+            if (stateCharacters == null)
+            {
+                return temp.ToArray();
+            }
             foreach (var questCharacter in stateCharacters.questCharacters)
             {
                 temp.Add(questCharacter.character);
