@@ -30,7 +30,7 @@ namespace FenbeVex.Game.QuestSystem.Utilities.Visual.Extensions
                 for (int i = 0; i < min; i++)
                 {
                     var friendCharacter = questFriendCharacters[i];
-                    yield return CoroutineExecutor.StartCoroutine(AddCharacterRoutine(friendCharacter, questView, questsObjectsTranform, characterCache, resManager));
+                    yield return CoroutineExecutor.StartCoroutine(AddCharacterRoutine(friendCharacter, questView, questsObjectsTranform, characterCache, resManager)).coroutine;
                 }
             }
         }
