@@ -29,7 +29,7 @@ namespace FenbeVex.Game.QuestSystem.Utilities.Visual.Extensions
             var selectedCharacter = characters.GetCharacterConfig(questView.quest.vo.characterAttachedId);
             repeatableQuestCharacter.character = selectedCharacter;
 
-            yield return CoroutineExecutor.StartCoroutine(AddCharacterRoutine(repeatableQuestCharacter, questView, characterPosition, parent, characterCache, resManager));
+            yield return CoroutineExecutor.StartCoroutine(AddCharacterRoutine(repeatableQuestCharacter, questView, characterPosition, parent, characterCache, resManager)).coroutine;
         }
 
         /// <summary>
