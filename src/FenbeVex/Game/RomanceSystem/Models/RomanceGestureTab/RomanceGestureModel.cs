@@ -25,8 +25,9 @@ namespace FenbeVex.Game.RomanceSystem.Models.RomanceGestureTab
         public RomanceGestureModel Clone()
         {
             var model = new RomanceGestureModel();
-            // The clone shares the same slot list instance with the source.
-            model.SlotStates = SlotStates;
+            // The clone gets its own slot list and slot entries; a slot change replaces an entry's
+            // state data, so that data is shared.
+            model.SlotStates = SlotStates == null ? null : SlotStates.ConvertAll(x => new RomanceGestureSlotData { Data = x.Data });
             return model;
         }
 
