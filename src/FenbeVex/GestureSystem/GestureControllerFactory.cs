@@ -10,8 +10,8 @@ using FenbeVex.GameResourceSystem;
 
 namespace FenbeVex.GestureSystem
 {
-    public class GestureControllerFactory : IFactory
-        , Injectable
+    public class GestureControllerFactory : Injectable
+        , IFactory
         , IGestureControllerFactory
     {
         public GestureControllerFactory() { }
