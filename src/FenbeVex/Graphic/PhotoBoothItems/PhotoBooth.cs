@@ -68,7 +68,11 @@ namespace FenbeVex.Graphic.PhotoBoothItems
             // The camera is inactive after Awake, so this explicit Render is what draws the
             // picture.
             characterCamera.Render();
-            return TextureHelper.GetRTPixels(rt);
+            var picture = TextureHelper.GetRTPixels(rt);
+            characterCamera.targetTexture = null;
+            rt.Release();
+            Destroy(rt);
+            return picture;
         }
     }
 }
