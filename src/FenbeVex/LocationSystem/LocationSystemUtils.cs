@@ -74,7 +74,7 @@ namespace FenbeVex.LocationSystem
                     transaction = res,
                     requiredLevel = res.Value,
                     requirementIcon = res.resource.dropItemSprite,
-                    type = LocationRequirements.RequirementType.Unknown
+                    type = LocationRequirements.RequirementType.ResourceLevel
                 };
             }
 
