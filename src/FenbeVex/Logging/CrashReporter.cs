@@ -64,6 +64,7 @@ namespace FenbeVex.Logging
         public const string logFile = "Report.log";
         private ReportFile file;
         private bool bStartSave = false;
+        private int saveRequests;
         private CoroutineExecutor.CoroutineItem saveLoopCoroutine;
         private CoroutineExecutor.CoroutineItem sendErrorLogRoutine;
         private bool checkedForCrashReports;
@@ -275,6 +276,7 @@ namespace FenbeVex.Logging
             else
             {
                 bStartSave = true;
+                saveRequests++;
             }
         }
 
@@ -295,6 +297,7 @@ namespace FenbeVex.Logging
 
         private void ExecuteSave(bool forceSyncExecution)
         {
+            int requestsAtSnapshot = saveRequests;
             string data = file.ToJson(false);
             string log = file.ToReadable();
 
@@ -307,7 +310,10 @@ namespace FenbeVex.Logging
                     this.file.Save(reportFile, logFile, false, log, data, filestorage);
                     // The flag is cleared only after a successful write, so a skipped or failed
                     // save is retried on the next tick.
-                    bStartSave = false;
+                    if (saveRequests == requestsAtSnapshot)
+                    {
+                        bStartSave = false;
+                    }
                 });
 
                 if (forceSyncExecution)
