@@ -331,6 +331,10 @@ namespace UnityEngine.UI
             }
         }
 
+        public void SetValueWithoutNotify(int input) { m_Value = Mathf.Clamp(input, 0, Math.Max(0, m_Options.Count - 1)); }
+
+        public void RefreshShownValue() { }
+
         public void AddOptions(List<string> options) { m_Options.AddRange(options.Select(o => new OptionData(o))); }
     }
 }

@@ -120,6 +120,8 @@ namespace FenbeVex.QuateVel.View
 
             // Always resets to the first episode, whichever season was picked, because the old
             // episode index may not exist in the new list.
+            episodeDropdown.SetValueWithoutNotify(0);
+            episodeDropdown.RefreshShownValue();
             EpisodeChangedHandler(0);
         }
 
@@ -133,6 +135,12 @@ namespace FenbeVex.QuateVel.View
 
             // Romance and grind options do not depend on the episode, yet their id inputs are
             // reset to index 0 here too.
+            questDropdown.SetValueWithoutNotify(0);
+            questDropdown.RefreshShownValue();
+            romanceDropdown.SetValueWithoutNotify(0);
+            romanceDropdown.RefreshShownValue();
+            grindDropdown.SetValueWithoutNotify(0);
+            grindDropdown.RefreshShownValue();
             QuestChangedHandler(0);
             RomanceQuestChangedHandler(0);
             GrindQuestChangedHandler(0);
