@@ -40,9 +40,9 @@ namespace FenbeVex.QuateVel.View
 			QuestStateEnum state = stateOption.data;
 			int id = -1;
 
-			// Text that does not parse leaves id at 0 rather than -1, so that case reaches the
-			// lookup below. Only a typed -1 shows the message.
-			int.TryParse(questIdInput.text, out id);
+			// Text that does not parse sets id back to -1, so that case shows the message
+			// below, as does a typed -1.
+			if (!int.TryParse(questIdInput.text, out id)) id = -1;
 
 			if (id != -1)
 			{
