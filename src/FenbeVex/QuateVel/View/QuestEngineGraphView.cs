@@ -51,12 +51,14 @@ namespace FenbeVex.QuateVel.View
 
             // Subscribes on every Show, and Hide removes the handler again.
             eventManager.AddListener<QuestModelEvent>(QuestModelEventHandler);
+            closeButton.onClick.RemoveListener(Hide);
+            closeButton.onClick.AddListener(Hide);
         }
 
         public override void Hide()
         {
             gameObject.SetActive(false);
-            // This removes the close listener added in Init. Show does not add it back.
+            // This removes the close listener added in Init. Show adds it back.
             closeButton.onClick.RemoveAllListeners();
 
             eventManager.RemoveListener<QuestModelEvent>(QuestModelEventHandler);
@@ -163,13 +165,17 @@ namespace FenbeVex.QuateVel.View
             QuestConfig quest = q.Value;
 
             QuestEngineGraphNodeView currentVisualNode;
-            // A node is created only the first time a quest is met. Its neighbours are still
-            // walked on each visit.
+            // A node is created only the first time a quest is met. A quest met again is not
+            // walked again.
             if (!questNodes.ContainsKey(quest))
             {
                 currentVisualNode = resourceManager.LoadAndInstantiate<QuestEngineGraphNodeView>(nodesPanel, false);
                 questNodes.Add(quest, currentVisualNode);
                 SetQuestNode(quest, QuestStateEnum.None, currentVisualNode);
+            }
+            else
+            {
+                return;
             }
 
             EpisodeConfig questEpisode = config.QuestCollection.GetQuestEpisode(quest);
