@@ -26,7 +26,7 @@ namespace FenbeVex.QuateVel.View
         void DeleteAllButtonClicked()
         {
             List<string> fileNames = new List<string>();
-            fileNames.Add(Hollywood.Models.GlobalModel.modelFileName);
+            fileNames.Add("GlobalModel.mz");
             for(int i = 1; i<11; i++)
             {
                 fileNames.Add("GlobalModel" + i.ToString() + ".mz");
