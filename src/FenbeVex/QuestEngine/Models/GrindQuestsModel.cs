@@ -98,10 +98,10 @@ namespace FenbeVex.QuestEngine.Models
             var clone = new GrindQuestsModel();
             clone.questVos = CloneUtils.CloneList(questVos);
             clone.missingConfigs = CloneUtils.CloneList(missingConfigs);
-            // These constructors throw if the source map is null, even though the accessors above
+            // A null source map stays null in the clone, as the accessors above
             // allow null.
-            clone.nextQuestForCharacterForMoney = new Dictionary<string, bool>(nextQuestForCharacterForMoney);
-            clone.selectedQuestId = new Dictionary<string, int>(selectedQuestId);
+            clone.nextQuestForCharacterForMoney = nextQuestForCharacterForMoney != null ? new Dictionary<string, bool>(nextQuestForCharacterForMoney) : null;
+            clone.selectedQuestId = selectedQuestId != null ? new Dictionary<string, int>(selectedQuestId) : null;
             // This copies only the outer dictionary, so the clone and the original share the same
             // inner id lists.
             clone.selectableQuestIds = new Dictionary<string, List<int>>(selectableQuestIds);
