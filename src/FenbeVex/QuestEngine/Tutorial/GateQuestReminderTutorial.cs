@@ -225,8 +225,8 @@ namespace FenbeVex.QuestEngine.Tutorial
                 {
                     phone = UnityEngine.Object.FindObjectOfType<QuestSidebarViewPhoneItem>();
 
-                    // First() throws when no object carries the tag, so both tagged buttons must
-                    // exist in the scene when this runs.
+                    // First is FenbeVex.Utilities' extension, so either button is null when no object
+                    // carries its tag in the current scene.
                     dressupButton = GameObject.FindGameObjectsWithTag("DressupButton").First();
                     decoButton = GameObject.FindGameObjectsWithTag("DecoButton").First();
 
@@ -396,7 +396,7 @@ namespace FenbeVex.QuestEngine.Tutorial
                     // Prefers the first resource condition for the character name and falls back
                     // to the first goal transaction when there is none. The config's affiliated
                     // character is the last resort.
-                    var firstRelationshipResource = quest.config.conditions.FirstOrDefault().resourceConditions.FirstOrDefault();
+                    var firstRelationshipResource = quest.config.conditions.FirstOrDefault()?.resourceConditions.FirstOrDefault();
                     if (firstRelationshipResource == null)
                     {
                         characterName = config.GetCharacterByRelationshipResource(quest.config.goalTransaction.FirstOrDefault().resource).characterName;
@@ -546,22 +546,22 @@ namespace FenbeVex.QuestEngine.Tutorial
         }
 
         /// <summary>
-        /// The first query for a character records the current time and returns false. Later
-        /// queries return true once timedelay seconds have passed since that recorded time or since
-        /// the last grind quest event. Example: recorded at 1000 with a delay of 180, it returns
-        /// true from 1180 on.
+        /// The first query for a character records the current time and returns true. Later
+        /// queries return true while fewer than timedelay seconds have passed since that recorded
+        /// time or since the last grind quest event. Example: recorded at 1000 with a delay of 180,
+        /// it returns false from 1180 on.
         /// </summary>
         private bool HasTouchedGrindQuestSince(int timedelay, CharacterConfig character)
         {
             if (grindQuestChangesByCharacter.TryGetValue(character, out int startTime))
             {
                 var now = timeProvider.Timestamp;
-                return startTime + timedelay <= now;
+                return startTime + timedelay > now;
             }
             else
             {
                 grindQuestChangesByCharacter.Add(character, timeProvider.Timestamp);
-                return false;
+                return true;
             }
         }
 
