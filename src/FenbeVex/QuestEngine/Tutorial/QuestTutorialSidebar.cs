@@ -29,8 +29,8 @@ namespace FenbeVex.QuestEngine.Tutorial
         private string title;
         private string description;
         /// <summary>
-        /// Keyed by character id. The entry stays after HideItem, so a later ShowItem for that id
-        /// refreshes the old controller and does not add it back to the sidebar.
+        /// Keyed by character id. HideItem removes the entry, so a later ShowItem for that id
+        /// creates a new controller and adds it to the sidebar.
         /// </summary>
         private readonly Dictionary<string, SidebarItemController<SidebarItemData, SidebarDetailsData>> romanceItems = new Dictionary<string, SidebarItemController<SidebarItemData, SidebarDetailsData>>();
 
@@ -88,7 +88,7 @@ namespace FenbeVex.QuestEngine.Tutorial
         }
 
         /// <summary>
-        /// Removes the item from the sidebar but keeps it in romanceItems.
+        /// Removes the item from the sidebar and from romanceItems.
         /// </summary>
         public void HideItem(CharacterConfig character)
         {
@@ -96,6 +96,7 @@ namespace FenbeVex.QuestEngine.Tutorial
             if (this.romanceItems.TryGetValue(character.id, out controller))
             {
                 this.sidebarManager.RemoveItem(controller);
+                this.romanceItems.Remove(character.id);
             }
         }
 
