@@ -153,8 +153,8 @@ namespace FenbeVex.QuestEngine.Tutorial.TutorialHelperStates
         {
             LocationConfig locationOnCore = null;
             LocationConfig locationOnStreet = null;
-            // First() throws on an empty sequence, even for ClickUI quests, which do not use the
-            // value.
+            // First is FenbeVex.Utilities' extension: an empty array gives null. ClickUI quests do
+            // not use the value.
             var firstQuestSceneObject = sensors.allQuestSceneObjects.First();
             if (sensors.quest.config.goalType == QuestGoalType.ClickUI)
             {
