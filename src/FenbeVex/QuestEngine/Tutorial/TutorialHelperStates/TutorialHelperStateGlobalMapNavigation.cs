@@ -75,7 +75,7 @@ namespace FenbeVex.QuestEngine.Tutorial.TutorialHelperStates
         public override string GetHelperText(QuestModel quest, TutorialStateSensors sensors)
         {
             TutorialQuestText texts = quest.config.tutorialQuestTexts;
-            var tapLocationOnMapText = !string.IsNullOrEmpty(texts.tapLocationOnMap) ? texts.tapLocationOnMap : "tutorial.step.tap_location_on_map".Translate();
+            var tapLocationOnMapText = !string.IsNullOrEmpty(texts.tapLocationOnMap) ? texts.tapLocationOnMap : "tutorial.step.tap_location_on_map";
             return tapLocationOnMapText.Translate();
         }
 
