@@ -40,20 +40,23 @@ namespace FenbeVex.QuestEngine.Tutorial.TutorialHelperStates
                 // and highlighting nothing.
                 if (choiceItemsPopup != null && choiceItemsPopup.characterToButton.Count > 0)
                 {
-                    choiceItemsPopup.popupNextButtonWidgetPanel.gameObject.SetActive(false);
-                    // Every choice is disabled first and only Edie's button is enabled again, so
-                    // during this step Edie is the only choice that can be picked.
-                    foreach (var buttons in choiceItemsPopup.characterToButton.Values) //let's make all buttons inetractable = false first
-                    {
-                        buttons.transform.GetComponentInChildren<Button>().interactable = false;
-                    }
                     // The match is on the exact character name "Edie"; if no entry has that name,
-                    // Value is null and the next line throws.
+                    // Value is null and the step stays inactive, leaving the choices as they are.
                     var edieChoice = choiceItemsPopup.characterToButton.Find(x => x.Key.characterName == "Edie").Value;
-                    var buttonGO = edieChoice.GetComponent<Button>();
-                    buttonGO.interactable = true;
-                    targetObject = buttonGO.As<RectTransform>();
-                    return true;
+                    if (edieChoice != null)
+                    {
+                        choiceItemsPopup.popupNextButtonWidgetPanel.gameObject.SetActive(false);
+                        // Every choice is disabled first and only Edie's button is enabled again, so
+                        // during this step Edie is the only choice that can be picked.
+                        foreach (var buttons in choiceItemsPopup.characterToButton.Values) //let's make all buttons inetractable = false first
+                        {
+                            buttons.transform.GetComponentInChildren<Button>().interactable = false;
+                        }
+                        var buttonGO = edieChoice.GetComponent<Button>();
+                        buttonGO.interactable = true;
+                        targetObject = buttonGO.As<RectTransform>();
+                        return true;
+                    }
                 }
             }
 
@@ -74,6 +77,8 @@ namespace FenbeVex.QuestEngine.Tutorial.TutorialHelperStates
             if (choiceItemsPopup != null)
             {
                 var edieChoice = choiceItemsPopup.characterToButton.Find(x => x.Key.characterName == "Edie").Value;
+                if (edieChoice == null)
+                    return null;
                 var buttonGO = edieChoice.GetComponent<Button>();
                 return buttonGO.As<RectTransform>();
                 
