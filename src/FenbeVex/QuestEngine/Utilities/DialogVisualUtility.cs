@@ -221,9 +221,9 @@ namespace FenbeVex.QuestEngine.Utilities
         {
             var transactions = gameResources.Select(x => (GameResourceTransaction)x).ToArray();
             var commandErrors = resUtils.GetApplyTransactionsErrors(transactions, resModel);
-            // Errors that are not ResourceError become null entries but still count toward the
-            // shortfall.
+            // Errors that are not ResourceError are dropped, so only resource shortfalls count.
             var resouceErrors = commandErrors.Select(x => (x as ResourceError)).ToList();
+            resouceErrors.RemoveAll(x => x == null);
             return resouceErrors;
         }
 
