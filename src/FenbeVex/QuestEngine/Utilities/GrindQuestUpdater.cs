@@ -155,9 +155,9 @@ namespace FenbeVex.QuestEngine.Utilities
                 int id = tutorialquestmodel.config.relationshipTutorialQuestId;
                 // we only alter the quest if its option is visible in the grind
                 var isVisibleInGrind = sortedQuests.Contains(x => x.id == id);
-                if(isVisibleInGrind)
+                if(isVisibleInGrind && !selectableIds.Contains(id))
                 {
-                    // No need to check if it is there.. because it IS NOT THERE.
+                    // Only swaps when the tutorial id is not already in the list.
                     selectableIds.RemoveAt(0); // swap first quest for tutorial
                     selectableIds.Add(id); // ritual qyest gap
                 }
