@@ -108,7 +108,7 @@ namespace FenbeVex.QuestEngine.Utilities
                     return localization.Get("locationunlockrequirementspopup.status.message");
                 case LocationSystemUtils.LocationRequirements.RequirementType.Unknown:
                 default:
-                    return string.Format("locationunlockrequirementspopup.unknown.message");
+                    return localization.Get("locationunlockrequirementspopup.unknown.message");
             }
 
 
