@@ -432,8 +432,8 @@ namespace FenbeVex.QuestEngine.Utilities
 
             var questTaskPins = quest.config.GetQuestAcceptedSceneObjects().questTaskPins;
 
-            // IF there are the same amount of pins, return
-            if (questTaskPins.Count == quest.vo.tasksProgress.Length)
+            // IF there are the same amount of pins, or the pins were a randomized subset, return
+            if (questTaskPins.Count == quest.vo.tasksProgress.Length || quest.config.type == QuestTypeEnum.Order)
             {
                 return;
             }
@@ -650,9 +650,9 @@ namespace FenbeVex.QuestEngine.Utilities
                     questLaunchDatas.Add(new QuestLaunchData { config = grindQuest, timestamp = 0});
                 }
             }
-            // Min uses a selector that yields the smallest timestamp value. It does not return the
-            // QuestLaunchData that holds it, and a quest never launched counts as 0 so it is
-            // preferred. When the filtered list is empty, Min throws instead of returning null.
+            // Min is FenbeVex.Utilities' extension: it picks the QuestLaunchData with the smallest
+            // timestamp value, the first on ties; a quest never launched counts as 0 so it is
+            // preferred. When the filtered list is empty, the result is null.
             var choosenOne = questLaunchDatas.Min(x => x.timestamp);
 
             return choosenOne == null ? null : choosenOne.config;
