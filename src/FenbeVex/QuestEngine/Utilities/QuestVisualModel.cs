@@ -188,8 +188,11 @@ namespace FenbeVex.QuestEngine.Utilities {
                 }
             }
 
-            // When creation returns null (a prop with no prefab for the current state), this line
-            // throws, since characterObject is used without a check.
+            // When creation returns null (a prop with no prefab for the current state), nothing is
+            // spawned and null is returned.
+            if (characterObject == null) {
+                return null;
+            }
             var characterAnimation = characterObject.GetComponentInChildren<CharacterAnimationView>();
             if (characterAnimation != null) {
                 // Runs for cached views too, so the animation view is pointed at the current
