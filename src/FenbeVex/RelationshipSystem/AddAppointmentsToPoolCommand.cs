@@ -96,10 +96,9 @@ namespace FenbeVex.RelationshipSystem
                         else
                         {
                             int firstCollectedIndex = model.FindFirstCollectedIndexInPool();                        
-                            // A result of 0 or less appends to the end. That covers a pool with no
-                            // collected entries, and also a pool whose first entry is already
-                            // collected.
-                            if(firstCollectedIndex  > 0)
+                            // A negative result appends to the end. That covers a pool with no
+                            // collected entries.
+                            if(firstCollectedIndex  >= 0)
                             {
                                 model.InsertAppointmentToPool(firstCollectedIndex, rmVo);
                             }
