@@ -199,13 +199,12 @@ namespace FenbeVex.RelationshipSystem
 
 
         /// <summary>
-        /// Scans keys 0 to Count-1 only, so a slot key at or above the number of active
-        /// appointments is never checked; with active slots {0, 2}, slot 2 is skipped.
+        /// Scans every active slot key, so any ready appointment is found whatever its slot.
         /// </summary>
         public bool GetSlotToReadyCollect(out int next)
         {
             next = -1;
-            for (int i = 0; i < appointmentsModel.activeAppointments.Count; i++)
+            foreach (int i in appointmentsModel.activeAppointments.Keys)
             {
                 if (appointmentsModel.activeAppointments.TryGetValue(i, out RomanticAppointmentVO vo))
                 {
@@ -234,14 +233,14 @@ namespace FenbeVex.RelationshipSystem
 
         /// <summary>
         /// Picks the unfinished appointment with the least time left; the &gt;= makes the later
-        /// slot win a tie. Uses the same 0 to Count-1 key scan as GetSlotToReadyCollect.
+        /// scanned slot win a tie. Uses the same key scan as GetSlotToReadyCollect.
         /// </summary>
         public bool GetSlotToSpeedup(out int next)
         {
             next = -1;
             int timeLeft = int.MaxValue;
 
-            for (int i = 0; i < appointmentsModel.activeAppointments.Count; i++)
+            foreach (int i in appointmentsModel.activeAppointments.Keys)
             {
                 if (appointmentsModel.activeAppointments.TryGetValue(i, out RomanticAppointmentVO vo))
                 {
@@ -496,8 +495,8 @@ namespace FenbeVex.RelationshipSystem
             return data;
         }
         /// <summary>
-        /// Builds view data from one fixed character config, so the list has a single entry;
-        /// callers that read indexes 1 and 2 rely on more entries than this returns.
+        /// Builds view data from one fixed character config, repeated to fill the three entries
+        /// that callers read.
         /// </summary>
         private IList<RelationshipCharacterViewData> GenerateCharecters()
         {
@@ -516,7 +515,7 @@ namespace FenbeVex.RelationshipSystem
                 characterSprite = resourceManager.LoadSpriteFromAtlas(characterConfig.characterHappySpritePath),
                 characterDescription = characterConfig.description,
             };
-            return new List<RelationshipCharacterViewData> { characterData };
+            return new List<RelationshipCharacterViewData> { characterData, characterData, characterData };
         }
         /// <summary>
         /// Slot 0 starts empty and slots 1 and 2 start locked behind the same 100-diamond unlock
