@@ -66,6 +66,11 @@ namespace FenbeVex.ReminderSystem
         /// </summary>
         private void CheckReminders(QuestConfig quest)
         {
+            if (reminders == null)
+            {
+                return;
+            }
+
             bool foundReminder = false;
             foreach (ReminderConfig reminder in reminders)
             {
