@@ -26,7 +26,7 @@ namespace FenbeVex.ResourcesEngine
 
 
         /// <summary>
-        /// Only this constructor creates the pool, the interface map and the atlas cache.
+        /// Creates the pool, the interface map and the atlas cache.
         /// </summary>
         public ResourceManager()
         {
@@ -36,10 +36,10 @@ namespace FenbeVex.ResourcesEngine
         }
 
         /// <summary>
-        /// This overload leaves the pool, the interface map and the atlas cache null, so a later
-        /// LoadAndInstantiate, MapInterface or atlas call throws NullReferenceException.
+        /// This overload runs the default constructor first, so the pool, the interface map and
+        /// the atlas cache are created as well.
         /// </summary>
-        public ResourceManager(ILogger logger) 
+        public ResourceManager(ILogger logger) : this()
         {
             this.logger = logger;
         }
