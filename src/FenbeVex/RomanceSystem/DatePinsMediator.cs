@@ -184,8 +184,8 @@ namespace FenbeVex.RomanceSystem
                 return;
             }
 
-            // Unsubscribing happens at once, but the view itself is removed later. A second call
-            // before then starts a second delayed destroy.
+            // Unsubscribing happens at once, but the view itself is removed later. The field is
+            // cleared at once, so a second call before then does nothing.
             this.romanceModel.OnTraitProgress -= this.OnTraitProgressHandler;
             this.romanceModel.OnDateProgress -= this.OnDateProgress;
 
@@ -196,6 +196,8 @@ namespace FenbeVex.RomanceSystem
         {
             // Removal waits 1.5 s, then waits again in 1.5 s steps while a popup is open, so the
             // view stays visible behind popups.
+            var view = this.traitsView;
+            this.traitsView = null;
             yield return new WaitForSeconds(1.5f);
 
             while (this.popupManager.PopupActive)
@@ -203,8 +205,10 @@ namespace FenbeVex.RomanceSystem
                 yield return new WaitForSeconds(1.5f);
             }
 
-            UnityEngine.Object.Destroy(this.traitsView.gameObject);
-            this.traitsView = null;
+            if (view != null)
+            {
+                UnityEngine.Object.Destroy(view.gameObject);
+            }
         }
 
         private void OnTraitProgressHandler(string characterId, string traitId)
