@@ -54,8 +54,8 @@ namespace FenbeVex.RomanceSystem
                 }
             }
 
-            // Date tags are added to tgs in place, so a blackboard list used here grows on every
-            // run. At home, a married partner adds only the first date tag plus "_PartnerAtHome";
+            // Date tags are added to a copy of tgs, so the node or blackboard list is left as it
+            // is. At home, a married partner adds only the first date tag plus "_PartnerAtHome";
             // an unmarried player adds none.
             if (date.value != null)
             {
@@ -65,11 +65,13 @@ namespace FenbeVex.RomanceSystem
                     if (married)
                     {
                         var match = date.value.tags.First() + "_PartnerAtHome";
+                        tgs = new List<string>(tgs);
                         tgs.Add(match);
                     }
                 }
                 else
                 {
+                    tgs = new List<string>(tgs);
                     tgs.AddRange(date.value.tags);
                 }
             }
