@@ -35,7 +35,7 @@ namespace FenbeVex.RomanceSystem
             }
 
             var count = dates.Count;
-            // When no date is available, EndAction is never called, so the action does not finish.
+            // When no date is available, the action ends with failure.
             if(count > 0)
             {
                 var idx = Random.Range(0, dates.Count);
@@ -46,6 +46,10 @@ namespace FenbeVex.RomanceSystem
                     saveDateConfigAs.value = date;
                     EndAction(true);
                 }
+            }
+            else
+            {
+                EndAction(false);
             }
         }
     }
