@@ -33,9 +33,9 @@ namespace FenbeVex.RomanceSystem
             // Instantiated under DialogPos first so it starts at that anchor's position.
             var newCharacterDialog = resManager.LoadAndInstantiate<IRomanceDialogButtonView>(transform, false);
             newCharacterDialog.Init();
-            // worldPositionStays is false, so local values are kept under the new parent rather
-            // than the world position.
-            newCharacterDialog.transform.SetParent(spawnParent.value.transform, false);
+            // worldPositionStays is true, so the world position is kept under the new parent rather
+            // than the local values.
+            newCharacterDialog.transform.SetParent(spawnParent.value.transform, true);
             saveDialogButtonAs.value = newCharacterDialog.gameObject;
             EndAction(true);
         }
