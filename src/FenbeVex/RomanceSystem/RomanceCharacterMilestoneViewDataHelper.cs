@@ -181,7 +181,7 @@ namespace FenbeVex.RomanceSystem
 		
 		/// <summary>
 		/// Returns the index of the next major milestone after currentLevel. If there is none, it
-		/// returns currentLevel, which makes the minor count zero.
+		/// returns the milestone count, so the minor count runs to the last milestone.
 		/// </summary>
 		private int GetNextMajorLevel(string characterId, int currentLevel)
 		{
@@ -196,7 +196,7 @@ namespace FenbeVex.RomanceSystem
 					}
 				}
 			}
-			return currentLevel;
+			return milestones.characterMilestonesConfig.Length;
 		}
 		
 		private int GetNumberOfCompletedMinorMilestones(string characterId, RomanceCharacterMilestoneConfig majorMilestoneConfig, RomanceCharacterMilestoneConfig milestoneConfig)
