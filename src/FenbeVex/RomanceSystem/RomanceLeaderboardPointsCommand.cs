@@ -56,8 +56,9 @@ namespace FenbeVex.RomanceSystem
                 var playerViewData = rankPointsHelper.Get(romanceModel.LeaderboardRank, romanceModel.LeaderboardPoints, tierConfig);
                 romanceModel.LeaderboardRank = playerViewData.rank;
                 romanceModel.LeaderboardPoints = playerViewData.points;
-                // Saving the current time marks this stretch of time as already charged.
-                romanceModel.LeaderboardPenaltyTimestamp = timeProvider.Timestamp;
+                // Advancing by the whole charged intervals marks that time as already charged and
+                // keeps the leftover minutes for the next run.
+                romanceModel.LeaderboardPenaltyTimestamp = startTimestamp + losePoints * minutesForEachPointLost * 60;
             }
 
             return new CommandResult(true, true);
