@@ -605,6 +605,10 @@ namespace FenbeVex.RomanceSystem
                     this.currentRomanceCharacter = null;
                 };
             }
+            else if (this.romanceConversationType == RomanceConversationType.Chat)
+            {
+                this.currentRomanceCharacter = null;
+            }
         }
 
         private void SetRomanceCallToDateCommand(CharacterConfig character, string id)
