@@ -42,9 +42,10 @@ namespace FenbeVex.RomanceSystem
         {
             var mediator = container.Resolve<IDatePinsMediator>();
 
-            // Normal completion leaves out_result unchanged and sets only the cancel path's value.
+            // Normal completion sets out_result true; the cancel path sets it false.
             mediator.OnFinish += () =>
             {
+                out_result.value = true;
                 EndAction(true);
             };
 
