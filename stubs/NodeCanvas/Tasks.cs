@@ -38,7 +38,7 @@ namespace NodeCanvas.Framework
         public BBParameter[] GetSubParameters() { return BBParameter.GetObjectBBParameters(this); }
 
         // Coroutines run on the agent's MonoBehaviour, or on a hidden one when the agent has none.
-        public Coroutine StartCoroutine(System.Collections.IEnumerator routine)
+        MonoBehaviour CoroutineHost()
         {
             var host = agent != null ? agent.gameObject.GetComponent<MonoBehaviour>() : null;
             if (host == null)
@@ -46,8 +46,12 @@ namespace NodeCanvas.Framework
                 var go = GameObject.Find("~TaskCoroutines") ?? new GameObject("~TaskCoroutines");
                 host = go.GetComponent<MonoBehaviour>() ?? go.AddComponent<MonoBehaviour>();
             }
-            return host.StartCoroutine(routine);
+            return host;
         }
+
+        public Coroutine StartCoroutine(System.Collections.IEnumerator routine) { return CoroutineHost().StartCoroutine(routine); }
+
+        public void StopCoroutine(Coroutine routine) { CoroutineHost().StopCoroutine(routine); }
 
         public override string ToString() { return summaryInfo; }
     }

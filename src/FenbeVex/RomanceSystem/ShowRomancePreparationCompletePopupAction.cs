@@ -24,6 +24,8 @@ namespace FenbeVex.RomanceSystem
         [Inject]
         private ILocalizationManager localization;
 
+        private UnityEngine.Coroutine endRoutine;
+
         protected override string info => $"Show preparation complete popup for {character}";
 
         protected override void OnExecute()
@@ -54,7 +56,7 @@ namespace FenbeVex.RomanceSystem
             popup.OnHideComplete += OnHideComplete;
             
             // Runs alongside the hide handler, so EndAction can be reached from both paths.
-            StartCoroutine(End());
+            endRoutine = StartCoroutine(End());
         }
 
         private IEnumerator End()
@@ -68,6 +70,12 @@ namespace FenbeVex.RomanceSystem
         private void OnHideComplete(IPopUpView x)
         {
             x.OnHideComplete -= OnHideComplete;
+
+            if (endRoutine != null)
+            {
+                StopCoroutine(endRoutine);
+                endRoutine = null;
+            }
             
             EndAction();
         }
