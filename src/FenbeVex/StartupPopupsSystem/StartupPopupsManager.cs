@@ -57,6 +57,11 @@ namespace FenbeVex.StartupPopupsSystem
         {
             // A popup whose tag already has a checkpoint was closed in an earlier session and is
             // skipped.
+            if (startupPopups == null)
+            {
+                return;
+            }
+
             var displayableStartupPopups = startupPopups.FindAll (x => !checkpointModel.HasCheckpoint (x.customPopupRef.popupTag));
 
             foreach (var popup in displayableStartupPopups)
