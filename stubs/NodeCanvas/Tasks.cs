@@ -126,6 +126,11 @@ namespace NodeCanvas.Framework
 
         protected virtual bool OnCheck() { return true; }
 
+        // Called each time the state that holds the condition's transition is entered.
+        protected virtual void OnEnable() { }
+
+        internal void Enable() { OnEnable(); }
+
         // A value given through YieldReturn answers the next check within a frame; else OnCheck answers.
         public bool CheckCondition()
         {

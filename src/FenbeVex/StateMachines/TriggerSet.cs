@@ -27,10 +27,14 @@ namespace FenbeVex.StateMachines
 
 		protected override string OnInit ()
 		{
-			// Registrations are removed after each trigger, so this handler fires at most once per
-			// registration.
-			triggers.SetOnTrigger (triggerName.value, OnTriggerHandler);
 			return null;
+		}
+
+		protected override void OnEnable ()
+		{
+			// Registrations are removed after each trigger, so the handler is registered again
+			// each time the condition is enabled.
+			triggers.SetOnTrigger (triggerName.value, OnTriggerHandler);
 		}
 
 		protected override bool OnCheck ()
