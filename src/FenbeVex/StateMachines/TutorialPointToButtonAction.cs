@@ -276,6 +276,32 @@ namespace FenbeVex.StateMachines
             EndAction();
         }
 
+        protected override void OnStop()
+        {
+            if (swipeParent)
+            {
+                UnityEngine.Object.Destroy(swipeParent.gameObject);
+            }
+
+            if (helperText)
+            {
+                UnityEngine.Object.Destroy(helperText.gameObject);
+            }
+
+            if (myButton)
+            {
+                viewModel.tutorialViewModel.HelperTextState = null;
+                myButton.onClick.RemoveListener(OnClick);
+                UnblockUI();
+            }
+
+            if (!keepSidebar)
+            {
+                sidebarManager.HelperTextActive = false;
+                sidebarManager.UpdateSidebarActivation();
+            }
+        }
+
         /// <summary>
         /// Every raycaster except the button's own is limited to clicks on this button alone.
         /// </summary>
