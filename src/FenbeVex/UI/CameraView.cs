@@ -18,9 +18,9 @@ namespace FenbeVex.UI
         public Vector3 Position
         {
             get { return transform.position; }
-            // This does not refresh the cached newPos, so the next UpdateXPosition restores the y
-            // and z cached earlier.
-            set { transform.position = value; }
+            // This also refreshes the cached newPos, so the next UpdateXPosition keeps the y
+            // and z set here.
+            set { transform.position = value; newPos = value; }
         }
 
         public virtual void UpdateXPosition(float value)
