@@ -37,16 +37,18 @@ namespace FenbeVex.UserResourceEngine.Utils {
 				// Costs are always applied as negative whatever sign minValue has, e.g. minValue
 				// 30 or -30 both become -30.
 				GameResourceTransaction resourceTransaction = requiredResource.resource.ToTransaction(-Math.Abs(requiredResource.minValue));
-				applyTransactionDelegate(resourceTransaction.resource, resourceTransaction.Value);
+				BaseGameTransaction[] followUps = applyTransactionDelegate(resourceTransaction.resource, resourceTransaction.Value);
 				res.Add(resourceTransaction);
+				if (followUps != null) res.AddRange(followUps);
 				// Tracking reports the same negated amount that was applied.
 				track.TrackPurchase("Location", transaction.LocationConfig.id, requiredResource.resource, -Math.Abs(requiredResource.minValue));
 			}
 			foreach (var rewardResource in transaction.LocationConfig.rewardResources) {
 				// Rewards use minValue as given, without forcing a sign.
 				GameResourceTransaction resourceTransaction = rewardResource.resource.ToTransaction(rewardResource.minValue);
-				applyTransactionDelegate(resourceTransaction.resource, resourceTransaction.Value);
+				BaseGameTransaction[] followUps = applyTransactionDelegate(resourceTransaction.resource, resourceTransaction.Value);
 				res.Add(resourceTransaction);
+				if (followUps != null) res.AddRange(followUps);
 			}
 
 			return res.ToArray();
