@@ -29,10 +29,11 @@ namespace FenbeVex.UserResourceEngine.Utils
 		IResourceManager resourceManager;
 
 		/// <summary>
-		/// This constructor resolves only the config; resUtils stays unset here.
+		/// This constructor resolves the config and resUtils.
 		/// </summary>
 		public LocksHelper() {
 			config = this.Resolve<Config>();
+			resUtils = this.Resolve<IResourceUtils>();
 		}
 
 		public LocksHelper(GlobalModel globalModel, Config config, IResourceUtils resUtils) {
