@@ -147,11 +147,11 @@ namespace FenbeVex.Utilities
             Type typeFrom = fromObject.GetType();
             Type typeTo = toObject.GetType();
 
-            Object objTarget = Activator.CreateInstance(typeTo);
+            Object objTarget = toObject;
 
             //Get all the properties of source object type
             PropertyInfo[] propertyFromInfo = typeFrom.GetProperties();
-            PropertyInfo[] propertyToInfo = typeFrom.GetProperties();
+            PropertyInfo[] propertyToInfo = typeTo.GetProperties();
 
             //Assign all source property to taget object 's properties
             foreach (PropertyInfo property in propertyFromInfo)
@@ -166,11 +166,11 @@ namespace FenbeVex.Utilities
                         //check whether property type is value type, enum or string type
                         if (targetProp.PropertyType.IsValueType || targetProp.PropertyType.IsEnum ||
                             targetProp.PropertyType.Equals(typeof(String)))
-                            targetProp.SetValue(objTarget, property.GetValue(toObject, null), null);
+                            targetProp.SetValue(objTarget, property.GetValue(fromObject, null), null);
                         //else property type is object/complex types, so need to recursively call this method until the end of the tree is reached
                         else
                         {
-                            Object objPropertyValue = property.GetValue(toObject, null);
+                            Object objPropertyValue = property.GetValue(fromObject, null);
                             if (objPropertyValue == null)
                             {
                                 targetProp.SetValue(objTarget, null, null);
@@ -213,10 +213,8 @@ namespace FenbeVex.Utilities
             }
             else if (type.IsArray)
             {
-                // The element type comes from the array's name with "[]" removed, e.g.
-                // "System.Int32[]" becomes "System.Int32".
-                Type elementType = Type.GetType(
-                    type.FullName.Replace("[]", string.Empty));
+                // The element type is taken from the array type itself.
+                Type elementType = type.GetElementType();
                 var array = obj as Array;
                 Array copied = Array.CreateInstance(elementType, array.Length);
                 for (int i = 0; i < array.Length; i++)
