@@ -15,6 +15,8 @@ namespace FenbeVex.Utilities
     /// </summary>
     public static class CollectionExtensions
     {
+        private static readonly Random SharedRandom = new Random();
+
         /// <summary>
         /// Returns the first item that matches, or default(T) when none does. Any exception from
         /// enumeration or from cb is rethrown as a plain Exception carrying the message plus
@@ -491,9 +493,13 @@ namespace FenbeVex.Utilities
         /// </summary>
         public static T Random<T>(this IList<T> list)
         {
-            Random rnd = new Random();
+            Random rnd = SharedRandom;
 
-            int randomNumber = rnd.Next(0, list.Count);
+            int randomNumber;
+            lock (rnd)
+            {
+                randomNumber = rnd.Next(0, list.Count);
+            }
             return list[randomNumber];
         }
 
@@ -507,7 +513,11 @@ namespace FenbeVex.Utilities
         {
             float totalWeight = sequence.Sum(weightSelector);
             // The weight we are after...
-            double randomDouble = new Random().NextDouble();
+            double randomDouble;
+            lock (SharedRandom)
+            {
+                randomDouble = SharedRandom.NextDouble();
+            }
             double itemWeightIndex = randomDouble * totalWeight;
             float currentWeightIndex = 0;
 
