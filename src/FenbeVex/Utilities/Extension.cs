@@ -98,7 +98,7 @@ namespace FenbeVex.Utilities
         public static void SetProperties(this object instance, PropertyValue[] options)
         {
             var properties = instance.GetType().GetAttributesOf<ExposedPropertyAttribute>();
-            var paramDict = options.ToDictionary(x => x.name);
+            var paramDict = options.GroupBy(x => x.name).ToDictionary(g => g.Key, g => g.Last());
             foreach (var item in properties)
             {
                 var prop = item.Value;
