@@ -101,6 +101,11 @@ public class LeanTween : MonoBehaviour
         }
     }
 
+    public static void cancel(GameObject gameObject)
+    {
+        tweens.RemoveAll(tween => tween.target == gameObject);
+    }
+
     static LTDescr Add(GameObject target, float time, Func<Action<float>> start)
     {
         init();

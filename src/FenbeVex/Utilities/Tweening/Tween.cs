@@ -168,11 +168,11 @@ namespace FenbeVex.Utilities.Tweening
         }
 
         /// <summary>
-        /// This resumes paused tweens on the object; it does not cancel them.
+        /// This cancels the tweens running on the object.
         /// </summary>
         public void Stop(GameObject go)
         {
-            LeanTween.resume(go);
+            LeanTween.cancel(go);
         }
 
         #endregion
