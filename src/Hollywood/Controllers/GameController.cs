@@ -1076,7 +1076,7 @@ namespace Hollywood.Controllers
             resUtils.CollectPendingDropItems(true);
             e.loadingTime += locationTransitionView.fadeInTime;
 
-            yield return CoroutineExecutor.StartCoroutine(OpenSceneWithDelay(e));
+            yield return CoroutineExecutor.StartCoroutine(OpenSceneWithDelay(e)).coroutine;
         }
 
         private IEnumerator OpenSceneWithDelay(SceneSwitchParams e)
