@@ -316,6 +316,8 @@ namespace Hollywood.Managers
 			{
 				Position = new Vector3(Position.x, Position.y, Position.z);
 				viewModel.CameraIsMoving = false;
+				if(completeAction != null)
+					completeAction.Dispatch();
 				OnCenterPositionComplete.Dispatch();
 			}
 		}
@@ -426,7 +428,7 @@ namespace Hollywood.Managers
 				DoorView[] doors = MonoBehaviour.FindObjectsOfType<DoorView>();
 				if(doors != null)
 				{
-					var doorView = doors.Find(x => x.Location.id == door.id);
+					var doorView = doors.Find(x => x.Location != null && x.Location.id == door.id);
 
 					if(doorView != null)
 					{
