@@ -114,9 +114,8 @@ namespace Hollywood.Models
 						{
 							if (onDone != null)
 							{
-								// This takes the first unreduced record, not the reduced one, so
-								// it depends on provider order.
-								InUIQueue(onDone)(resultGames.FirstOrDefault());
+								// This takes the single reduced record, if any.
+								InUIQueue(onDone)(games.FirstOrDefault());
 							}
 						}
 						else
