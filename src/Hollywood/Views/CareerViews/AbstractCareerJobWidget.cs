@@ -67,8 +67,8 @@ namespace Hollywood.Views.CareerViews
         protected virtual Sprite ActiveStateBackground { get { return activeStateBackgroundSprite; } }
 
         /// <summary>
-        /// Listeners on the skip and collect buttons are added here and only removed in Dispose, so
-        /// calling this twice on one widget fires each handler twice per click.
+        /// Listeners on the skip and collect buttons are replaced here, so each click acts only on
+        /// the job given last.
         /// </summary>
         public virtual void SetData(CareerJobViewModel job, CareerViewModel viewModel)
         {
@@ -76,10 +76,11 @@ namespace Hollywood.Views.CareerViews
 
             jobViewModel = job;
             this.viewModel = viewModel;
-            // The lambda captures this job, so a later SetData adds a second listener rather than
-            // replacing this one.
+            // The lambda captures this job, so earlier listeners are removed before it is added.
+            skipButton.onClick.RemoveAllListeners();
             skipButton.onClick.AddListener(delegate { OnSkipButtonClickHandler(this, job); });
             skipButton.gameObject.SetActive(false);
+            collectButton.onClick.RemoveAllListeners();
             collectButton.onClick.AddListener(delegate { OnCollectClickHandler(this, job); });
             collectButton.gameObject.SetActive(false);
             timerProgressComponent.gameObject.SetActive(false);
