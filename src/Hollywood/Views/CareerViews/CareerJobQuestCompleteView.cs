@@ -12,15 +12,17 @@ namespace Hollywood.Views.CareerViews
 
         ICommitableDelegate callback;
         private string stateName;
+        private bool committed;
 
         /// <summary>
-        /// Calls CommitSuccess on every frame while the animator is in the Done state, and throws
+        /// Calls CommitSuccess once when the animator reaches the Done state, and throws
         /// if no callback was set.
         /// </summary>
         private void Update()
         {
-            if (animator.GetCurrentAnimatorStateInfo(0).IsName("Done"))
+            if (!committed && animator.GetCurrentAnimatorStateInfo(0).IsName("Done"))
             {
+                committed = true;
                 callback.CommitSuccess();
             }
         }
@@ -28,6 +30,7 @@ namespace Hollywood.Views.CareerViews
         public void PlaySuccessAnimation(string text, ICommitableDelegate callback)
         {
             this.callback = callback;
+            committed = false;
             title.TextKey = text;
             animator.Play("Success");
         }
