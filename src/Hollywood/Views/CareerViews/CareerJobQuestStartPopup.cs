@@ -9,7 +9,7 @@ namespace Hollywood.Views.CareerViews
 {
     /// <summary>
     /// Popup asking the player to start a quest; the callback gets success on Start and fail when
-    /// the popup finishes hiding.
+    /// the popup finishes hiding without Start.
     /// </summary>
     public class CareerJobQuestStartPopup : PopupView
     {
@@ -33,17 +33,21 @@ namespace Hollywood.Views.CareerViews
 
         private void OnStartClick()
         {
-            // Hide leads to HideComplete, which also calls CommitFail, so the callback is told
-            // success first and then fail.
-            callback.CommitSuccess();
+            // The callback is cleared before Hide so HideComplete does not also report fail.
+            var startCallback = callback;
+            callback = null;
+            startCallback.CommitSuccess();
             Hide();
         }
 
         protected override void HideComplete()
         {
             base.HideComplete();
-            // Fires on every hide, including after Start, before the callback is cleared.
-            callback.CommitFail();
+            // Fires only when the popup is hidden without Start, before the callback is cleared.
+            if (callback != null)
+            {
+                callback.CommitFail();
+            }
             startButton.onClick.RemoveAllListeners();
             callback = null;
         }
