@@ -115,6 +115,10 @@ namespace Hollywood.Views.CareerViews
 		protected override void OnDestroy()
 		{
 			base.OnDestroy();
+			if (viewModel != null)
+			{
+				viewModel.OnJobComplete -= OnJobCompleteHandler;
+			}
 			if (eventManager != null)
 			{
 				eventManager.RemoveListener<GameResourceEvent>(HandleGameResourceEvent);
@@ -174,6 +178,13 @@ namespace Hollywood.Views.CareerViews
 				PlaceMilestone(index, milestone, points, maxValue, minValue);
 				index++;
 			}
+			for (; index < mileStones.Length; index++)
+			{
+				if (mileStones[index] != null)
+				{
+					mileStones[index].gameObject.SetActive(value: false);
+				}
+			}
 		}
 
 		private void RegisterFlyInPoints()
@@ -203,9 +214,9 @@ namespace Hollywood.Views.CareerViews
 			float num = followerSlider.As<RectTransform>().rect.height;
 			points -= min;
 			// Offsets the marker downward from the handle in proportion to points above min.
-			// Example: height 1000, min 100, max 600, points 400 gives -1000 + 300*1000/600 =
-			// -500.
-			float anchoredPos = (float)(-num + points * num / max);
+			// Example: height 1000, min 100, max 600, points 400 gives -1000 + 300*1000/500 =
+			// -400.
+			float anchoredPos = (float)(-num + points * num / (max - min));
 			RectTransform rectTransform = mileStones[index].transform.As<RectTransform>();
 			Vector2 anchoredPosition = rectTransform.anchoredPosition;
 			mileStones[index].transform.As<RectTransform>().anchoredPosition = new Vector3(anchoredPosition.x, anchoredPos);
