@@ -120,6 +120,7 @@ namespace Hollywood.Views.CareerViews
             }
 
             base.UpdateAvailableJobsComponents();
+            jobsScrollView.gameObject.SetActive(true);
             gateReachedView.gameObject.SetActive(false);
         }
 
