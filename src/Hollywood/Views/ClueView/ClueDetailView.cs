@@ -89,6 +89,7 @@ namespace Hollywood.Views.ClueView
 			if (remainingClues.Count > 0)
 			{
 				var detailWidget = Instantiate(this.detailWidget, scrollView, false);
+				detailWidget.InjectMono();
 				var nextClue = remainingClues.First();
 				detailWidget.SetData(nextClue, true);
 			}
