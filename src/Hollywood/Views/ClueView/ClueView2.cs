@@ -138,9 +138,16 @@ namespace Hollywood.Views.ClueView
 
             var currentEpisode = questutilities.CurrentEpisode;
             // This local hides the field: it is the index of the player's current episode in this
-            // season, or -1 when that episode belongs to another season, which leaves every tab
-            // locked.
+            // season; a season before the player's one opens every tab, a later one leaves every
+            // tab locked.
             var currentEpisodeIndex = currentSeason.episodes.FindIndex(x => x == currentEpisode);
+            for (var s = currentSeasonIndex + 1; s < config.Seasons.Length && currentEpisodeIndex < 0; s++)
+            {
+                if (config.Seasons[s].episodes.FindIndex(x => x == currentEpisode) >= 0)
+                {
+                    currentEpisodeIndex = currentSeason.episodes.Length - 1;
+                }
+            }
 
             Toggle lastSelectableToggle = null;
 
@@ -335,7 +342,7 @@ namespace Hollywood.Views.ClueView
         }
 
         /// <summary>
-        /// Removes the button listeners but not the checkpoint subscription added in Init.
+        /// Removes the button listeners and the checkpoint subscription added in Init.
         /// </summary>
         public override void Uninit()
         {
@@ -344,6 +351,7 @@ namespace Hollywood.Views.ClueView
             nextSeasonButton.onClick.RemoveAllListeners();
             previousSeasonButton.onClick.RemoveAllListeners();
             closeButton.onClick.RemoveAllListeners();
+            checkPointModel.OnCheckpointChanged -= CheckPointsChangedHandler;
 
             foreach (var item in clueItems)
             {
