@@ -76,7 +76,8 @@ namespace Hollywood.Views.CoopQuestViews.FriendsList
             // rebuilding would reload the avatar and reset the visible parts.
             if (data == CurrentData)
             {
-                if (data.WidgetType == FriendSelectorWidgetType.SelectFriends)
+                if (data.WidgetType == FriendSelectorWidgetType.SelectFriends
+                    || data.WidgetType == FriendSelectorWidgetType.InviteFriends)
                 {
                     ShowSelector(data);
                 }
