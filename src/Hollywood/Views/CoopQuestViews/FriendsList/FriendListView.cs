@@ -63,8 +63,9 @@ namespace Hollywood.Views.CoopQuestViews.FriendsList
                 DataSource.Update();
                 OnSelect.Dispatch();
             };
-            // OnGiftClicked is not cleared by ResetItem, so each SetupItem of a reused row adds
-            // another subscription.
+            // OnGiftClicked is not cleared by ResetItem, so the handler is removed before it is
+            // added again to keep a reused row at one subscription.
+            item.OnGiftClicked -= OnGiftClickedHandler;
             item.OnGiftClicked += OnGiftClickedHandler;
         }
 
@@ -85,6 +86,7 @@ namespace Hollywood.Views.CoopQuestViews.FriendsList
         public void UpdateDataSource(IList<SocialSystemProfile> friends,
             FriendListItem.FriendSelectorWidgetType type)
         {
+            SelectedItems = new List<FriendsListData>();
             var utils = new SocialSystemProfileUtils(timeProvider, timeFormatter, localizationManager);
             friendListDataSource = new FriendListDataSource(friends, utils, type);
             DataSource = friendListDataSource;
