@@ -33,7 +33,7 @@ namespace Hollywood.Views.CoopQuestViews.FriendsList
             base.Init();
             friends = GetFriends();
             // The list is built from sample profiles on each Init.
-            listView.DataSource = new FriendListDataSource(friends, null, FriendListItem.FriendSelectorWidgetType.SelectFriends);
+            listView.Init(friends, FriendListItem.FriendSelectorWidgetType.SelectFriends);
         }
 
         private IList<SocialSystemProfile> GetFriends() {
