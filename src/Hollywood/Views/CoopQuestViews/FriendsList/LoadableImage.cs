@@ -94,15 +94,27 @@ namespace Hollywood.Views.CoopQuestViews.FriendsList
             if (cache.ContainsKey(url))
                 return;
 
-            // Evicts the oldest entry in insertion order, destroying its sprite and texture; any
-            // image still showing it loses the picture.
+            // Evicts the oldest entry in insertion order, destroying its sprite and texture unless
+            // an image still shows it.
             if (cache.Count == CacheCap)
             {
                 var removeUrl = queue.Dequeue();
                 var removedSprite = cache[removeUrl];
                 var removedTexture = removedSprite.texture;
-                Destroy(removedSprite);
-                Destroy(removedTexture);
+                var inUse = false;
+                foreach (var image in Resources.FindObjectsOfTypeAll<LoadableImage>())
+                {
+                    if (image.sprite == removedSprite)
+                    {
+                        inUse = true;
+                        break;
+                    }
+                }
+                if (!inUse)
+                {
+                    Destroy(removedSprite);
+                    Destroy(removedTexture);
+                }
                 cache.Remove(removeUrl);
             }
 
