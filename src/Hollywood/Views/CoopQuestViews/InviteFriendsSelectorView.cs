@@ -50,8 +50,8 @@ namespace Hollywood.Views.CoopQuestViews
         {
             base.Init();
             
-            // A filter value is applied only if this matches somewhere in it, so text with no word
-            // character leaves the list as it was.
+            // A non-empty filter value is applied only if this matches somewhere in it, so non-empty
+            // text with no word character leaves the list as it was; empty text clears the filter.
             regex = new Regex("(\\w+)( \\w)*");
             // Unity replaces the typed character with whatever this returns, and returning '\0'
             // drops it.
@@ -154,7 +154,7 @@ namespace Hollywood.Views.CoopQuestViews
 
         private void OnFilterValueChanged(string value)
         {
-            if (regex.IsMatch(value))
+            if (string.IsNullOrEmpty(value) || regex.IsMatch(value))
             {
                 friendListView.FilterItemsByName(value);
             }
@@ -174,8 +174,8 @@ namespace Hollywood.Views.CoopQuestViews
         private void OnFilterClearButtonClicked()
         {
             filterInputField.text = string.Empty;
-            // Setting text also fires OnFilterValueChanged, but an empty string fails the regex
-            // there, so the list is reset explicitly.
+            // Setting text fires OnFilterValueChanged only when the text actually changes, so the
+            // list is reset explicitly.
             friendListView.FilterItemsByName(string.Empty);
         }
     }
