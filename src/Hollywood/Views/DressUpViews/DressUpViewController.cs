@@ -113,8 +113,8 @@ namespace Hollywood.Views.DressUpViews {
         }
 
         /// <summary>
-        /// Overrides must call this base version. OnCancelClicked and OnGiftClicked are not
-        /// unsubscribed here.
+        /// Overrides must call this base version. OnCancelClicked and OnGiftClicked are
+        /// unsubscribed here too.
         /// </summary>
         protected virtual void Dispose(IPopUpView popupView) {
             popupView.OnHideComplete -= Dispose;
@@ -125,6 +125,8 @@ namespace Hollywood.Views.DressUpViews {
             view.OnColorClicked -= OnColorClickedHandler;
             view.OnPurchasedOnlyChanged -= OnPurchasedOnlyChangedHandler;
             view.OnRandomizeClicked -= OnRandomizeClickedHandler;
+            view.OnCancelClicked -= OnCancelClickedHandler;
+            view.OnGiftClicked -= OnGiftClickedHandler;
             view.OnBuySoftCurrencyClick -= OnBuySoftCurrencyClickHandler;
             view.OnBuyHardCurrencyClick -= OnBuyHardCurrencyClickHandler;
             dressUpModel.ClothesUpdated -= UpdateCharacterView;
