@@ -95,6 +95,16 @@ namespace Hollywood.Views.HeaderViews
 			{
 				timer.Uninit();
 			}
+
+			if (user != null)
+			{
+				user.OnLastEmptyEnergyAtChanged -= LastEmptyEnergyAtChangedHandler;
+			}
+
+			if (gameResources != null)
+			{
+				gameResources.OnTransactionApplied -= OnTransactionAppliedHandler;
+			}
 		}
 		#endregion
 
