@@ -133,8 +133,10 @@ namespace Hollywood.Views.HeaderViews
 
             // Hooked up only once the show animation completes, so clicks during the animation do
             // nothing.
-            waitButton.onClick.AddListener(()=> WaitClickHandler());
-            buyButton.onClick.AddListener(()=> BuyClickHandler());
+            waitButton.onClick.RemoveListener(WaitClickHandler);
+            waitButton.onClick.AddListener(WaitClickHandler);
+            buyButton.onClick.RemoveListener(BuyClickHandler);
+            buyButton.onClick.AddListener(BuyClickHandler);
         }
 
         protected override void OnDestroy()
