@@ -134,6 +134,7 @@ namespace Hollywood.Views.IntroSystem
         {
             // Saved before blanking so a skip click can restore the complete text.
             oroginalText = standardText.text;
+            var index = clickCouner;
 
             //wait for layout to be calculated
             yield return new WaitForEndOfFrame();
@@ -146,7 +147,7 @@ namespace Hollywood.Views.IntroSystem
             var sb = new StringBuilder();
 
             
-            while (i < text.Length && !newTextToBeAssigned)
+            while (i < text.Length && !newTextToBeAssigned && index == clickCouner)
             {
                 // Clamped so the last step never reads past the end, e.g. 2 characters left with
                 // speed 3 gives n = 2.
@@ -163,7 +164,10 @@ namespace Hollywood.Views.IntroSystem
             }
 
             // Set after a finished or interrupted reveal so the next click advances.
-            newTextToBeAssigned = true;
+            if (index == clickCouner)
+            {
+                newTextToBeAssigned = true;
+            }
         }
     }
 }
