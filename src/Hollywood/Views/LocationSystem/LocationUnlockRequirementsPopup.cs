@@ -75,9 +75,9 @@ namespace Hollywood.Views.LocationSystem
             
 
             this.requirementIcon.gameObject.SetActive(requirementIcon != null);
-            // This line runs even when levelRequirementText is null, unlike the guarded assignment
-            // above.
-            levelRequirementText.gameObject.SetActive(levelRequired != null);
+            // Like the assignment above, this line is skipped when levelRequirementText is null.
+            if (levelRequirementText != null)
+                levelRequirementText.gameObject.SetActive(levelRequired != null);
 
             if (previewImage != null)
             {
