@@ -26,7 +26,7 @@ namespace Hollywood.Views
         /// Needs a local part starting and ending with a letter or digit, at least one dotted
         /// domain part, and a final part of 2 to 9 letters.
         /// </summary>
-        const string pattern = @"^([0-9a-zA-Z]([-\.\w]*[0-9a-zA-Z])*@([0-9a-zA-Z][-\w]*[0-9a-zA-Z]\.)+[a-zA-Z]{2,9})$";
+        const string pattern = @"^([0-9a-zA-Z]([-\.\w]*[0-9a-zA-Z])?@([0-9a-zA-Z][-\w]*[0-9a-zA-Z]\.)+[a-zA-Z]{2,9})$";
         private event Action OnHidden;
 
         [SerializeField]
