@@ -30,8 +30,8 @@ namespace Hollywood.Views.QuestsViews.CashQuest
         private IPinController selectedPin;
 
         /// <summary>
-        /// Starts true so that the first UpdatePinsVisibility in OnEnable does the work when pins
-        /// have to be hidden. A matching value returns early in ShowAllPins.
+        /// Starts true as the pins start visible. ShowAllPins returns early only when pins are
+        /// already visible and shown again.
         /// </summary>
         private bool pinsVisible = true;
 
@@ -123,7 +123,7 @@ namespace Hollywood.Views.QuestsViews.CashQuest
 
         private void ShowAllPins(bool show = true)
         {
-            if (this.pinsVisible == show)
+            if (show && this.pinsVisible)
             {
                 return;
             }
