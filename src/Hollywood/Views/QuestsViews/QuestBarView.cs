@@ -64,6 +64,8 @@ namespace Hollywood.Views.QuestsViews
 
         QuestModel myQuest;
 
+        QuestModel questToHide;
+
         private QuestProgressBarReputationView progressBarView;
 
         public override void Init()
@@ -126,6 +128,11 @@ namespace Hollywood.Views.QuestsViews
                 scenesManager.OnSceneLoaded -= OnSceneLoaded;
                 scenesManager.OnSceneModeChanged -= OnSceneModeChanged;
             }
+
+            if(globalViewModel != null && globalViewModel.quests != null)
+            {
+                globalViewModel.quests.OnQuestActive -= NewQuestAtLocationBecameActive;
+            }
         }
 
         public override void EditorUpdateWidgets()
@@ -160,12 +167,9 @@ namespace Hollywood.Views.QuestsViews
             {
                 // Quests with no duration have no countdown, so the timer text's children and the
                 // timer image are hidden.
-                if(myQuest.config.eventDuration <= 0)
+                foreach(Transform t in timerText.transform)
                 {
-                    foreach(Transform t in timerText.transform)
-                    {
-                        t.gameObject.SetActive(false);
-                    }
+                    t.gameObject.SetActive(myQuest.config.eventDuration > 0);
                 }
 
                 timerImage.gameObject.SetActive(myQuest.config.eventDuration > 0);
@@ -203,6 +207,7 @@ namespace Hollywood.Views.QuestsViews
             {
                 // The bar waits hideDelay seconds (3 by default) after the quest finishes so the
                 // final progress stays visible before it is cleared.
+                questToHide = quest;
                 CoroutineExecutor.StartCoroutine(HideAndResetWithDelay(), null);
             }
         }
@@ -210,6 +215,9 @@ namespace Hollywood.Views.QuestsViews
         private IEnumerator HideAndResetWithDelay()
         {
             yield return new WaitForSeconds(hideDelay);
+            if(this == null || questToHide == null || myQuest != questToHide)
+                yield break;
+            questToHide = null;
             HideAndReset();
         }
 
@@ -231,6 +239,7 @@ namespace Hollywood.Views.QuestsViews
 
         private void ShowView(QuestModel quest)
         {
+            questToHide = null;
             myQuest = quest;
     
             // Removing the handler before adding it keeps one subscription when the same quest is
