@@ -125,6 +125,7 @@ namespace Hollywood.Views.QuestsViews.Sidebar.Quests
 		private QuestModel quest;
 		private bool locked;
 		private float defaultArrowOffset;
+		private bool defaultArrowOffsetCaptured;
 
 		public RectTransform MyRectTransform
 		{
@@ -173,11 +174,12 @@ namespace Hollywood.Views.QuestsViews.Sidebar.Quests
 				rewardsWidget.InjectMono();
 			}
 
-			if (arrowRect != null)
+			if (arrowRect != null && !defaultArrowOffsetCaptured)
 			{
 				// Captured here so ArrowPosition always offsets from the prefab's original
 				// position, not from a previously moved one.
 				defaultArrowOffset = arrowRect.anchoredPosition.y;
+				defaultArrowOffsetCaptured = true;
 			}
 
 			if (timer != null)
@@ -392,6 +394,12 @@ namespace Hollywood.Views.QuestsViews.Sidebar.Quests
 		{
 			this.quest = quest;
 
+			costAmount.gameObject.SetActive(true);
+			timerPrefixText.gameObject.SetActive(true);
+			timerValueText.gameObject.SetActive(true);
+			requiredResourceImage.gameObject.SetActive(true);
+			requiredResourceText.gameObject.SetActive(true);
+
 			// setup quest rewards
 			rewardsWidget.Reset();
 			// At most three rewards are shown, even if the quest gives more.
@@ -565,9 +573,9 @@ namespace Hollywood.Views.QuestsViews.Sidebar.Quests
 
 		private void UpdateRequiredResource()
 		{
-			// activeInHierarchy is also false while this item's own parent is hidden, in which
-			// case the panel is hidden too.
-			if (this.lockedPanel.gameObject.activeInHierarchy)
+			// activeSelf reflects the lock state set by CheckForLock, even while this item or its
+			// parent is hidden.
+			if (this.lockedPanel.gameObject.activeSelf)
 			{
 				// if locked, state is unknown
 				requiredResourcePanel.SetActive(false);
