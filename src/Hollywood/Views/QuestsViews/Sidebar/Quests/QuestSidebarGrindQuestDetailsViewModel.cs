@@ -178,9 +178,9 @@ namespace Hollywood.Views.QuestsViews.Sidebar.Quests
 		{
 			get
 			{
-				// A quest counts as blocking here only while its state is Available. Any other
+				// A quest counts as blocking here while its state is Available or Active. Any other
 				// state, or no quest at all, leaves the start allowed.
-				bool questInProgress = quests.GetQuest(Quest) != null && quests.GetQuest(Quest).State == QuestStateEnum.Available;
+				bool questInProgress = quests.GetQuest(Quest) != null && (quests.GetQuest(Quest).State == QuestStateEnum.Available || quests.GetQuest(Quest).State == QuestStateEnum.Active);
 				return !questInProgress && CanStartQuest && globalViewModel.CanShowPhone;
 			}
 		}
