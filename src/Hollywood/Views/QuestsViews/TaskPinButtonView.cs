@@ -57,6 +57,7 @@ namespace Hollywood.Views.QuestsViews
         private TaskPinEvent taskPinEvent;
         private UIClickEvent uiClickEvent;
         private TaskPinType taskPinType;
+        private bool mirrored;
 
         [SerializeField] [Range(0f, 5f)] private float desperatePinsAnimationTime = 1f;
 
@@ -219,9 +220,10 @@ namespace Hollywood.Views.QuestsViews
         private void SetDirection(DirectionEnum direction)
         {
             RectTransform rectTransform = GetComponent<RectTransform>();
-            if (direction == DirectionEnum.Left)
+            if ((direction == DirectionEnum.Left) != mirrored)
             {
-                // Mirrors the pivot for left-facing pins, e.g. a pivot x of 0.2 becomes 0.8, and
+                mirrored = !mirrored;
+                // Mirrors the pivot when the pin's facing changes, e.g. a pivot x of 0.2 becomes 0.8, and
                 // flips the pointer's x offset to match.
                 rectTransform.pivot = new Vector2(1f - rectTransform.pivot.x, rectTransform.pivot.y);
                 rectTransform.anchoredPosition = Vector2.zero;
