@@ -91,10 +91,14 @@ namespace Hollywood.Views.QuestsViews.Tasks
 			// replayed.
 			SetRenderersActive(false);
 			// Coroutines cannot start on an inactive object, so an inactive pin skips the replay
-			// and keeps its renderers hidden.
+			// and shows its renderers straight away.
 			if (base.gameObject != null && base.gameObject.activeInHierarchy)
 			{
 				StartCoroutine(InitProgress(progress));
+			}
+			else
+			{
+				SetRenderersActive(true);
 			}
 		}
 
