@@ -15,7 +15,7 @@ namespace Hollywood.Views.Relationship
 
 
         /// <summary>
-        /// Locked characters are tinted by changing the color on the image's current material.
+        /// Locked characters are tinted by changing the image's color.
         /// </summary>
         public void SetData(Sprite sprite, string nameText, CharacterState state, string message)
         {
@@ -32,7 +32,7 @@ namespace Hollywood.Views.Relationship
                     characterImage.material = diabledMaterial;
                     break;
                 case CharacterState.Locked:
-                    characterImage.material.color = Color.black;
+                    characterImage.color = Color.black;
                     break;
             }
         }
