@@ -150,6 +150,7 @@ namespace Hollywood.Views.Relationship
 
             currentTab.HideTab();
             anchor.transform.RemoveChildren();
+            currentTab = null;
         }
 
         /// <summary>
