@@ -128,8 +128,13 @@ namespace Hollywood.Views.Relationship
                 }
 
                 // AddReward returns null once the widget's MaxItems is reached;
-                // ReEnableChildrensBehaviours would then fail on that null.
+                // no further rewards are added after that.
                 RewardWidget widget = rewardsWidgetPanel.AddReward(reward.Value, reward.resource, reward.resource.sprite);
+                if (widget == null)
+                {
+                    break;
+                }
+
                 ReEnableChildrensBehaviours(widget);
             }
 
