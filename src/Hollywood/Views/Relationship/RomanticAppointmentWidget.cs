@@ -71,8 +71,12 @@ namespace Hollywood.Views.Relationship
             rewardsWidget.Reset();
             foreach (var reward in rewards.rewards)
             {
-                // Cards list the minimum reward value; unlike the popup, a reward with a null
-                // resource is not skipped here.
+                // Cards list the minimum reward value; as in the popup, a reward with a null
+                // resource is skipped here.
+                if (reward.resource == null)
+                {
+                    continue;
+                }
                 rewardsWidget.AddReward(reward.minValue, reward.resource,reward.resource.sprite);
             }
 
