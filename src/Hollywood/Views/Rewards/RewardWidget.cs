@@ -123,7 +123,7 @@ namespace Hollywood.Views.Rewards
 
         /// <summary>
         /// An empty value hides the value text. An empty message disables the message text, and
-        /// nothing here enables it again, so a reused widget keeps it off.
+        /// a non-empty message enables it again.
         /// </summary>
         public void SetData(string resourceValue, Sprite resourceSprite, LockState lockState, string message = "")
         {
@@ -145,6 +145,7 @@ namespace Hollywood.Views.Rewards
                 }
                 else
                 {
+                    messageText.enabled = true;
                     messageText.TextKey = message;
                 }
             }
