@@ -70,6 +70,7 @@ namespace Hollywood.Views.RomanceViews
         public void SetData(string title, int endTimeLeft)
         {
             titleText.TextKey = title;
+            startDate = false;
             // Cleared so a previous date's time never shows; with zero or negative time left no
             // timer starts and the text stays empty.
             endTimeText.text = String.Empty;
