@@ -190,7 +190,7 @@ namespace Hollywood.Views.RomanceViews
         }
         
         /// <summary>
-        /// Plays the mood-change animation at most once per card. Returns the partner id when it
+        /// Plays the mood-change animation at most once per SetData call. Returns the partner id when it
         /// played, or null when it was already played or the mood did not change.
         /// </summary>
         public string UpdateMood()
@@ -250,8 +250,8 @@ namespace Hollywood.Views.RomanceViews
                 reviveAmountText.text = viewData.reviveViewData.reviveAmount;
                 reviveInfoText.text = viewData.reviveViewData.reviveInfoText;
                 
-                // Only reviveButton is not cleared before adding, so each SetData call while in
-                // breakup adds another listener until Uninit runs.
+                // Cleared before adding so repeated SetData calls give one handler per click.
+                reviveButton.onClick.RemoveAllListeners();
                 reviveButton.onClick.AddListener(ReviveButtonClickHandler);
                 
                 crisisPanel.gameObject.SetActive(false);
@@ -272,7 +272,9 @@ namespace Hollywood.Views.RomanceViews
             newMoodText.color = viewData.newMoodColor;
             
             // The new mood stays hidden until UpdateMood swaps it in.
+            SetMoodEnabled(true);
             SetNewMoodEnabled(false);
+            isMoodUpdated = false;
         }
 
         private void SetMoodEnabled(bool value)
