@@ -43,7 +43,10 @@ namespace Hollywood.Views.RomanceViews.RomanceGestureTab.RomanceGestureSlotWidge
         {
             Inited = false;
             Uninited = true;
-            Button.onClick.RemoveListener(OnAction);
+            if (Button != null)
+            {
+                Button.onClick.RemoveListener(OnAction);
+            }
         }
 
         /// <summary>
