@@ -138,6 +138,7 @@ namespace Hollywood.Views.RomanceViews
                 mandatoryTask.SetData(data.MandatoryTask);
             }
 
+            optionalTask.gameObject.SetActive(data.OptionalTask != null);
             if (data.OptionalTask != null)
             {
                 optionalTask.SetData(data.OptionalTask);
@@ -147,6 +148,10 @@ namespace Hollywood.Views.RomanceViews
             {
                 // A finished optional task shows a fixed 0.2 bonus fill; otherwise empty.
                 bonusSlider.value = data.OptionalTask.Data.finished ? 0.2f : 0;
+            }
+            else
+            {
+                bonusSlider.value = 0;
             }
 
             dateDescription.text = data.FirstDescription;
