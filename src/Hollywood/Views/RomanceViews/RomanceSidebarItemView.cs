@@ -74,6 +74,19 @@ namespace Hollywood.Views.RomanceViews
             }
         }
 
+        protected void Awake()
+        {
+            clickButton.onClick.AddListener(ClickHandler);
+        }
+
+        private void ClickHandler()
+        {
+            if (OnClickEvent != null)
+            {
+                OnClickEvent();
+            }
+        }
+
         protected void OnDestroy()
         {
             clickButton.onClick.RemoveAllListeners();
