@@ -154,10 +154,12 @@ namespace Hollywood.Views.Sidebar
 				viewModel.quests.OnConversationShown -= ConversationActiveEventHandler;
 				viewModel.OnLocationSceneLoadedAndProcessed -= HandleSceneLoaded;
 				viewModel.OnUpdateTutorial -= CheckUpdateQuestList;
+				viewModel.tutorialViewModel.OnModelChanged -= UpdateSidebars;
 			}
 			if (eventManager != null)
 			{
 				eventManager.RemoveListener<QuestModelEvent>(QuestModelEventHandler);
+				eventManager.RemoveListener<QuestModelEvent>(QuestModelChangedHandler);
 				eventManager.RemoveListener<NavigationEvent>(NavigationEventHandler);
 				eventManager.RemoveListener<UIClickEvent>(UIClickEventHandler);
 				eventManager.RemoveListener<GameResourceEvent>(GameResourceEventHandler);
@@ -166,6 +168,10 @@ namespace Hollywood.Views.Sidebar
 			{
 				popupManager.OnShowUIView -= OnShowUIView;
 				popupManager.OnHideUIView -= OnHideUIView;
+			}
+			if (scenesManager != null)
+			{
+				scenesManager.OnSceneModeChanged -= OnSceneModeChangedHandler;
 			}
 		}
 
