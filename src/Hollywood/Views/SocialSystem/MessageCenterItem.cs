@@ -102,6 +102,7 @@ namespace Hollywood.Views.SocialSystem
 
 			if (viewModel.FriendProfiles != null)
 			{
+				friendImagePanel.gameObject.SetActive(true);
 				foreach (SocialSystemProfile friendProfile in viewModel.FriendProfiles)
 				{
 					AddFriendImage(friendProfile);
@@ -109,8 +110,7 @@ namespace Hollywood.Views.SocialSystem
 			}
 			else
 			{
-				// With null profiles the panel is hidden, but nothing here shows it again when a
-				// later entry has profiles.
+				// With null profiles the panel is hidden; an entry with profiles shows it again.
 				friendImagePanel.gameObject.SetActive(false);
 			}
 
