@@ -76,6 +76,12 @@ namespace Hollywood.Views.SocialSystem
 		public override void Init()
 		{
 			base.Init();
+			ResetOkListener();
+		}
+
+		private void ResetOkListener()
+		{
+			okButton.onClick.RemoveListener(OkButtonHandler);
 			okButton.onClick.AddListener(OkButtonHandler);
 		}
 
@@ -99,6 +105,7 @@ namespace Hollywood.Views.SocialSystem
 		public void SetData(MessageCenterItemViewModel viewModel)
 		{
 			this.viewModel = viewModel;
+			ResetOkListener();
 			UpdatePanels();
 		}
 
@@ -122,6 +129,7 @@ namespace Hollywood.Views.SocialSystem
 
 			if (viewModel.FriendProfiles != null)
 			{
+				friendImagePanel.gameObject.SetActive(true);
 				foreach (SocialSystemProfile friendProfile in viewModel.FriendProfiles)
 				{
 					AddFriendImage(friendProfile);
@@ -178,7 +186,7 @@ namespace Hollywood.Views.SocialSystem
 		private void OkButtonHandler()
 		{
 			// Listeners are removed at once so a second tap cannot claim the same messages twice;
-			// the button stays dead until Init runs again.
+			// the listener is restored when new data is set or the session check fails.
 			okButton.onClick.RemoveAllListeners();
 			AcceptMessage();
 		}
@@ -189,6 +197,7 @@ namespace Hollywood.Views.SocialSystem
 			// down one at a time, while coop and gift counts reset to zero.
 			if (messagesModel.UseFakeMessages)
 			{
+				if (viewModel.Messages != null)
 				switch (viewModel.Messages.First().type)
 				{
 					case SocialSystemMessageType.invite:
@@ -216,7 +225,7 @@ namespace Hollywood.Views.SocialSystem
 			}
 
 			// On the server path the claim runs only if the session check succeeds; if it fails
-			// nothing happens, and the button stays disabled. OnMessageCollected is not raised on
+			// the button listener is restored. OnMessageCollected is not raised on
 			// this path.
 			CheckSessionAndRun(() =>
 			{
@@ -241,6 +250,11 @@ namespace Hollywood.Views.SocialSystem
 				{
 					if (!act.Success || action == null)
 					{
+						if (!act.Success)
+						{
+							ResetOkListener();
+						}
+
 						return;
 					}
 
