@@ -241,10 +241,11 @@ namespace Hollywood.Views.SocialSystem
             if (ViewModelList.Count == 0)
             {
                 noMessagesToShow.gameObject.SetActive(true);
-                // This subscribes a second time on top of the one made in Init, so
-                // OnMessagesUpdated can then run twice for each event.
+                // Any earlier subscription is removed first, so OnMessagesUpdated runs once for
+                // each event.
                 if (messagesModel != null)
                 {
+                    messagesModel.OnMessagesUpdated -= OnMessagesUpdated;
                     messagesModel.OnMessagesUpdated += OnMessagesUpdated;
                 }
 
@@ -499,10 +500,10 @@ namespace Hollywood.Views.SocialSystem
             }
             else
             {
-                // The load-more text and button appear only when a single view model remains and
-                // either the batch is spent or the model still holds messages.
-                moreMessagesAvailable.gameObject.SetActive((collectedMessages == MAX_MESSAGES_SLOTS || messagesModel.Messages.Count > 0 ) && ViewModelList.Count == 1);
-                LoadMoreMessagesButton.gameObject.SetActive((collectedMessages == MAX_MESSAGES_SLOTS || messagesModel.Messages.Count > 0 )  && ViewModelList.Count == 1);
+                // The load-more text and button appear when either the batch is spent or the
+                // model still holds messages.
+                moreMessagesAvailable.gameObject.SetActive(collectedMessages == MAX_MESSAGES_SLOTS || messagesModel.Messages.Count > 0);
+                LoadMoreMessagesButton.gameObject.SetActive(collectedMessages == MAX_MESSAGES_SLOTS || messagesModel.Messages.Count > 0);
             }
         }
 
