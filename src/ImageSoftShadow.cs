@@ -47,9 +47,8 @@ public class ImageSoftShadow : Shadow {
         var start = 0;
         var end = list.Count;
 
-        // With onlyInitialCharactersDropShadow set, only the last this-many vertices of the stream
-        // get shadowed. The stream then needs at least that many vertices, or GetRange throws.
-        var verticesToBeDroppedShadows = 1;
+        // With onlyInitialCharactersDropShadow set, a copy of the whole stream gets shadowed.
+        var verticesToBeDroppedShadows = end;
 
         var listWithSelectedElements = new List<UIVertex>();
 
