@@ -15,9 +15,9 @@ public static class ObjectExtension
             var property = obj.GetType().GetProperty(prop);
             if (property != null)
             {
-                // Returns the property's declaration text, e.g. "Int32 Count", not its value. A
+                // Returns the property's current value as text. A
                 // null obj or unknown name gives "null".
-                return property.ToString();
+                return property.GetValue(obj, null).ToStringExt();
             }
         }
         return "null";
