@@ -299,7 +299,8 @@ namespace FenbeVex.AssetLoadingSystem
 				{
 					foreach (KeyValuePair<string, MZAssetsFile> file in model.ServerMZAssets.files)
 					{
-						MZAssetsFile cachedFile = cachedMZAssets.files[file.Key];
+						MZAssetsFile cachedFile;
+						cachedMZAssets.files.TryGetValue(file.Key, out cachedFile);
 						if (cachedFile != null)
 						{
 							if (!cachedFile.hash.Equals(file.Value.hash))
