@@ -9,6 +9,7 @@ using FenbeVex.EventTriggerSystem;
 using FenbeVex.Game.ApplicationModels;
 using FenbeVex.Game.CheckpointSystem.Helpers;
 using FenbeVex.Game.GameResourceSystem.Configs;
+using FenbeVex.Game.QuestSystem.Utilities;
 using FenbeVex.Game.StateMachines;
 using FenbeVex.IoC;
 using FenbeVex.IoC.Events;
@@ -19,6 +20,7 @@ using FenbeVex.QuestEngine.Models;
 using FenbeVex.QuestEngine.Utilities;
 using FenbeVex.ResourcesEngine;
 using FenbeVex.RewadsSystem;
+using FenbeVex.UserResourceEngine.Configs;
 using FenbeVex.UserResourceEngine.Models;
 using FenbeVex.UserResourceEngine.Utils;
 using FenbeVex.Utilities;
@@ -188,6 +190,29 @@ namespace Game.Tests
             resUtils.SetEnergyValue(0);
             Assert.False(executor.Execute(new ExecuteQuestTaskCommand(quest, 0, Vector3.zero, TaskPinType.Standard, null)));
             Assert.Equal(0, quest.vo.spentEnergy);
+        }
+
+        [Fact]
+        public void ATapOnAFullCluePinGrantsItsItemOnceAndCountsItsTaskOnce()
+        {
+            // Three pins, so the first one's task stays full when it completes; diamonds stand for the clue item.
+            QuestConfig first = config.QuestCollection.GetQuestById(101);
+            first.GetQuestAcceptedSceneObjects().questTaskPins.Add(new QuestTaskPin { clickAmount = 2 });
+            first.GetQuestAcceptedSceneObjects().questTaskPins.Add(new QuestTaskPin { clickAmount = 2 });
+            first.energyRequired = 6;
+            FirstStart();
+            questUtils.UpdateAvailableStoryQuest();
+            QuestModel quest = Story(101);
+            quest.Accept();
+            quest.Activate();
+            GameResourceConfig clue = config.GameResources.GetGameResource(3);
+            for (int tap = 0; tap < 3; tap++)
+            {
+                Assert.True(executor.Execute(new ExecuteQuestTaskCommand(quest, 0, Vector3.zero, TaskPinType.Standard, clue)));
+            }
+            Assert.Equal(21, Amount(3));
+            Assert.Equal(1, quest.vo.completedTasks);
+            Assert.Equal(QuestStateEnum.Active, quest.State);
         }
 
         [Fact]
