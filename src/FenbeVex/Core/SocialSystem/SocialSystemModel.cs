@@ -179,11 +179,14 @@ namespace FenbeVex.Core.SocialSystem
             // callback or after five seconds by DelayedInProgressUpdates.
             if(LoginInProgress) return;
 
-            // Handlers are added on every successful entry, and Uninit removes the data source
-            // ones only once, so repeated logins stack duplicate subscriptions.
+            // Handlers are removed before they are added, so repeated logins keep one
+            // subscription each.
+            client.OnForceLogout -= OnForceLogout;
             client.OnForceLogout += OnForceLogout;
 
+            dataSourceProvider.OnForceLogout -= OnForceLogout;
             dataSourceProvider.OnForceLogout += OnForceLogout;
+            dataSourceProvider.OnLoginFailed -= OnLoginFailed;
             dataSourceProvider.OnLoginFailed += OnLoginFailed;
 
             OnSendRequest.Dispatch();
