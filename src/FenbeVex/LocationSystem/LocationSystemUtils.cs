@@ -166,8 +166,7 @@ namespace FenbeVex.LocationSystem
                     return localization.Get("locationunlockrequirementspopup.status.message");
                 case LocationRequirements.RequirementType.Unknown:
                 default:
-                    // This returns the key text itself, with no lookup through localization.
-                    return string.Format("locationunlockrequirementspopup.unknown.message");
+                    return localization.Get("locationunlockrequirementspopup.unknown.message");
             }
         }
 
