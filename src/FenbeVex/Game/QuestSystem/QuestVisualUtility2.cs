@@ -35,10 +35,12 @@ namespace FenbeVex.Game.QuestSystem {
                 var character    = tuple.v1;
                 var qCharacter    = tuple.v2;
 
-                // A null result here throws on the next line, where the view is used without a
-                // check.
+                // A null result (nothing spawned) is skipped.
                 var characterGO =
                     result.AddSceneObject(character, quest, viewModel.quests.cachedCharacters, questsObjectsTranform);
+                if (characterGO == null) {
+                    continue;
+                }
 
                 var characterAnimView = characterGO.GetComponentInChildren<CharacterAnimationView>();
 
