@@ -79,9 +79,8 @@ namespace FenbeVex.QuestEngine.Tutorial.TutorialHelperStates
         {
             var quest_text = quest.config.tutorialQuestTexts;
             var clickPinsButton = quest_text.clickPinsButton;
-            // Quest-supplied text is translated once. The default key goes through Translate
-            // twice, so its translated value is looked up as a key again.
-            return (!string.IsNullOrEmpty(clickPinsButton) ? clickPinsButton : "tutorial.step.tap_the_pin".Translate()).Translate();
+            // Quest-supplied text and the default key are translated once.
+            return (!string.IsNullOrEmpty(clickPinsButton) ? clickPinsButton : "tutorial.step.tap_the_pin").Translate();
         }
     }
 }
