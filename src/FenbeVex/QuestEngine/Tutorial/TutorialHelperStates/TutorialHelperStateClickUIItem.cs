@@ -65,9 +65,8 @@ namespace FenbeVex.QuestEngine.Tutorial.TutorialHelperStates
         public override string GetHelperText(QuestModel quest, TutorialStateSensors sensors)
         {
             TutorialQuestText texts = quest.config.tutorialQuestTexts;
-            // A configured text is translated twice, once here and once on return. The fallback
-            // key is translated here and its result translated again.
-            var dialogText = !string.IsNullOrEmpty(texts.clickDialogButton) ? texts.clickDialogButton : "tutorial.step.tap_the_dialog_button".Translate();
+            // The configured text or the fallback key is translated once, on return.
+            var dialogText = !string.IsNullOrEmpty(texts.clickDialogButton) ? texts.clickDialogButton : "tutorial.step.tap_the_dialog_button";
             return dialogText.Translate();
         }
 
