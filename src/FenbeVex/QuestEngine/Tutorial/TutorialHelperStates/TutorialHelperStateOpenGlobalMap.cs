@@ -41,9 +41,8 @@ namespace FenbeVex.QuestEngine.Tutorial.TutorialHelperStates
         public override string GetHelperText(QuestModel quest, TutorialStateSensors sensors)
         {
             TutorialQuestText texts = quest.config.tutorialQuestTexts;
-            // The configured text or the fallback key is passed through Translate, then translated
-            // again on return.
-            var dialogText = !string.IsNullOrEmpty(texts.openMap) ? texts.openMap : "tutorial.step.open_global_map".Translate();
+            // The configured text or the fallback key is translated once, on return.
+            var dialogText = !string.IsNullOrEmpty(texts.openMap) ? texts.openMap : "tutorial.step.open_global_map";
             return dialogText.Translate();
         }
     }
