@@ -83,7 +83,7 @@ namespace FenbeVex.QuestEngine.Tutorial.TutorialHelperStates
         public override string GetHelperText(QuestModel quest, TutorialStateSensors sensors)
         {
             TutorialQuestText texts = quest.config.tutorialQuestTexts;
-            var dialogText = !string.IsNullOrEmpty(texts.clickDialogButton) ? texts.clickDialogButton : "tutorial.step.tap_the_dialog_button".Translate();
+            var dialogText = !string.IsNullOrEmpty(texts.clickDialogButton) ? texts.clickDialogButton : "tutorial.step.tap_the_dialog_button";
             return dialogText.Translate();
         }
     }
