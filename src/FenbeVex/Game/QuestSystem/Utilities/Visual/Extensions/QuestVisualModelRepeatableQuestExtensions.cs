@@ -59,13 +59,13 @@ namespace FenbeVex.Game.QuestSystem.Utilities.Visual.Extensions
         {
             var repeatableSceneObjets =
                 currentQuestSceneObjects.Find(
-                    x => x.questCharacters.Contains(z => z.character.id == REPEATABLE_QUEST_CHARACTER_PLACEHOLDER));
+                    x => x.questCharacters.Contains(z => z.character != null && z.character.id == REPEATABLE_QUEST_CHARACTER_PLACEHOLDER));
 
             if (repeatableSceneObjets != null)
             {
                // Searched again inside the chosen set because the first lookup only returned the
                // set.
-               var repeatableCharacter = repeatableSceneObjets.questCharacters.Find(x => x.character.id == REPEATABLE_QUEST_CHARACTER_PLACEHOLDER);
+               var repeatableCharacter = repeatableSceneObjets.questCharacters.Find(x => x.character != null && x.character.id == REPEATABLE_QUEST_CHARACTER_PLACEHOLDER);
                return repeatableCharacter;
             }
 
