@@ -32,9 +32,9 @@ namespace FenbeVex.StateMachines
 			// created at the root.
 			Transform pos = characterObject.value.transform.Find ("DialogPos");
 			GameObject newButton = GameObject.Instantiate (buttonPrefab.value, pos);
-			// Passing false keeps the local values from the prefab, so the button is laid out
-			// relative to spawnParent and not to DialogPos.
-			newButton.transform.SetParent (spawnParent.value.transform, false);
+			// Passing true keeps the world position, so the button stays at DialogPos under
+			// spawnParent.
+			newButton.transform.SetParent (spawnParent.value.transform, true);
 			// This takes the name of the BBParameter, not the name of the prefab object.
 			newButton.name = buttonPrefab.name;
 			Vector3 oPosition = newButton.transform.localPosition;
