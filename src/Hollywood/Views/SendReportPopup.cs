@@ -30,7 +30,7 @@ namespace Hollywood.Views
         /// Needs an alphanumeric first and last local character, dotted domain labels and a final
         /// label of 2 to 9 letters.
         /// </summary>
-        const string pattern = @"^([0-9a-zA-Z]([-\.\w]*[0-9a-zA-Z])*@([0-9a-zA-Z][-\w]*[0-9a-zA-Z]\.)+[a-zA-Z]{2,9})$";
+        const string pattern = @"^([0-9a-zA-Z]([-\.\w]*[0-9a-zA-Z])?@([0-9a-zA-Z][-\w]*[0-9a-zA-Z]\.)+[a-zA-Z]{2,9})$";
 
         [Inject]
         private UserDataModel userModel;
