@@ -143,7 +143,7 @@ namespace FenbeVex.Game
                 globalViewModel.IsSceneLoaded = false;
                 globalViewModel.IsSceneLoadedAndProcessed = false;
 
-                yield return CoroutineExecutor.StartCoroutine(resManager.LoadScene(loadingScene, (x) => OnSceneLoadedHandler(x, e)));
+                yield return CoroutineExecutor.StartCoroutine(resManager.LoadScene(loadingScene, (x) => OnSceneLoadedHandler(x, e))).coroutine;
             }
             else
             {
