@@ -303,6 +303,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnAddressTypedIntoTheHelpFormIsCheckedAtEachKeystrokeWithoutFreezing()
+        {
+            StartUntilShown<LandingViewDressUp>(out IContainer game);
+            Play("LandingViewDressUp(Clone)/startGameButton", "wait 2", "HudView(Clone)/settingsButton", "GameSettingsPopup(Clone)/helpButton", "wait 1");
+            var typing = System.Threading.Tasks.Task.Run(() => EngineHost.Type("SendReportPopup(Clone)/emailField", "angelina.bree.montgomery.smith@example.com"));
+            Assert.True(typing.Wait(System.TimeSpan.FromSeconds(20)) && typing.Result);
+            Assert.True(EngineHost.Type("SendReportPopup(Clone)/messageText", "The clue button stops the game."));
+            var send = Object.FindObjectOfType<Hollywood.Views.SendReportPopup>().GetComponentsInChildren<Button>().First(b => b.name == "sendButton");
+            Assert.True(send.interactable);
+        }
+
+        [Fact]
         public void AndroidPermissionGrantedOnRequestReloadsTheStartSceneThenStartsTheGame()
         {
             StandInSettings.Platform = RuntimePlatform.Android;
