@@ -57,9 +57,9 @@ namespace FenbeVex.Game.Tappables
 
 		private void ShowAll(bool show = true)
 		{
-			// Skips redundant SetActive calls, which would otherwise retrigger OnEnable and
-			// OnDisable.
-			if (itemsVisible == show) return;
+			// Skips a redundant show, which would otherwise retrigger OnEnable. A hide always
+			// runs, as the flag reads hidden after OnDisable while the object may still be active.
+			if (show && itemsVisible) return;
 			itemsVisible = show;
 			gameObject.SetActive(show);
 			return;
