@@ -217,6 +217,10 @@ namespace Hollywood.Views.Relationship
             // point.
             foreach (GameResourceTransaction reward in rewards.rewards)
             {
+                if (reward.resource == null)
+                {
+                    continue;
+                }
                 collectState.rewardsWidget.AddReward(reward.Value, reward.resource, reward.resource.sprite, null, true);
             }
 
