@@ -706,7 +706,7 @@ namespace FenbeVex.QuestEngine.Utilities
 			IList<QuestTaskPin> taskPins = GetTaskPins(quest.config);
 			// Progress entries whose taskId has no pin are dropped. For example, with 3 pins, task
 			// ids 0..2 get pins and id 3 is ignored.
-			IList<TaskProgress> source = quest.vo.tasksProgress.FindAll((TaskProgress x) => x.taskId < taskPins.Count);
+			IList<TaskProgress> source = quest.vo.tasksProgress.FindAll((TaskProgress x) => taskPins != null && x.taskId < taskPins.Count);
 			IEnumerable<QuestTaskPin> questTaskPins = source.Select((TaskProgress x) => taskPins[x.taskId]);
 			if (taskPins != null)
 			{
