@@ -125,7 +125,7 @@ namespace FenbeVex.RomanceSystem
                 CheckForPhoneCall();
             }
 
-            yield return CoroutineExecutor.StartCoroutine(this.AddSceneLoadCharacters(callback));
+            yield return CoroutineExecutor.StartCoroutine(this.AddSceneLoadCharacters(callback)).coroutine;
         }
 
         /// <summary>
