@@ -38,7 +38,7 @@ namespace NodeCanvas.Framework
         public BBParameter[] GetSubParameters() { return BBParameter.GetObjectBBParameters(this); }
 
         // Coroutines run on the agent's MonoBehaviour, or on a hidden one when the agent has none.
-        public Coroutine StartCoroutine(System.Collections.IEnumerator routine)
+        MonoBehaviour CoroutineHost()
         {
             var host = agent != null ? agent.gameObject.GetComponent<MonoBehaviour>() : null;
             if (host == null)
@@ -46,8 +46,12 @@ namespace NodeCanvas.Framework
                 var go = GameObject.Find("~TaskCoroutines") ?? new GameObject("~TaskCoroutines");
                 host = go.GetComponent<MonoBehaviour>() ?? go.AddComponent<MonoBehaviour>();
             }
-            return host.StartCoroutine(routine);
+            return host;
         }
+
+        public Coroutine StartCoroutine(System.Collections.IEnumerator routine) { return CoroutineHost().StartCoroutine(routine); }
+
+        public void StopCoroutine(Coroutine routine) { CoroutineHost().StopCoroutine(routine); }
 
         public override string ToString() { return summaryInfo; }
     }
@@ -121,6 +125,11 @@ namespace NodeCanvas.Framework
         bool yieldValue;
 
         protected virtual bool OnCheck() { return true; }
+
+        // Called each time the state that holds the condition's transition is entered.
+        protected virtual void OnEnable() { }
+
+        internal void Enable() { OnEnable(); }
 
         // A value given through YieldReturn answers the next check within a frame; else OnCheck answers.
         public bool CheckCondition()

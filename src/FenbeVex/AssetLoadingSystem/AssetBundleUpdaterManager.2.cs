@@ -188,6 +188,7 @@ namespace FenbeVex.AssetLoadingSystem
 				}
 			}
 
+			model.newAssetVersionAvailable = false;
 			if (model.serverOtaConfig != null && model.cachedOtaConfig != null)
 			{
 				view.AddDebugText("Cached OTA Config Version: " + model.cachedOtaConfig.version.Number);
@@ -298,7 +299,8 @@ namespace FenbeVex.AssetLoadingSystem
 				{
 					foreach (KeyValuePair<string, MZAssetsFile> file in model.ServerMZAssets.files)
 					{
-						MZAssetsFile cachedFile = cachedMZAssets.files[file.Key];
+						MZAssetsFile cachedFile;
+						cachedMZAssets.files.TryGetValue(file.Key, out cachedFile);
 						if (cachedFile != null)
 						{
 							if (!cachedFile.hash.Equals(file.Value.hash))

@@ -74,7 +74,7 @@ namespace FenbeVex.LocationSystem
                     transaction = res,
                     requiredLevel = res.Value,
                     requirementIcon = res.resource.dropItemSprite,
-                    type = LocationRequirements.RequirementType.Unknown
+                    type = LocationRequirements.RequirementType.ResourceLevel
                 };
             }
 
@@ -166,8 +166,7 @@ namespace FenbeVex.LocationSystem
                     return localization.Get("locationunlockrequirementspopup.status.message");
                 case LocationRequirements.RequirementType.Unknown:
                 default:
-                    // This returns the key text itself, with no lookup through localization.
-                    return string.Format("locationunlockrequirementspopup.unknown.message");
+                    return localization.Get("locationunlockrequirementspopup.unknown.message");
             }
         }
 

@@ -125,7 +125,7 @@ namespace FenbeVex.RomanceSystem
                 CheckForPhoneCall();
             }
 
-            yield return CoroutineExecutor.StartCoroutine(this.AddSceneLoadCharacters(callback));
+            yield return CoroutineExecutor.StartCoroutine(this.AddSceneLoadCharacters(callback)).coroutine;
         }
 
         /// <summary>
@@ -604,6 +604,10 @@ namespace FenbeVex.RomanceSystem
 
                     this.currentRomanceCharacter = null;
                 };
+            }
+            else if (this.romanceConversationType == RomanceConversationType.Chat)
+            {
+                this.currentRomanceCharacter = null;
             }
         }
 
