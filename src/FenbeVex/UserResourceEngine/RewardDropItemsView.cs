@@ -2,6 +2,7 @@ using System.Collections.Generic;
 
 using FenbeVex.Configs;
 using FenbeVex.Core.UI;
+using FenbeVex.Enums;
 using FenbeVex.IoC;
 using FenbeVex.IoC.Events;
 using FenbeVex.LocationSystem;
@@ -152,7 +153,7 @@ namespace FenbeVex.UserResourceEngine
 			if (e.type == GameResourceEvent.GameResourceEventType.ShowDropItem) {
 				if (e.config.type == GameResourceType.Clue) {
 					InstantiateGameObject<RewardDropDiscoveryItemView>(e.config, e.value, showAsPopup:true);
-				} else if (e.config.id == 7) {
+				} else if (e.config.id == (int)GameResourceEnum.Heart) {
 					// Resource id 7 spawns one drop per unit, so a value of 5 makes five drops
 					// each worth 1.
 					for (int i = 0; i < e.value; i++) {

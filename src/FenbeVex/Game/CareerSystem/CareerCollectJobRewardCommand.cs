@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using FenbeVex.Enums;
 using FenbeVex.IoC;
 using FenbeVex.IoC.Commands;
 using FenbeVex.UserResourceEngine.Configs;
@@ -61,7 +62,7 @@ namespace FenbeVex.Game.CareerSystem
 
             foreach (var rewardTransaction in this.job.Config.Rewards)
             {
-                if (rewardTransaction.resource.id == 2)
+                if (rewardTransaction.resource.id == (int)GameResourceEnum.Cash)
                 {
                     var bonusCash = this.careerModel.GetCashBonus(this.job.Config.CareerType);
                     var trans = new GameResourceTransaction(rewardTransaction.resource, bonusCash);
@@ -89,7 +90,7 @@ namespace FenbeVex.Game.CareerSystem
         {
             foreach (var rewardTransaction in this.job.Config.Rewards)
             {
-                if (rewardTransaction.resource.id == 2)
+                if (rewardTransaction.resource.id == (int)GameResourceEnum.Cash)
                 {
                     this.storage.GetSotage(this.job.Config.CareerType).CashBonus += rewardTransaction.minValue;
                 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using FenbeVex.Configs;
 using FenbeVex.Controller;
+using FenbeVex.Enums;
 using FenbeVex.Game.CareerSystem.Gates;
 using FenbeVex.Game.PlayerImageSystem;
 using FenbeVex.Game.PlayerImageSystem.Models;
@@ -200,7 +201,7 @@ namespace FenbeVex.Game.CareerSystem
         public int GetCashReward(CareerJobModel job)
         {
             int num = GetCashBonus(job.Config.CareerType);
-            int absValue = job.Config.Rewards.Find((GameResourceTransaction rew) => rew.resource.id == 2, null).AbsValue;
+            int absValue = job.Config.Rewards.Find((GameResourceTransaction rew) => rew.resource.id == (int)GameResourceEnum.Cash, null).AbsValue;
             // Example: base 100 with a total cash bonus of 15 gives 115.
             return absValue + num;
         }

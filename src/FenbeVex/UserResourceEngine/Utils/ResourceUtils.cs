@@ -1029,12 +1029,12 @@ namespace FenbeVex.UserResourceEngine.Utils
         private void ApplyLevelUpRewardsIfNeeded(TransactionBatch batch)
         {
             var resourceTransactions = batch.transaction.OfType<GameResourceTransaction>();
-            var energyLevelResourceTransaction = resourceTransactions.Find(x => x.resource != null && x.resource.id == 100);
+            var energyLevelResourceTransaction = resourceTransactions.Find(x => x.resource != null && x.resource.id == (int)GameResourceEnum.PlayerImage);
 
             if (energyLevelResourceTransaction != null)
             {
                 PlayerImageLevelUpReward[] energyLevelUpRewards = gameConfig.playerImageLevelUpRewards;
-                int level = GetValue(100, true);
+                int level = GetValue((int)GameResourceEnum.PlayerImage, true);
                 if (energyLevelUpRewards.Length > 0)
                 {
                     var rewards = rewardUtils.GetPlayerImageLevelUpRewars(energyLevelUpRewards, level);

@@ -3,6 +3,7 @@ namespace Hollywood.Views.CareerViews
     using Hollywood.Views.Rewards;
     using Hollywood.Views.UI;
     using Hollywood.Views.VisualEffects;
+    using FenbeVex.Enums;
     using FenbeVex.Game.CareerSystem;
     using FenbeVex.IoC;
     using FenbeVex.UI;
@@ -215,7 +216,7 @@ namespace Hollywood.Views.CareerViews
                         message = string.Format(" +{0}", followerBonus);
                     }
                 }
-                else if (resource.resource.id == 2)
+                else if (resource.resource.id == (int)GameResourceEnum.Cash)
                 {
                     cashTransform = rewardView.ImageTransform;
                     if (cashBonus > 0)
