@@ -1029,15 +1029,15 @@ namespace FenbeVex.UserResourceEngine.Utils
         private void ApplyLevelUpRewardsIfNeeded(TransactionBatch batch)
         {
             var resourceTransactions = batch.transaction.OfType<GameResourceTransaction>();
-            var energyLevelResourceTransaction = resourceTransactions.Find(x => x.resource != null && x.resource.id == (int)GameResourceEnum.PlayerImage);
+            var playerImageResourceTransaction = resourceTransactions.Find(x => x.resource != null && x.resource.id == (int)GameResourceEnum.PlayerImage);
 
-            if (energyLevelResourceTransaction != null)
+            if (playerImageResourceTransaction != null)
             {
-                PlayerImageLevelUpReward[] energyLevelUpRewards = gameConfig.playerImageLevelUpRewards;
+                PlayerImageLevelUpReward[] playerImageLevelUpRewards = gameConfig.playerImageLevelUpRewards;
                 int level = GetValue((int)GameResourceEnum.PlayerImage, true);
-                if (energyLevelUpRewards.Length > 0)
+                if (playerImageLevelUpRewards.Length > 0)
                 {
-                    var rewards = rewardUtils.GetPlayerImageLevelUpRewars(energyLevelUpRewards, level);
+                    var rewards = rewardUtils.GetPlayerImageLevelUpRewars(playerImageLevelUpRewards, level);
                     rewardUtils.GivePlayerImageLevelUpRewards(locationModel, rewards);
                 }
             }
