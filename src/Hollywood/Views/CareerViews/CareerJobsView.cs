@@ -121,10 +121,10 @@ namespace Hollywood.Views.CareerViews
 
 		private void TrainingTooltipHandler()
 		{
-			string text = string.Format("trainingTab.tooltip.locked.header".Translate());
-			string text2 = string.Format("trainingTab.tooltip.locked.text".Translate());
+			string header = string.Format("trainingTab.tooltip.locked.header".Translate());
+			string description = string.Format("trainingTab.tooltip.locked.text".Translate());
 			TooltipView tooltipView = widgetManager.Show<TooltipView>(tooltipAnchorPanel, false, false, false, true);
-			tooltipView.SetData(text, text2, null, null);
+			tooltipView.SetData(header, description, null, null);
 			tooltipView.SetPosition(trainingsViewToggle.transform.position, AbstractTooltipView.Aligment.BOTTOM);
 		}
 

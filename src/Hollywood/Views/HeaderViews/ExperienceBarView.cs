@@ -60,14 +60,14 @@ namespace Hollywood.Views.HeaderViews
 			GameResourceConfig gameResourceConfig = resUtils.GetGameResourceConfig(GameResourceEnum.Experience);
 			// The points still missing, for example 400 needed minus 150 held gives 250, which the
 			// text shows along with the next level.
-			int num = xpForNextLevel - currentExperiencePoints;
-			string text = gameResourceConfig.resourceName.Translate();
-			string text2 = string.Format("hud.tooltip.experience.text".Translate(), num, text, currentExperienceLevel + 1);
+			int missingPoints = xpForNextLevel - currentExperiencePoints;
+			string resourceName = gameResourceConfig.resourceName.Translate();
+			string message = string.Format("hud.tooltip.experience.text".Translate(), missingPoints, resourceName, currentExperienceLevel + 1);
 			if (IsMaxLevelReached)
 			{
-				text2 = "hud.tooltip.experience.text.max".Translate();
+				message = "hud.tooltip.experience.text.max".Translate();
 			}
-			ShowTooltipView(null, text2, text, gameResourceConfig.sprite);
+			ShowTooltipView(null, message, resourceName, gameResourceConfig.sprite);
 		}
 
 		public void SetValue(int experience, int experienceLevel)
