@@ -163,7 +163,7 @@ namespace FenbeVex.Game.CareerSystem
         /// </summary>
         public int GetFollowersBonus(CareerType type)
         {
-            int num = ResolveCareerModel(type).Storage.FollowersBonus;
+            int followersBonus = ResolveCareerModel(type).Storage.FollowersBonus;
             List<HomeItemConfig> itemList = playerImageModel.GetItemList(locationConfigs.HomeOfficeLocation);
             foreach (HomeItemConfig item in itemList)
             {
@@ -171,10 +171,10 @@ namespace FenbeVex.Game.CareerSystem
                 // nothing.
                 if (item.careerGearBonus != null && item.careerGearBonus.Length != 0 && item.careerGearBonus[0].careerType == type)
                 {
-                    num += item.careerGearBonus[0].CareerFollowerBonus;
+                    followersBonus += item.careerGearBonus[0].CareerFollowerBonus;
                 }
             }
-            return num;
+            return followersBonus;
         }
 
         /// <summary>
@@ -182,16 +182,16 @@ namespace FenbeVex.Game.CareerSystem
         /// </summary>
         public int GetCashBonus(CareerType type)
         {
-            int num = ResolveCareerModel(type).Storage.CashBonus;
+            int cashBonus = ResolveCareerModel(type).Storage.CashBonus;
             List<HomeItemConfig> itemList = playerImageModel.GetItemList(locationConfigs.HomeOfficeLocation);
             foreach (HomeItemConfig item in itemList)
             {
                 if (item.careerGearBonus != null && item.careerGearBonus.Length != 0 && item.careerGearBonus[0].careerType == type)
                 {
-                    num += item.careerGearBonus[0].CareerCashBonus;
+                    cashBonus += item.careerGearBonus[0].CareerCashBonus;
                 }
             }
-            return num;
+            return cashBonus;
         }
 
         /// <summary>
@@ -200,10 +200,10 @@ namespace FenbeVex.Game.CareerSystem
         /// </summary>
         public int GetCashReward(CareerJobModel job)
         {
-            int num = GetCashBonus(job.Config.CareerType);
+            int cashBonus = GetCashBonus(job.Config.CareerType);
             int absValue = job.Config.Rewards.Find((GameResourceTransaction rew) => rew.resource.id == (int)GameResourceEnum.Cash, null).AbsValue;
             // Example: base 100 with a total cash bonus of 15 gives 115.
-            return absValue + num;
+            return absValue + cashBonus;
         }
 
         public int GetFollowerLevel(CareerType type)
