@@ -106,7 +106,7 @@ namespace Hollywood.Views.FTUE
                 {
                     this.ShowOrHideHand(false);
                     this.targetObject = this.activeState.GetTargetObject(this.sensors);
-                    yield return (object)null;
+                    yield return null;
                 }
                 else if (!((UnityEngine.Object)this.targetObject == (UnityEngine.Object)null) && this.activeState != null)
                 {
@@ -115,7 +115,7 @@ namespace Hollywood.Views.FTUE
                     if (!this.targetObject.gameObject.activeInHierarchy)
                     {
                         this.hand.gameObject.SetActive(false);
-                        yield return (object)null;
+                        yield return null;
                     }
                     else
                     {
@@ -223,11 +223,11 @@ namespace Hollywood.Views.FTUE
                         // every frame.
                         if (this.viewModel.tutorialViewModel.HelperText != helperText)
                             this.viewModel.tutorialViewModel.HelperText = helperText;
-                        yield return (object)null;
+                        yield return null;
                     }
                 }
                 else
-                    yield return (object)null;
+                    yield return null;
             }
         }
 
