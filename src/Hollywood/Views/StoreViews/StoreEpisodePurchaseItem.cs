@@ -66,7 +66,7 @@ namespace Hollywood.Views.StoreViews
                 episodeName.text = value.episodeName;
                 // The price string is just "$ " plus the configured real-money price, e.g. "$
                 // 4.99"; it is not a localized store price.
-                price.text = (string)"$ " + value.realMoneyPrice;
+                price.text = "$ " + value.realMoneyPrice;
                 description.text = value.purchaseDescription;
             }
         }

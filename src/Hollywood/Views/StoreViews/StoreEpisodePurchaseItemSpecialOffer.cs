@@ -74,7 +74,7 @@ namespace Hollywood.Views.StoreViews
                 characterImage1.sprite = value.characterSprite1;
                 characterImage2.sprite = value.characterSprite2;
                 episodeName.text = value.episodeName;
-                price.text = (string)"$ " + value.realMoneyPrice;
+                price.text = "$ " + value.realMoneyPrice;
                 description.text = value.purchaseDescription;
             }
         }
