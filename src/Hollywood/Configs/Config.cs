@@ -65,18 +65,13 @@ namespace Hollywood.Configs
             this.timeProvider = timeProvider;
             var sw = new System.Diagnostics.Stopwatch();
             sw.Start();
-            var sw1 = sw.ElapsedMilliseconds;
 
             // Every property below reads from this object, so it must load first.
             globalConfig = resManager.Load<GlobalConfig>("GlobalConfig/GlobalConfig");
 
-            sw1 = sw.ElapsedMilliseconds;
-
             Characters = new CharacterCollectionConfig(globalConfig.Characters);
-            sw1 = sw.ElapsedMilliseconds;
 
             GameResources = new GameResourceCollection(globalConfig.GameResources);
-            sw1 = sw.ElapsedMilliseconds;
 
             var grindQuests = globalConfig.GrindQuests;
             var storyQuests = globalConfig.StoryQuests;
@@ -84,31 +79,24 @@ namespace Hollywood.Configs
             var repeatableQuests = globalConfig.RepeatableQuests;
             var tappableQuests = globalConfig.TappableQuests;
             TutorialRewardConfigCollection = new FenbeVex.Game.RewardsSystem.Configs.CheckpointRewardConfigCollection(globalConfig.TutorialRewards);
-            sw1 = sw.ElapsedMilliseconds;
 
             // Seasons reads globalConfig, so it is already available here.
             QuestCollection = new QuestCollectionConfig(grindQuests, storyQuests, newFeatureQuests, repeatableQuests, tappableQuests, Seasons, logger);
-            sw1 = sw.ElapsedMilliseconds;
 
             EventTriggers = new EventTriggersCollection(globalConfig.EventTriggers);
-            sw1 = sw.ElapsedMilliseconds;
 
             //create locations after quest as they need to replace the quest configs to remove their dependence on a reference to the config from their base class
             Locations = new LocationConfigCollection();
             Locations.Init(globalConfig.Locations);
-            sw1 = sw.ElapsedMilliseconds;
 
             // Game also reads globalConfig, which supplies the appointment rewards and times.
             RomanticAppointmentConfigs = new RomanticAppointmentConfigCollection(globalConfig.AppointmentConfigs, Game.romanticAppointmentRewards, Game.romanticAppointmentTimes);
-            sw1 = sw.ElapsedMilliseconds;
 
             var romCon = new FenbeVex.Game.RomanceSystem.Models.RomanceGestureTab.RomanceGestureCollection();
             romCon.RomanceGesturesConfig = globalConfig.RomanceGesturesConfig;
             // The collection is published only after its config is set, so readers never see it
             // without one.
             RomanceGestureCollection = romCon;
-
-            sw1 = sw.ElapsedMilliseconds;
 
             // The elapsed time covers everything from the load to the gesture setup. Validation is
             // timed separately.
