@@ -15,7 +15,7 @@ namespace FenbeVex.Logging
         /// Subscribers added through OnMessageAdded; dispatched after every written message with
         /// the unformatted text, stack trace and log type.
         /// </summary>
-        private Action<string, string, LogType> cbv;
+        private Action<string, string, LogType> onMessageAdded;
 
         /// <summary>
         /// Read once in the constructor so each message does not query Application.isEditor again.
@@ -39,24 +39,24 @@ namespace FenbeVex.Logging
         {
             add
             {
-                Action<string, string, LogType> action = cbv;
+                Action<string, string, LogType> action = onMessageAdded;
                 Action<string, string, LogType> action2;
                 do
                 {
                     action2 = action;
-                    // If another thread changed cbv since it was read, CompareExchange returns
+                    // If another thread changed onMessageAdded since it was read, CompareExchange returns
                     // that newer value and the loop retries combining against it.
-                    action = System.Threading.Interlocked.CompareExchange(ref cbv, (Action<string, string, LogType>)Delegate.Combine(action2, value), action);
+                    action = System.Threading.Interlocked.CompareExchange(ref onMessageAdded, (Action<string, string, LogType>)Delegate.Combine(action2, value), action);
                 } while (action != action2);
             }
             remove
             {
-                Action<string, string, LogType> action = cbv;
+                Action<string, string, LogType> action = onMessageAdded;
                 Action<string, string, LogType> action2;
                 do
                 {
                     action2 = action;
-                    action = System.Threading.Interlocked.CompareExchange(ref cbv, (Action<string, string, LogType>)Delegate.Remove(action2, value), action);
+                    action = System.Threading.Interlocked.CompareExchange(ref onMessageAdded, (Action<string, string, LogType>)Delegate.Remove(action2, value), action);
                 } while (action != action2);
             }
         }
@@ -118,7 +118,7 @@ namespace FenbeVex.Logging
             InternalLog(cookedMessage, stacktrace);
             // Listeners are notified only after the console write, and receive the raw message
             // rather than the prefixed one.
-            cbv.Dispatch<string, string, LogType>(message, stacktrace, logType);
+            onMessageAdded.Dispatch<string, string, LogType>(message, stacktrace, logType);
         }
 
         private void InternalLog(string message, string stacktrace)
