@@ -50,10 +50,10 @@ namespace FenbeVex.QuestEngine.Tutorial
             {
                 // Title and description are stored as keys and translated here, so a language
                 // change shows on the next read.
-                SidebarDetailsData data1 = new SidebarDetailsData();
-                data1.title = this.localization[this.title];
-                data1.description = this.localization[this.description];
-                return data1;
+                SidebarDetailsData data = new SidebarDetailsData();
+                data.title = this.localization[this.title];
+                data.description = this.localization[this.description];
+                return data;
             }
         }
 
@@ -61,9 +61,9 @@ namespace FenbeVex.QuestEngine.Tutorial
         {
             get
             {
-                SidebarItemData data1 = new SidebarItemData();
-                data1.CharacterSprite = this.LoadCharacterSprite(this.character);
-                return data1;
+                SidebarItemData data = new SidebarItemData();
+                data.CharacterSprite = this.LoadCharacterSprite(this.character);
+                return data;
             }
         }
     }
