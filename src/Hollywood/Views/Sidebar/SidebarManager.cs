@@ -465,24 +465,24 @@ namespace Hollywood.Views.Sidebar
 				if (questsSidebarView != null)
 				{
 					TutorialHelperStates.TutorialHelperState helperTextState = viewModel.tutorialViewModel.HelperTextState;
-					// flag is whether the quest list should be visible: not Hidden, and either no
-					// helper state exists or Quest mode was asked for. flag2 shows helper texts
+					// questListVisible is whether the quest list should be visible: not Hidden, and either no
+					// helper state exists or Quest mode was asked for. helperTextVisible shows helper texts
 					// only when a helper state exists.
-					bool flag = value != SidebarMode.Hidden && (helperTextState == null || value == SidebarMode.Quest);
-					bool flag2 = helperTextState != null && value == SidebarMode.HelperText;
+					bool questListVisible = value != SidebarMode.Hidden && (helperTextState == null || value == SidebarMode.Quest);
+					bool helperTextVisible = helperTextState != null && value == SidebarMode.HelperText;
 					bool active = questsSidebarView.Active;
 					// While the dress-up landing view is open, the helper text stays hidden;
 					// OnHideUIView restores it through helperSidbarViewTemporarilyDisbaled.
 					if (!popupManager.IsShown<Hollywood.Views.DressUpViews.ILandingViewDressUp>())
 					{
-						SetHelperTextSidebarActive(flag2);
+						SetHelperTextSidebarActive(helperTextVisible);
 					}
 					UpdateLists();
-					HelperTextActive = flag2;
+					HelperTextActive = helperTextVisible;
 					UpdateSidebarActivation();
 					// Listeners of the tutorial update are only notified when the quest sidebar's
 					// visibility actually changes.
-					if (active != flag)
+					if (active != questListVisible)
 					{
 						viewModel.DispatchOnUpdateTutorial();
 					}
@@ -529,29 +529,29 @@ namespace Hollywood.Views.Sidebar
 			{
 				return;
 			}
-			bool flag = false;
+			bool visibilityChanged = false;
 			bool activeSelf = questsSidebarView.sidebarsPanel.gameObject.activeSelf;
 			// The quest list appears only in landing mode and never alongside helper texts,
 			// whatever visible says.
 			questsSidebarView.sidebarsPanel.gameObject.SetActive(visible && scenesManager.CurrentSceneMode == SceneMode.Normal && !HelperTextActive);
-			// flag records any visibility change (list or phone) and triggers one tutorial update
+			// visibilityChanged records any visibility change (list or phone) and triggers one tutorial update
 			// at the end.
-			flag = activeSelf != visible;
+			visibilityChanged = activeSelf != visible;
 			if (phone != null)
 			{
 				activeSelf = phone.Active;
 				phone.Active = visible && CanShowGrindQuestPhoneView;
-				flag = flag || activeSelf != phone.Active;
+				visibilityChanged = visibilityChanged || activeSelf != phone.Active;
 				activeSelf = questSidebarGrindquestItemCached != null && questSidebarGrindquestItemCached.Active;
-				bool flag2 = visible && phone.Active && activeSelf && scenesManager.CurrentSceneMode != SceneMode.Decoration;
-				SetQuestSidebarGrindQuestItemActive(flag2);
-				SetDetailsItemCachedActive((!flag2) ? flag2 : false);
+				bool grindQuestItemActive = visible && phone.Active && activeSelf && scenesManager.CurrentSceneMode != SceneMode.Decoration;
+				SetQuestSidebarGrindQuestItemActive(grindQuestItemActive);
+				SetDetailsItemCachedActive((!grindQuestItemActive) ? grindQuestItemActive : false);
 			}
 			if (visible)
 			{
 				UpdateItemns();
 			}
-			if (flag)
+			if (visibilityChanged)
 			{
 				viewModel.DispatchOnUpdateTutorial();
 			}
@@ -661,8 +661,8 @@ namespace Hollywood.Views.Sidebar
 			get
 			{
 				QuestModel tutorialQuest = questUtils.GetTutorialQuest();
-				bool flag = questsModel.grindQuestModel.CurrentQuests.Contains((QuestModel x) => x.IsOpen);
-				bool flag2 = questCollection.GrindQuests.Contains(delegate(QuestConfig x)
+				bool hasOpenGrindQuest = questsModel.grindQuestModel.CurrentQuests.Contains((QuestModel x) => x.IsOpen);
+				bool canMakeGrindQuestAvailable = questCollection.GrindQuests.Contains(delegate(QuestConfig x)
 				{
 					// Each config is checked by building and injecting a command without executing
 					// it, so this getter allocates per config on every read.
@@ -670,8 +670,8 @@ namespace Hollywood.Views.Sidebar
 					command.Inject();
 					return command.CanExecute;
 				});
-				bool flag3 = tutorialQuest == null || (tutorialQuest != null && tutorialQuest.config.IsRelationshipQuestTutorial());
-				return flag3 && (flag2 || flag);
+				bool tutorialAllowsPhone = tutorialQuest == null || (tutorialQuest != null && tutorialQuest.config.IsRelationshipQuestTutorial());
+				return tutorialAllowsPhone && (canMakeGrindQuestAvailable || hasOpenGrindQuest);
 			}
 		}
 
@@ -768,10 +768,10 @@ namespace Hollywood.Views.Sidebar
 				questSidebarGrindquestItemCached.Active = false;
 				return;
 			}
-			bool flag = questUtils.CanStartNewGrindQuest();
+			bool canStartNewGrindQuest = questUtils.CanStartNewGrindQuest();
 			// Both refusal paths mark the phone unavailable and show an OK popup with localisation
 			// keys, leaving the details closed.
-			if (!flag)
+			if (!canStartNewGrindQuest)
 			{
 				IOkPopUp okPopUp2 = popupManager.Show<IOkPopUp>(null, true);
 				okPopUp2.SetData("grindquests.too_many_quests","grindquests.too_many_quests_desc", null, null, null, string.Empty);
@@ -802,8 +802,8 @@ namespace Hollywood.Views.Sidebar
 			Rect rect = componentInParent.GetComponent<RectTransform>().rect;
 			// Lowest allowed y keeps the whole frame inside the canvas. With a canvas 1000 high
 			// and a frame y of 300, the popup never goes below -700, even if the phone sits lower.
-			float num = (0f - rect.height) + questSidebarGrindquestItemCached.FrameRect.y;
-			component2.anchoredPosition = new Vector3(x, Math.Max(num, component.transform.position.y));
+			float minY = (0f - rect.height) + questSidebarGrindquestItemCached.FrameRect.y;
+			component2.anchoredPosition = new Vector3(x, Math.Max(minY, component.transform.position.y));
 			// The reference frame, position and arrow height are stored so the grind quest view
 			// can lay itself out relative to where it was placed here.
 			questSidebarGrindquestItemCached.referenceFrameRect = questSidebarGrindquestItemCached.FrameRect;
@@ -881,18 +881,18 @@ namespace Hollywood.Views.Sidebar
 			{
 				RectTransform component = questsSidebarView.sidebarsPanel.GetComponent<RectTransform>();
 				RectTransform myRectTransform = detailsItem.MyRectTransform;
-				float num = component.sizeDelta.y;
+				float panelHeight = component.sizeDelta.y;
 				float y = detailsItem.FrameRect.y;
-				float num2 = num - y;
+				float room = panelHeight - y;
 				float x = offsetMax.x;
-				// If the panel's height leaves room for the frame (num2 >= 0), the details are
+				// If the panel's height leaves room for the frame (room >= 0), the details are
 				// shifted down by the item's top offset, capped at that room. If the frame is
 				// taller than the panel, they are nudged up by a fixed 25. Example: panel 400,
-				// frame 300, item offsetMax.y -150 gives num3 = -100 and an arrow at -50.
-				float num3 = ((!(num2 < 0f)) ? (0f - Mathf.Min(Mathf.Abs(offsetMax.y), num2)) : 25f);
-				float num4 = offsetMax.y - num3;
-				detailsItem.ArrowPosition = num4;
-				myRectTransform.anchoredPosition = new Vector3(x, num3 + component.offsetMax.y);
+				// frame 300, item offsetMax.y -150 gives offsetY = -100 and an arrow at -50.
+				float offsetY = ((!(room < 0f)) ? (0f - Mathf.Min(Mathf.Abs(offsetMax.y), room)) : 25f);
+				float arrowPosition = offsetMax.y - offsetY;
+				detailsItem.ArrowPosition = arrowPosition;
+				myRectTransform.anchoredPosition = new Vector3(x, offsetY + component.offsetMax.y);
 			}
 		}
 
