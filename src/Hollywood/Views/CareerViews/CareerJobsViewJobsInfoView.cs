@@ -155,7 +155,7 @@ namespace Hollywood.Views.CareerViews
 			int followerLevel = viewModel.GetFollowerLevel();
 			int value = followerLevel - 2;
 			int start = Mathf.Max(0, value);
-			int num = Mathf.Min(milestones.Length - 1, start + 4);
+			int end = Mathf.Min(milestones.Length - 1, start + 4);
 			int maxValue = viewModel.MaxPointsForBar;
 			int minValue = viewModel.MinPointsForBar;
 			int index = 1;
@@ -171,7 +171,7 @@ namespace Hollywood.Views.CareerViews
 				points = milestones[start - 1];
 			}
 			PlaceMilestone(0, start, points, maxValue, minValue);
-			for (int i = start; i <= num; i++)
+			for (int i = start; i <= end; i++)
 			{
 				points = milestones[i];
 				int milestone = i + 1;
@@ -211,12 +211,12 @@ namespace Hollywood.Views.CareerViews
 			string followerLevelName = viewModel.GetFollowerLevelName(milestone);
 			mileStones[index].SetText(points.ToString(), followerLevelName, viewModel.CareerConfig.FollowersResourceConfig.sprite);
 			mileStones[index].transform.position = followerSlider.handleRect.position;
-			float num = followerSlider.As<RectTransform>().rect.height;
+			float sliderHeight = followerSlider.As<RectTransform>().rect.height;
 			points -= min;
 			// Offsets the marker downward from the handle in proportion to points above min.
 			// Example: height 1000, min 100, max 600, points 400 gives -1000 + 300*1000/500 =
 			// -400.
-			float anchoredPos = (float)(-num + points * num / (max - min));
+			float anchoredPos = (float)(-sliderHeight + points * sliderHeight / (max - min));
 			RectTransform rectTransform = mileStones[index].transform.As<RectTransform>();
 			Vector2 anchoredPosition = rectTransform.anchoredPosition;
 			mileStones[index].transform.As<RectTransform>().anchoredPosition = new Vector3(anchoredPosition.x, anchoredPos);
@@ -233,13 +233,13 @@ namespace Hollywood.Views.CareerViews
 			Vector2 b = scrollRect.transform.InverseTransformPoint(rectTransform.position);
 			Vector2 a = scrollRect.transform.InverseTransformPoint(content.position);
 			Vector2 vector = a - b;
-			float height = scrollRect.viewport.rect.height;
-			float height2 = content.rect.height;
+			float viewportHeight = scrollRect.viewport.rect.height;
+			float contentHeight = content.rect.height;
 			// The content's offset toward the stats widget is clamped to ±half of (content height
 			// − viewport height), so the content never scrolls past its edges.
-			float num = (float)(-1) * (height2 - height) / 2f;
-			float num2 = 1f * (height2 - height) / 2f;
-			float y = Mathf.Clamp(vector.y, num, num2);
+			float minY = -1f * (contentHeight - viewportHeight) / 2f;
+			float maxY = 1f * (contentHeight - viewportHeight) / 2f;
+			float y = Mathf.Clamp(vector.y, minY, maxY);
 			content.anchoredPosition = new Vector2(content.anchoredPosition.x, y);
 		}
 	}
