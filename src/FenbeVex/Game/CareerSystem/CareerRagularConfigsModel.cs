@@ -48,25 +48,25 @@ namespace FenbeVex.Game.CareerSystem {
 
             // The tier must be refreshed first, because tierJobCount below depends on it.
             UpdateTier();
-            IList<CareerJobConfig> list1 = new List<CareerJobConfig>();
+            IList<CareerJobConfig> jobConfigs = new List<CareerJobConfig>();
 
             // Jobs the player has never played are offered first, but only while the completed
             // count is below the number of jobs unlocked so far. Otherwise, or when none are left,
             // any job of the current tier is offered.
             if(storage.CompleteJobs.Count < tierJobCount) {
-                FindUnplayedJobConfigs(newJobs, activeJobs, ref list1);
+                FindUnplayedJobConfigs(newJobs, activeJobs, ref jobConfigs);
             }
 
-            if(list1.Count < 1) {
-                FindJobConfigs(newJobs, activeJobs, ref list1);
+            if(jobConfigs.Count < 1) {
+                FindJobConfigs(newJobs, activeJobs, ref jobConfigs);
             }
 
             // The job just completed is not offered again, unless it is the only candidate left.
-            if(list1.Count > 1 && completeJob != null) {
-                list1.Remove(completeJob.Config);
+            if(jobConfigs.Count > 1 && completeJob != null) {
+                jobConfigs.Remove(completeJob.Config);
             }
 
-            return list1;
+            return jobConfigs;
         }
 
         private void FindJobConfigs(IList<CareerJobModel> newJobs, IList<CareerJobModel> activeJobs, ref IList<CareerJobConfig> list) {

@@ -55,12 +55,12 @@ namespace FenbeVex.QuestEngine.Tutorial
 
         private SidebarItemController<SidebarItemData, SidebarDetailsData> CreateItemController(QuestTutorialItemModel model, ISidebarItemView<SidebarItemData> view, ISidebarSharedDetails<SidebarDetailsData> sharedDetailsContainer)
         {
-            SidebarItemController<SidebarItemData, SidebarDetailsData> controller1 = new SidebarItemController<SidebarItemData, SidebarDetailsData>();
+            SidebarItemController<SidebarItemData, SidebarDetailsData> controller = new SidebarItemController<SidebarItemData, SidebarDetailsData>();
             // Injection has to run before Init so the controller's dependencies exist when it
             // initialises.
-            this.container.Inject(controller1, null);
-            controller1.Init(model, view, sharedDetailsContainer);
-            return controller1;
+            this.container.Inject(controller, null);
+            controller.Init(model, view, sharedDetailsContainer);
+            return controller;
         }
 
         private ISidebarItemView<SidebarItemData> CreateItemView()
@@ -81,10 +81,10 @@ namespace FenbeVex.QuestEngine.Tutorial
         /// </summary>
         private QuestTutorialItemModel CreateItemModel(CharacterConfig character)
         {
-            QuestTutorialItemModel model1 = new QuestTutorialItemModel();
-            this.container.Inject(model1, null);
-            model1.Init(character, this.title, this.description);
-            return model1;
+            QuestTutorialItemModel model = new QuestTutorialItemModel();
+            this.container.Inject(model, null);
+            model.Init(character, this.title, this.description);
+            return model;
         }
 
         /// <summary>

@@ -28,6 +28,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using FenbeVex.Game.Events;
 using FenbeVex.Game.ApplicationModels;
+using FenbeVex.Enums;
 
 namespace Hollywood.Views.QuestsViews.Sidebar.Quests
 {
@@ -424,9 +425,9 @@ namespace Hollywood.Views.QuestsViews.Sidebar.Quests
 			}
 			foreach (var reward in questRewards)
 			{
-				// Only resources with id 2 or 4 and relationship points are listed; other rewards
+				// Only cash, experience and relationship points are listed; other rewards
 				// are left out of the card.
-				if (reward.resource.id == 2 || reward.resource.id == 4 ||
+				if (reward.resource.id == (int)GameResourceEnum.Cash || reward.resource.id == (int)GameResourceEnum.Experience ||
 					reward.resource.type == GameResourceType.RelationshipPoints)
 				{
 					var rw = rewardsWidget.AddReward(reward.Value, reward.resource, reward.resource.sprite);
