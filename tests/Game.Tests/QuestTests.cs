@@ -216,6 +216,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ATapOnTheCluePinAfterItsRewardStillCostsEnergy()
+        {
+            // The quest's one pin holds the clue: its task is rewarded on the second tap and starts over.
+            QuestConfig first = config.QuestCollection.GetQuestById(101);
+            GameResourceConfig clue = config.GameResources.GetGameResource(3);
+            first.GetQuestAcceptedSceneObjects().questTaskPins[0].discoveryItem = clue;
+            first.energyRequired = 4;
+            FirstStart();
+            questUtils.UpdateAvailableStoryQuest();
+            QuestModel quest = Story(101);
+            quest.Accept();
+            quest.Activate();
+            for (int tap = 0; tap < 3; tap++)
+            {
+                Assert.True(executor.Execute(new ExecuteQuestTaskCommand(quest, 0, Vector3.zero, TaskPinType.Standard, clue)));
+            }
+            Assert.True(quest.vo.clueTaskRewarded);
+            Assert.Equal(3, quest.vo.spentEnergy);
+            Assert.Equal(12, resUtils.GetEnergy());
+        }
+
+        [Fact]
         public void WaitTimerBlocksActivationUntilSkippedWithDiamonds()
         {
             PlayFirstQuest().Collect();

@@ -87,11 +87,14 @@ namespace FenbeVex.Controllers.Commands.Quests {
 			}
 
 
-			// Energy is counted as spent even when rewards are withheld, so a rewarded clue pin
-			// still moves the quest toward its energy goal.
+			// Energy is paid and counted as spent even when rewards are withheld, so a rewarded
+			// clue pin still moves the quest toward its energy goal.
 			var energyTransaction = transactionsPerTap.Find(x => x.resource.id == (int) GameResourceEnum.Energy);
 
 			if (energyTransaction != null) {
+				if (!canGiveRewards) {
+					ApplyTransactions(new[]{ energyTransaction });
+				}
 				vo.spentEnergy += Math.Abs(energyTransaction.Value);
 			}
 
