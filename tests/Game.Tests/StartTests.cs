@@ -21,6 +21,7 @@ using Hollywood.Views.DecorationViews;
 using Hollywood.Views.DressUpViews;
 using Hollywood.Views.HeaderViews;
 using Hollywood.Views.IntroSystem;
+using Hollywood.Views.QuestsViews.EpisideViews;
 using Hollywood.Views.QuestsViews.Sidebar.Quests;
 using Hollywood.Views.StoreViews;
 using NodeCanvas.StateMachines;
@@ -241,6 +242,20 @@ namespace Game.Tests
             Assert.True(quests.PhoneIsRinging);
             EngineHost.RunSeconds(game.Resolve<GameConfig>().phoneRingTimeoutSec);
             Assert.False(quests.PhoneIsRinging);
+        }
+
+        [Fact]
+        public void AnEpisodeTransitionNotHiddenByItselfClosesOnAClickAfterItsTime()
+        {
+            StartUntilShown<LandingViewDressUp>(out IContainer game);
+            Assert.True(EngineHost.Click("LandingViewDressUp(Clone)/startGameButton"));
+            var view = Object.FindObjectOfType<EpisodeTransitionView>();
+            view.SetData("Season 1 - Episode 2", "Episode 2", "", 2, null, false);
+            EngineHost.RunSeconds(3);
+            Assert.True(view.IsVisible);
+            Assert.True(EngineHost.Click("EpisodeTransitionView(Clone)/panelObject"));
+            EngineHost.RunSeconds(3);
+            Assert.False(view.IsVisible);
         }
 
         [Fact]

@@ -40,16 +40,16 @@ namespace Hollywood.Views.QuestsViews.EpisideViews {
 			}
 			this.Show();
 
-			if(autoHide) {
-				CoroutineExecutor.StartCoroutine(this.HideWithDelay());
-			}
+			CoroutineExecutor.StartCoroutine(this.HideWithDelay(autoHide));
 		}
 
-		IEnumerator HideWithDelay() {
+		IEnumerator HideWithDelay(bool autoHide) {
 			// transitionTime is in whole seconds.
 			yield return new WaitForSeconds(transitionTime);
 			this.canClose = true;
-			this.OnClick();
+			if(autoHide) {
+				this.OnClick();
+			}
 		}
 
 		public override void HideNow() {
