@@ -1,7 +1,10 @@
 using Assets.Hollywood.Views.Relationship;
+using Hollywood.Views.Relationship;
+using Hollywood.Views.RomanceViews;
 using FenbeVex.Core.UI;
 using FenbeVex.Enums;
 using FenbeVex.Game.ApplicationModels;
+using FenbeVex.Game.Clothes;
 using FenbeVex.Game.RelationshipSystem;
 using FenbeVex.IoC;
 using FenbeVex.LocationSystem;
@@ -79,10 +82,8 @@ namespace Game.Tests
             Assert.True(appointments.IsSlotLocked(2));
         }
 
-        // RelationshipsManager as GameController starts it, in skip mode, where a level-up pays its rewards at once
-        // instead of when its popup closes.
-        [Fact]
-        public void ARelationshipLevelUpPaysItsRewardsOnceEvenWhenTheLevelIsReachedAgain()
+        // RelationshipsManager as GameController starts it (Init is left to the caller).
+        IRelationshipsManager Manager()
         {
             ioc.RegisterSingelton(new GameObject("UICanvas", typeof(RectTransform)).AddComponent<UICanvasView>());
             ioc.RegisterSingelton<IResourceManager, ResourceManager>();
@@ -91,6 +92,14 @@ namespace Game.Tests
             ioc.Resolve<PopUpManager>().Init();
             ioc.RegisterSingelton<IRelationshipHelper, RelationshipHelper>();
             ioc.RegisterSingelton<IRelationshipsManager, RelationshipsManager>();
+            return ioc.Resolve<IRelationshipsManager>();
+        }
+
+        // In skip mode, where a level-up pays its rewards at once instead of when its popup closes.
+        [Fact]
+        public void ARelationshipLevelUpPaysItsRewardsOnceEvenWhenTheLevelIsReachedAgain()
+        {
+            var manager = Manager();
             var cara = config.Characters.GetCharacterConfig("Cara");
             var cash = config.GameResources.GetGameResource(GameResourceEnum.Cash);
             cara.relationshipLevelUpReward = new[]
@@ -99,7 +108,6 @@ namespace Game.Tests
             };
             config.Game.relationshipLevelSteps = new[] { 10, 20 };
             ioc.Resolve<GlobalViewModel>().SkipModeEnabled = true;
-            var manager = ioc.Resolve<IRelationshipsManager>();
             manager.Init(new RelationshipSlideInPlayer().Inject(), new AppointmentSlideInPlayer().Inject());
 
             resUtils.ApplyTransaction(new GameResourceTransaction(cara.relationShipPoints, 12), TransactionBatchType.InGameWithoutDropItem);
@@ -114,6 +122,28 @@ namespace Game.Tests
             Assert.Equal(1, model.gameResources.GetCurrentValue(cara.relationShipLevel.id));
             Assert.Equal(350, Amount(2));
             Assert.Null(model.gameResources.RelationshipLeveledUpCharacterId);
+        }
+
+        // A romance character's lost level shows the level-down popup, not the level-up one.
+        [Fact]
+        public void ARomanceLevelLostShowsTheLevelDownPopup()
+        {
+            var manager = Manager();
+            ioc.RegisterSingelton<IClothesLibrary, ClothesLibrary>();
+            ioc.Resolve<IResourceManager>().MapInterface<IRomanceLevelDownPopup, RomanceLevelDownPopup>();
+            var cara = config.Characters.GetCharacterConfig("Cara");
+            cara.romanticInterest = RomanticInterest.Woman;
+            config.Game.relationshipLevelStepsRomance = new[] { 10, 20 };
+            ioc.Resolve<GlobalViewModel>().SkipModeEnabled = true;
+            manager.Init(new RelationshipSlideInPlayer().Inject(), new AppointmentSlideInPlayer().Inject());
+            resUtils.ApplyTransaction(new GameResourceTransaction(cara.relationShipPoints, 12), TransactionBatchType.InGameWithoutDropItem);
+            ioc.Resolve<GlobalViewModel>().SkipModeEnabled = false;
+
+            resUtils.ApplyTransaction(new GameResourceTransaction(cara.relationShipPoints, -5), TransactionBatchType.InGameWithoutDropItem);
+            Assert.Equal(0, model.gameResources.GetCurrentValue(cara.relationShipLevel.id));
+            var popups = ioc.Resolve<PopUpManager>();
+            Assert.True(popups.IsShown<IRomanceLevelDownPopup>());
+            Assert.False(popups.IsShown<NewRomanceLevelPopup>());
         }
     }
 }

@@ -103,8 +103,8 @@ namespace FenbeVex.RelationshipSystem
             new Queue<KeyValuePair<FenbeVex.SequencePlayer.SequencePlayer, System.Collections.IEnumerable>>();
 
         /// <summary>
-        /// Last character seen by HandleRelationshipPoints; click handling and the level-down popup
-        /// read it, so they refer to the most recent point gain.
+        /// Last character seen by HandleRelationshipPoints; click handling reads it, so it refers
+        /// to the most recent point gain.
         /// </summary>
         private CharacterConfig character;
         private string relationshipLeveledUpCharacterId;
@@ -397,7 +397,7 @@ namespace FenbeVex.RelationshipSystem
                 {
                     if (config.IsRomanceCharacter)
                     {
-                        ShowRomanceLevelupPopup(model);
+                        DecideToShowRomanceLevelPopup(model);
                     }
                     else
                     {
@@ -429,8 +429,8 @@ namespace FenbeVex.RelationshipSystem
             else
             {
                 IRomanceLevelDownPopup popup = popUpManager.Show<IRomanceLevelDownPopup>(null, true, true, false, true);
-                // Reads the level from the last points character, not from the level-up config.
-                var level = resUtils.GetValue(character.relationShipLevel.id);
+                // Reads the level of the character whose level changed.
+                var level = resUtils.GetValue(model.character.relationShipLevel.id);
                 popup.SetData(level.ToString());
                 popup.OnHideComplete += GiveRelationshipLevelUpRewards;
             }
