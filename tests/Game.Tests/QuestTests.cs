@@ -233,6 +233,25 @@ namespace Game.Tests
             Assert.Equal(QuestStateEnum.Active, next.State);
         }
 
+        // The repeatable quest cooldown popup's skip button pays the diamonds and ends the wait.
+        [Fact]
+        public void TheCooldownPopupsSkipButtonPaysDiamondsAndEndsTheWait()
+        {
+            PlayFirstQuest().Collect();
+            QuestModel next = Story(102);
+            next.Accept();
+            ioc.RegisterSingelton<FenbeVex.UI.PopUpManager, FenbeVex.UI.PopUpManager>();
+            var go = EngineHost.Placeholder(typeof(Hollywood.Views.QuestsViews.Repeatable.RepeatableQuestDialogCooldown));
+            var skip = go.GetComponentInChildren<Hollywood.Views.UI.ButtonWithPrice>().gameObject.AddComponent<UnityEngine.UI.Button>();
+            var popup = go.GetComponent<Hollywood.Views.QuestsViews.Repeatable.RepeatableQuestDialogCooldown>();
+            popup.Init();
+            popup.Quest = next;
+
+            skip.onClick.Invoke();
+            Assert.Equal(20 - 12, Amount(3));
+            Assert.Equal(0, next.SecondsLeft(ioc.Resolve<ITimeProvider>()));
+        }
+
         [Fact]
         public void EventTriggerRunsOnceItsQuestIsCollected()
         {

@@ -136,6 +136,7 @@ namespace Hollywood.Views.QuestsViews.Repeatable
             this.Hide();
 
             SkipQuestTimerCommand command = new SkipQuestTimerCommand(quest);
+            command.Inject();
 
             var list = command.ExecutionErrors.FindAll(x => x is ResourceError);
             if (list.Count() > 0)
