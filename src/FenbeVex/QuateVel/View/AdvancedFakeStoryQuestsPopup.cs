@@ -190,8 +190,8 @@ namespace FenbeVex.QuateVel.View
         }
 
         /// <summary>
-        /// Reads the current value of all six dropdowns; an empty romance or grind list makes the
-        /// options index throw here.
+        /// Reads the current value of all six dropdowns; an empty romance or grind list leaves its
+        /// quest null.
         /// </summary>
         void ApplyButtonClickHandler()
         {
@@ -202,17 +202,17 @@ namespace FenbeVex.QuateVel.View
             questState = selectedState.data;
 
             var selectedRomanceState = (DataOption<QuestStateEnum>)romanceStateDropdown.options[romanceStateDropdown.value];
-            var selectedRomanceQuest = (DataOption<QuestConfig>)romanceDropdown.options[romanceDropdown.value];
+            var selectedRomanceQuest = romanceDropdown.options.Count > romanceDropdown.value ? (DataOption<QuestConfig>)romanceDropdown.options[romanceDropdown.value] : null;
 
             romanceState = selectedRomanceState.data;
-            romanceQuest = selectedRomanceQuest.data;
+            romanceQuest = selectedRomanceQuest?.data;
 
 
             var selectedGrindState = (DataOption<QuestStateEnum>)grindStateDropdown.options[grindStateDropdown.value];
-            var selectedGrindQuest = (DataOption<QuestConfig>)grindDropdown.options[grindDropdown.value];
+            var selectedGrindQuest = grindDropdown.options.Count > grindDropdown.value ? (DataOption<QuestConfig>)grindDropdown.options[grindDropdown.value] : null;
 
             grindState = selectedGrindState.data;
-            grindQuest = selectedGrindQuest.data;
+            grindQuest = selectedGrindQuest?.data;
 
             // The setter raises OnIsAdvanced only on a change, so once this is true a second Apply
             // updates the fields without raising the event again.
