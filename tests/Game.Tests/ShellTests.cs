@@ -207,6 +207,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void VersionFiveSaveIsRaisedToThePlayerLevelOfItsUnlockedRewardLocation()
+        {
+            // The boutique is a level 3 reward, unlocked in a level 1 version 5 save.
+            IContainer c = Boot();
+            var boutique = ScriptableObject.CreateInstance<LocationConfig>();
+            boutique.name = "Boutique";
+            Resources.Load<FenbeVex.Configs.GameConfig>("Data/GameConfig").playerImageLevelUpRewards = new[] { new FenbeVex.RewadsSystem.PlayerImageLevelUpReward { level = 3, locationStateChanges = new[] { new LocationStateChange { config = boutique } } } };
+            GlobalModel old = NewModel(c);
+            old.stateVersion = 5;
+            old.locationsModel.locationState["Boutique"] = new LocationStateWithMsg { state = LocationState.Unlocked };
+            old.gameResources.SetValue((int)FenbeVex.Enums.GameResourceEnum.PlayerImage, 1);
+            File.WriteAllText(SaveFile(GlobalModel.modelFileName), JsonConvert.SerializeObject(old));
+
+            GlobalModel loaded = null;
+            c.Resolve<IStorageManager>().Load((e, m) => loaded = m);
+            Pump(c, () => loaded != null);
+
+            Assert.Equal(6, loaded.stateVersion);
+            Assert.Equal(3, loaded.gameResources.GetCurrentValue((int)FenbeVex.Enums.GameResourceEnum.PlayerImage));
+        }
+
+        [Fact]
         public void SaveThatCannotBeMigratedGivesANewStateAtTheCurrentVersion()
         {
             // Version 0 without its old game config (not in the test data) fails to migrate.

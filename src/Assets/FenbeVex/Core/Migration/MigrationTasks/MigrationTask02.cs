@@ -39,7 +39,7 @@ namespace Assets.FenbeVex.Core.Migration.MigrationTasks
 			return JsonConvert.SerializeObject(globalModel);
 		}
 
-		private void MigrateLocationStates(ref GlobalModel state)
+		public void MigrateLocationStates(ref GlobalModel state)
 		{
 			var gameConfig = resManager.Load<GameConfig>("Data/GameConfig");
 			var unlockedLocations = new HashSet<string>(

@@ -35,10 +35,11 @@ namespace Assets.FenbeVex.Core.Migration.MigrationTasks
 			var task02 = new MigrationTask02();
 			container.Inject(task02);
 
-			// The output of task02 is parsed without a null or version check, so this task never
-			// returns early and always writes version 6.
-			oldState = task02.Migrate(oldState);
+			// The state is parsed without a null or version check, so this task never returns
+			// early and always writes version 6. Task02's level fix is run on it directly, as its
+			// Migrate passes any state not at version 2 through untouched.
 			GlobalModel globalModel = JsonConvert.DeserializeObject<GlobalModel>(oldState);
+			task02.MigrateLocationStates(ref globalModel);
 
 			// /////////////////////////////
 			// making balancing changes  //
