@@ -64,5 +64,19 @@ namespace Game.Tests
             Assert.Equal("Done", owner.currentRootStateName);
             Assert.True(model.checkpointModel.IsReached("fsm.done", 1));
         }
+
+        [Fact]
+        public void TriggerHandlerRegisteredAgainWhileItRunsHearsTheNextFiring()
+        {
+            var triggers = ioc.Resolve<IStateMachineTriggers>();
+            int fired = 0;
+            System.Action handler = null;
+            handler = () => { fired++; triggers.SetOnTrigger("cancel", handler); };
+            triggers.SetOnTrigger("cancel", handler);
+
+            triggers.Trigger("cancel");
+            triggers.Trigger("cancel");
+            Assert.Equal(2, fired);
+        }
     }
 }

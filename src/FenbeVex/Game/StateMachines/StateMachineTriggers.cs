@@ -39,9 +39,10 @@ namespace FenbeVex.Game.StateMachines
 			if (!triggers.TryGetValue (triggerName, out action)) {
 				return;
 			}
-			action.Dispatch ();
-			// Removed after dispatch, so listeners must register again to hear the next firing.
+			// Removed before dispatch, so listeners must register again to hear the next firing,
+			// and a handler that does so while it runs is kept for it.
 			ResetTrigger(triggerName);
+			action.Dispatch ();
 		}
 
 		public void ResetTrigger(string triggerName)
