@@ -3,7 +3,7 @@ namespace FenbeVex.Core.Tasks
     /// <summary>
     /// Serial queue for UI tasks; call Init before use.
     /// </summary>
-    public interface IUITaskQueue : ISerialTaskQueue, ITaskQueue
+    public interface IUITaskQueue : ITaskQueue
     {
         void Init();
     }

@@ -6,9 +6,9 @@ using FenbeVex.Patterns;
 namespace FenbeVex.Core.Tasks
 {
     /// <summary>
-    /// Adds a per-tick drain on top of the serial worker, so tasks may run from either source.
+    /// Drains one task per tick, so tasks run in order on the thread that ticks the time provider.
     /// </summary>
-    public class UITaskQueue : SerialTaskQueue, IDisposable, Injectable, IUITaskQueue
+    public class UITaskQueue : TaskQueue, IDisposable, Injectable, IUITaskQueue
     {
         [Inject]
         private ITimeProvider timeProvider;
