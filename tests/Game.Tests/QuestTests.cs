@@ -216,6 +216,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ShuffledPinsMayKeepTheirPlace()
+        {
+            // The game's generator, seeded from the save: over twenty seeds two pins sometimes keep their order.
+            int kept = 0;
+            for (int seed = 0; seed < 20; seed++)
+            {
+                if (new MZRandomGenerator(() => seed).Shuffle(new[] { 1, 2 })[0] == 1) kept++;
+            }
+            Assert.InRange(kept, 1, 19);
+        }
+
+        [Fact]
         public void WaitTimerBlocksActivationUntilSkippedWithDiamonds()
         {
             PlayFirstQuest().Collect();

@@ -1,7 +1,7 @@
 namespace FenbeVex.Utilities.RandomGenerators
 {
     /// <summary>
-    /// A source of random numbers; whether max is inclusive depends on the generator.
+    /// A source of random numbers; NextInt's max is inclusive.
     /// </summary>
     public interface IRandomGenerator
     {

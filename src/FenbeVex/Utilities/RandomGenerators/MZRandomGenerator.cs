@@ -40,8 +40,8 @@ namespace FenbeVex.Utilities.RandomGenerators
 
         public int NextInt(int min, int max)
         {
-            // max is exclusive here.
-            return new System.Random(modelSnapshot()).Next(min, max);
+            // max is inclusive here.
+            return new System.Random(modelSnapshot()).Next(min, max + 1);
         }
     }
 }

@@ -23,9 +23,9 @@ namespace FenbeVex.Utilities.RandomGenerators
         public int NextInt(int min, int max)
         {
             var range = max - min;
-            // Rounding makes both min and max reachable, each at half weight. For 0..2, values
-            // below 0.25 give 0, those above 0.75 give 2, and the rest give 1.
-            return min + (int) Mathf.Round(UnityEngine.Random.value*range);
+            // Both min and max are reachable, each value at the same weight: for 0..2, 0, 1 and
+            // 2 come a third of the time each.
+            return min + UnityEngine.Random.Range(0, range + 1);
         }
     }
 }

@@ -14,8 +14,7 @@ namespace FenbeVex.Utilities.RandomGenerators
             while (n > 1)
             {
                 --n;
-                // Whether n itself can be picked depends on whether the generator treats max as
-                // inclusive.
+                // Max is inclusive, so n itself can be picked and an element may stay in place.
                 var randomIndex = random.NextInt(0, n);
 
                 var value = orderedList[randomIndex];
