@@ -21,6 +21,7 @@ using Hollywood.Views.DecorationViews;
 using Hollywood.Views.DressUpViews;
 using Hollywood.Views.HeaderViews;
 using Hollywood.Views.IntroSystem;
+using Hollywood.Views.PlayerImageViews;
 using Hollywood.Views.QuestsViews.Sidebar.Quests;
 using Hollywood.Views.StoreViews;
 using NodeCanvas.StateMachines;
@@ -279,6 +280,23 @@ namespace Game.Tests
             Assert.Equal(SceneMode.Normal, game.Resolve<IScenesManager>().CurrentSceneMode);
             Assert.Null(Object.FindObjectOfType<DecorationShopView>());
             Assert.True(EngineHost.Click("HudView(Clone)/homeImageButton"));
+        }
+
+        [Fact]
+        public void AHideRequestWithNoShopOpenLeavesTheNextShopClosable()
+        {
+            StartUntilShown<LandingViewDressUp>(out IContainer game);
+            Assert.True(EngineHost.Click("LandingViewDressUp(Clone)/startGameButton"));
+            EngineHost.RunSeconds(3);
+            Assert.True(EngineHost.Click("CharacterConversationView(Clone)/optionsPanel/DialogOptionView_OptionTypeNumber_1/optionButtonView/button"));
+            EngineHost.RunSeconds(3);
+            game.Resolve<PlayerImageShopMediator>().HideShopPanel();
+
+            Assert.True(EngineHost.Click("HudView(Clone)/homeImageButton"));
+            EngineHost.RunSeconds(2);
+            Assert.True(EngineHost.Click("DecorationShopView(Clone)/closeButton"));
+            EngineHost.RunSeconds(1);
+            Assert.Null(Object.FindObjectOfType<DecorationShopView>());
         }
 
         [Fact]

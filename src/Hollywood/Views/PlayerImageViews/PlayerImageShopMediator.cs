@@ -100,7 +100,7 @@ namespace Hollywood.Views.PlayerImageViews
                 return;
             }
 
-            hiding = true;
+            hiding = shopWidget != null;
             var hudView = GameObject.FindObjectOfType<HudView>();
             hudView.ButtonsPanelVisible = true;
             if (shopWidget != null)
