@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Reflection;
 using Assets.FenbeVex.Game.GameResourceSystem.Utils;
 using FenbeVex.Core.UI;
@@ -14,6 +16,7 @@ using FenbeVex.UserResourceEngine.Models;
 using FenbeVex.Utilities;
 using FenbeVex.Utilities.TimeUtils;
 using FenbeVex.XPSystem;
+using Hollywood.Views.CareerViews;
 using Hollywood.Views.HeaderViews;
 using NodeCanvas.StateMachines;
 using UnityEngine;
@@ -145,6 +148,27 @@ namespace Game.Tests
             Assert.Equal(19, Amount(3));
             Assert.True(job.IsComplete);
             Assert.False(job.CanActivate());
+        }
+
+        [Fact]
+        public void CareerJobsOfOneTypeAreListedByWhenTheirCurrentStepStarted()
+        {
+            new CareerSystem().RegisterServices(ioc);
+            var first = new CareerJobViewModel(Job(GameResourceEnum.Cash, 10));
+            var second = new CareerJobViewModel(Job(GameResourceEnum.Cash, 10));
+            first.Inject();
+            second.Inject();
+            first.Activate();
+            ioc.Resolve<TimeProviderModel>().MinOffset += 1;
+            second.Activate();
+
+            // The order both job tabs sort their lists in.
+            var tab = new GameObject("Tab").AddComponent<CareerTrainingJobsTabView>();
+            var sortJobs = (Comparison<CareerJobViewModel>)Delegate.CreateDelegate(typeof(Comparison<CareerJobViewModel>), tab,
+                typeof(AbstractCareerJobsTabView).GetMethod("SortJobs", BindingFlags.Instance | BindingFlags.NonPublic));
+            var jobs = new List<CareerJobViewModel> { first, second };
+            jobs.Sort(sortJobs);
+            Assert.Equal(new[] { first, second }, jobs);
         }
     }
 }

@@ -128,11 +128,11 @@ namespace Hollywood.Views.CareerViews
             {
                 return -1;
             }
-            if (job2.Config.JobType != CareerJobType.Freelance)
+            if (job2.Config.JobType != CareerJobType.Freelance && job1.Config.JobType == CareerJobType.Freelance)
             {
                 return 1;
             }
-            if (job1.Config.JobType != CareerJobType.Freelance)
+            if (job1.Config.JobType != CareerJobType.Freelance && job2.Config.JobType == CareerJobType.Freelance)
             {
                 return -1;
             }
