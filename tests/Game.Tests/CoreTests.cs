@@ -222,5 +222,33 @@ namespace Game.Tests
             Assert.True(next.gameObject.activeSelf);
             Assert.True(popups.IsPopupActive<FenbeVex.Game.CommonUI.IOkPopUp>());
         }
+
+        // --- Shared screen ---
+
+        class Feature : FenbeVex.Game.FeatureSynchronization.IFeatureOnTheScreen
+        {
+            public event System.Action<FenbeVex.Game.FeatureSynchronization.IFeatureOnTheScreen> OnFinish { add { } remove { } }
+            public event System.Action<FenbeVex.Game.FeatureSynchronization.IFeatureOnTheScreen> OnActivate;
+            public bool Visible { get; set; }
+            public void Activate() { OnActivate(this); }
+        }
+
+        [Fact]
+        public void TheActiveFeatureIsStillShownWhenTheSceneModeComesBackToNormal()
+        {
+            ioc.RegisterSingelton<FenbeVex.SceneSystem.IScenesManager, FenbeVex.Game.ScenesManager>();
+            var activation = new FenbeVex.Game.FeatureSynchronization.FeatureActivationManager();
+            ioc.Inject(activation);
+            Feature active = new Feature(), other = new Feature();
+            activation.Screen.AddFeature(active);
+            activation.Screen.AddFeature(other);
+            active.Activate();
+
+            var scenes = ioc.Resolve<FenbeVex.SceneSystem.IScenesManager>();
+            scenes.CurrentSceneMode = FenbeVex.SceneSystem.SceneMode.Decoration;
+            scenes.CurrentSceneMode = FenbeVex.SceneSystem.SceneMode.Normal;
+            Assert.True(active.Visible);
+            Assert.False(other.Visible);
+        }
     }
 }

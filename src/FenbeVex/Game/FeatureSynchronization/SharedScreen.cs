@@ -14,6 +14,7 @@ namespace FenbeVex.Game.FeatureSynchronization
         private IScenesManager scenesManager;
 
         private bool currentFeaturesVisibility = true;
+        private IFeatureOnTheScreen activeFeature;
         private readonly List<IFeatureOnTheScreen> features = new List<IFeatureOnTheScreen>();
 
         public void Init()
@@ -57,6 +58,7 @@ namespace FenbeVex.Game.FeatureSynchronization
         /// </summary>
         private void OnFeatureActivateHandler(IFeatureOnTheScreen feature)
         {
+            activeFeature = feature;
             currentFeaturesVisibility = false;
             SetFeaturesVisibility(currentFeaturesVisibility, feature);
         }
@@ -72,10 +74,10 @@ namespace FenbeVex.Game.FeatureSynchronization
 
         private void HandlerOnSceneModeChanged(SceneMode sceneMode)
         {
-            // Outside Normal mode everything is hidden, but the stored flag is kept for the return
-            // to Normal.
+            // Outside Normal mode everything but the active feature is hidden, but the stored flag
+            // is kept for the return to Normal.
             bool visibility = sceneMode == SceneMode.Normal && currentFeaturesVisibility;
-            SetFeaturesVisibility(visibility);
+            SetFeaturesVisibility(visibility, activeFeature);
         }
 
         private void SetFeaturesVisibility(bool value, IFeatureOnTheScreen exceptFeature = null)
