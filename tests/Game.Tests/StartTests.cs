@@ -283,6 +283,29 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AShopItemViewShownWithAGearItemShowsTheNextItemsStatusBonus()
+        {
+            StartUntilShown<LandingViewDressUp>(out IContainer game);
+            Assert.True(EngineHost.Click("LandingViewDressUp(Clone)/startGameButton"));
+            EngineHost.RunSeconds(3);
+            Assert.True(EngineHost.Click("CharacterConversationView(Clone)/optionsPanel/DialogOptionView_OptionTypeNumber_1/optionButtonView/button"));
+            EngineHost.RunSeconds(3);
+            Assert.True(EngineHost.Click("HudView(Clone)/homeImageButton"));
+            EngineHost.RunSeconds(2);
+            Assert.True(EngineHost.Click("SofaPin/PlayerImagePinButton(Clone)"));
+            EngineHost.RunSeconds(2);
+
+            // The sofa's item view shows a gear item (career icon, no amount), then the sofa again.
+            DecorationStoreItemView view = Object.FindObjectOfType<DecorationShopView>().ShopItems[0].buttonView;
+            DecorationStoreItem sofa = view.Item;
+            var gear = ScriptableObject.CreateInstance<FenbeVex.Game.PlayerImageSystem.HomeItemConfig>();
+            gear.careerGearBonus = new[] { new FenbeVex.Game.CareerSystem.CareerGearBonus() };
+            view.Item = new DecorationStoreItem { StoreItem = new DecorationItem { Config = sofa.StoreItem.Config, ItemConfig = gear } };
+            view.Item = sofa;
+            Assert.True(view.transform.Find("rewardPanel1/amount").gameObject.activeInHierarchy);
+        }
+
+        [Fact]
         public void AHideRequestWithNoShopOpenLeavesTheNextShopClosable()
         {
             StartUntilShown<LandingViewDressUp>(out IContainer game);

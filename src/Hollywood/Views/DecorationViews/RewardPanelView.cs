@@ -21,6 +21,7 @@ namespace Hollywood.Views.DecorationViews
         public void UpdatePanel(bool active, int value, string format)
         {
             gameObject.SetActive(active);
+            amount.gameObject.SetActive(true);
             amount.text = string.Format(format, value);
         }
 
@@ -31,7 +32,7 @@ namespace Hollywood.Views.DecorationViews
         }
 
         /// <summary>
-        /// Icon only; the amount text is hidden and is not shown again by the other overloads.
+        /// Icon only; the amount text is hidden until one of the other overloads shows it again.
         /// </summary>
         public void UpdatePanel(bool active, Sprite img)
         {
