@@ -192,6 +192,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ADoorIconWithTheTempDataUtilityTakesItsTempLocation()
+        {
+            ioc.Register<Hollywood.Views.LocationSystem.IDoorIconViewUtility, Hollywood.Views.LocationSystem.TempDataDoorIconViewUtility>();
+            var door = new GameObject("DoorBoutique");
+            door.SetActive(false);
+            var icon = door.AddComponent<Hollywood.Views.LocationSystem.DoorIconView>();
+            icon.location = ScriptableObject.CreateInstance<FenbeVex.LocationSystem.LocationConfig>();
+            var boutique = ScriptableObject.CreateInstance<FenbeVex.LocationSystem.LocationConfig>();
+            typeof(Hollywood.Views.LocationSystem.DoorIconView).GetField("tempLocation", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(icon, boutique);
+
+            door.SetActive(true);
+            Assert.Same(boutique, icon.location);
+        }
+
+        [Fact]
         public void OtaDownloadsANewerBundleFromALocalFolderThatReplacesTheShippedOne()
         {
             AssetLoadingView view = RunUpdater(OtaServer("1.0.0.5", "1.0.0"));

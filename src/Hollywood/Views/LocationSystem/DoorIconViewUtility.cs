@@ -13,7 +13,7 @@ namespace Hollywood.Views.LocationSystem
     /// </summary>
     public class DoorIconViewUtility : IDoorIconViewUtility
     {
-        public void Init(LocationConfig location, LocationConfig tempLocation)
+        public void Init(ref LocationConfig location, LocationConfig tempLocation)
         {
         }
     }
@@ -23,12 +23,10 @@ namespace Hollywood.Views.LocationSystem
     /// </summary>
     public class TempDataDoorIconViewUtility : IDoorIconViewUtility
     {
-        public void Init(LocationConfig location, LocationConfig tempLocation)
+        public void Init(ref LocationConfig location, LocationConfig tempLocation)
         {
             if (location != null && tempLocation != null)
             {
-                // Only the local parameter is reassigned, so the caller's location field stays
-                // unchanged.
                 location = tempLocation;
             }
         }
@@ -51,7 +49,7 @@ namespace Hollywood.Views.LocationSystem
             // Without a registered utility no door view is created at all.
             if (this.TryToResolve(out utility))
             {
-                utility.Init(location, tempLocation);
+                utility.Init(ref location, tempLocation);
                 // Doors with no location get no door view.
                 if (location != null)
                 {

@@ -7,6 +7,6 @@ namespace Hollywood.Views.LocationSystem
     /// </summary>
     public interface IDoorIconViewUtility
     {
-        void Init(LocationConfig location, LocationConfig tempLocation);
+        void Init(ref LocationConfig location, LocationConfig tempLocation);
     }
 }
