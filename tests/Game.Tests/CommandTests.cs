@@ -1,4 +1,7 @@
+using System.Reflection;
 using FenbeVex.CheckpointSystem;
+using FenbeVex.Core.UI;
+using FenbeVex.EventTriggerSystem;
 using FenbeVex.Game.CheckpointSystem.Helpers;
 using FenbeVex.Game.Characters;
 using FenbeVex.Game.Controller.Commands;
@@ -31,6 +34,26 @@ namespace Game.Tests
             Assert.False(executor.Execute(new ApplyCheckpointRewardCommand(reward)));
             Assert.Equal(7, Amount(3));
             Assert.True(model.checkpointModel.IsReached("FirstReward", 1));
+        }
+
+        [Fact]
+        public void AnUnlockElementWithTheTempDataUtilityShowsOnItsTempTriggersCheckpoint()
+        {
+            ioc.Register<IEventTriggerUnlockUIUtility, TempDataEventTriggerUnlockUIUtility>();
+            var trigger = ScriptableObject.CreateInstance<EventTriggerConfig>();
+            trigger.checkpoint = new CheckpointVO("Intro", 1);
+            var tempTrigger = ScriptableObject.CreateInstance<EventTriggerConfig>();
+            tempTrigger.checkpoint = new CheckpointVO("TempIntro", 1);
+            var panel = new GameObject("middlePanel");
+            panel.SetActive(false);
+            var unlock = panel.AddComponent<EventTriggerUnlockUI>();
+            typeof(EventTriggerUnlockUI).GetField("trigger", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(unlock, trigger);
+            typeof(EventTriggerUnlockUI).GetField("tempTrigger", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(unlock, tempTrigger);
+            panel.SetActive(true);
+            Assert.Equal(Vector3.zero, panel.transform.localScale);
+
+            Assert.True(executor.Execute(new UpdateCheckpointCommand("TempIntro", 1)));
+            Assert.Equal(Vector3.one, panel.transform.localScale);
         }
 
         [Fact]

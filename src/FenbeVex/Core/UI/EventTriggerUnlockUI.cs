@@ -88,7 +88,7 @@ namespace FenbeVex.Core.UI
             // fails here in Awake.
             ChangeState(CanShow);
 
-            temp.Init(trigger, tempTrigger);
+            temp.Init(ref trigger, tempTrigger);
         }
 
         private void CheckpointChangeHandler(CheckpointVO cp)

@@ -8,7 +8,7 @@ namespace FenbeVex.Core.UI
         /// <summary>
         /// Default utility: both configs are accepted and nothing is done with them.
         /// </summary>
-        public void Init(EventTriggerConfig trigger, EventTriggerConfig tempTrigger)
+        public void Init(ref EventTriggerConfig trigger, EventTriggerConfig tempTrigger)
         {
         }
     }

@@ -7,6 +7,6 @@ namespace FenbeVex.Core.UI
     /// </summary>
     public interface IEventTriggerUnlockUIUtility
     {
-        void Init(EventTriggerConfig trigger, EventTriggerConfig tempTrigger);
+        void Init(ref EventTriggerConfig trigger, EventTriggerConfig tempTrigger);
     }
 }

@@ -8,7 +8,7 @@ namespace FenbeVex.Core.UI
     /// </summary>
     public class TempDataEventTriggerUnlockUIUtility : IEventTriggerUnlockUIUtility
     {
-        public void Init(EventTriggerConfig trigger, EventTriggerConfig tempTrigger)
+        public void Init(ref EventTriggerConfig trigger, EventTriggerConfig tempTrigger)
         {
             // Requires both configs to be non-null; otherwise nothing happens.
             if (tempTrigger != null && trigger != null)
