@@ -4,13 +4,13 @@ using UnityEngine;
 namespace FenbeVex.Core.Social.Common.Service
 {
     /// <summary>
-    /// Service base with a one-shot ready flag; OnReady can only be set inside this class.
+    /// Service base with a one-shot ready flag; OnReady listeners are dropped after it fires.
     /// </summary>
     public abstract class AbstractService : IService
     {
         public bool Ready { get; private set; }
 
-        public Action OnReady { get; private set; }
+        public event Action OnReady;
 
         protected AbstractService() { }
 

@@ -9,6 +9,6 @@ namespace FenbeVex.Core.Social.Common.Service
    {
       bool Ready { get; }
 
-      Action OnReady { get; }
+      event Action OnReady;
    }
 }
