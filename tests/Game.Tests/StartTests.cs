@@ -2,6 +2,9 @@ using System.Linq;
 using FenbeVex.CheckpointSystem;
 using FenbeVex.Configs;
 using FenbeVex.Controller;
+using FenbeVex.Core.Social.Backend.settings;
+using FenbeVex.Core.SocialSystem;
+using FenbeVex.Core.SocialSystem.FacebookClient;
 using FenbeVex.DialogEngine;
 using FenbeVex.DialogEngine.Scripts;
 using FenbeVex.DialogEngine.Scripts.Nodes;
@@ -24,7 +27,9 @@ using Hollywood.Views.IntroSystem;
 using Hollywood.Views.QuestsViews.Sidebar.Quests;
 using Hollywood.Views.StoreViews;
 using NodeCanvas.StateMachines;
+using Facebook.Unity;
 using Prime31;
+using SocialBackend;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -312,6 +317,32 @@ namespace Game.Tests
             Assert.True(EngineHost.Type("SendReportPopup(Clone)/messageText", "The clue button stops the game."));
             var send = Object.FindObjectOfType<Hollywood.Views.SendReportPopup>().GetComponentsInChildren<Button>().First(b => b.name == "sendButton");
             Assert.True(send.interactable);
+        }
+
+        [Fact]
+        public void AnInviteCancelledAfterTheAutologinLeavesTheAutologinOn()
+        {
+            StartUntilShown<LandingViewDressUp>(out IContainer game);
+            using (var backend = new SocialBackendServer())
+            {
+                // The social backend stand-in, and a social network user with no friends who picks none to invite.
+                ((BackendServiceSettings)game.Resolve<IBackendServiceSettings>()).ServerUrl = backend.Url;
+                FacebookStandIn.SetUser("fb-bob", "Bob", "public_profile", "user_friends", "email");
+                FacebookStandIn.GraphAnswers[new GetFriendsFacebookRequest().Query] = "{\"data\":[]}";
+                var social = game.Resolve<ISocialSystemModel>();
+                var persistent = game.Resolve<ISocialSystemPersistentModel>();
+                int results = 0;
+                social.OnRequestSent += (success, cancelled) => results++;
+                persistent.UseAutologin = true;
+                social.Init();
+                Assert.True(EngineHost.RunUntil(() => results == 1) && social.IsLoggedIn);
+
+                social.Invite(null);
+                Assert.Equal(2, results);
+                EngineHost.RunSeconds(1);
+                Assert.True(persistent.UseAutologin);
+            }
+            FacebookStandIn.Reset();
         }
 
         [Fact]

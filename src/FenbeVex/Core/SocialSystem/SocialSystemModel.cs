@@ -369,14 +369,15 @@ namespace FenbeVex.Core.SocialSystem
             // Waits 0.8 seconds so the loading screen does not cover the login dialog.
             yield return new WaitForSeconds(0.8f);
 
-            // The handler is added on every retry too and is never removed, so each retry adds one
-            // more feedback call per result.
+            // The handler is added on every retry too and removes itself on the result, so only
+            // the login it was added for gets feedback.
             OnRequestSent += OnRequestSentHandler;
             Login();
         }
 
         void OnRequestSentHandler(bool success, bool cancelled)
         {
+            OnRequestSent -= OnRequestSentHandler;
             CoroutineExecutor.StartCoroutine(DelayedLoginFeedback(success, cancelled));
         }
 
