@@ -140,6 +140,17 @@ namespace Game.Tests
             return model.questsModel.StoryQuestModel.GetQuest(config.QuestCollection.GetQuestById(id));
         }
 
+        // The first story quest, accepted and activated after the first start.
+        QuestModel ActiveFirstQuest()
+        {
+            FirstStart();
+            questUtils.UpdateAvailableStoryQuest();
+            QuestModel quest = Story(101);
+            quest.Accept();
+            quest.Activate();
+            return quest;
+        }
+
         // Plays the first story quest from Available to Finished: accepted, activated, its one pin tapped until
         // the energy it needs is spent.
         QuestModel PlayFirstQuest()
@@ -182,11 +193,7 @@ namespace Game.Tests
         [Fact]
         public void TapWithoutEnergyIsRefused()
         {
-            FirstStart();
-            questUtils.UpdateAvailableStoryQuest();
-            QuestModel quest = Story(101);
-            quest.Accept();
-            quest.Activate();
+            QuestModel quest = ActiveFirstQuest();
             resUtils.SetEnergyValue(0);
             Assert.False(executor.Execute(new ExecuteQuestTaskCommand(quest, 0, Vector3.zero, TaskPinType.Standard, null)));
             Assert.Equal(0, quest.vo.spentEnergy);
@@ -200,11 +207,7 @@ namespace Game.Tests
             first.GetQuestAcceptedSceneObjects().questTaskPins.Add(new QuestTaskPin { clickAmount = 2 });
             first.GetQuestAcceptedSceneObjects().questTaskPins.Add(new QuestTaskPin { clickAmount = 2 });
             first.energyRequired = 6;
-            FirstStart();
-            questUtils.UpdateAvailableStoryQuest();
-            QuestModel quest = Story(101);
-            quest.Accept();
-            quest.Activate();
+            QuestModel quest = ActiveFirstQuest();
             GameResourceConfig clue = config.GameResources.GetGameResource(3);
             for (int tap = 0; tap < 3; tap++)
             {
@@ -223,11 +226,7 @@ namespace Game.Tests
             GameResourceConfig clue = config.GameResources.GetGameResource(3);
             first.GetQuestAcceptedSceneObjects().questTaskPins[0].discoveryItem = clue;
             first.energyRequired = 4;
-            FirstStart();
-            questUtils.UpdateAvailableStoryQuest();
-            QuestModel quest = Story(101);
-            quest.Accept();
-            quest.Activate();
+            QuestModel quest = ActiveFirstQuest();
             for (int tap = 0; tap < 3; tap++)
             {
                 Assert.True(executor.Execute(new ExecuteQuestTaskCommand(quest, 0, Vector3.zero, TaskPinType.Standard, clue)));

@@ -283,14 +283,21 @@ namespace Game.Tests
             Assert.Null(Object.FindObjectOfType<StoreResourcePurchaseItemEnergy>());
         }
 
-        [Fact]
-        public void ClosingTheDecorationShopGivesTheNormalModeBack()
+        // The start through the landing page, with quest 1's first conversation answered.
+        static IContainer StartAndAnswerNick()
         {
             StartUntilShown<LandingViewDressUp>(out IContainer game);
             Assert.True(EngineHost.Click("LandingViewDressUp(Clone)/startGameButton"));
             EngineHost.RunSeconds(3);
             Assert.True(EngineHost.Click("CharacterConversationView(Clone)/optionsPanel/DialogOptionView_OptionTypeNumber_1/optionButtonView/button"));
             EngineHost.RunSeconds(3);
+            return game;
+        }
+
+        [Fact]
+        public void ClosingTheDecorationShopGivesTheNormalModeBack()
+        {
+            IContainer game = StartAndAnswerNick();
             Assert.True(EngineHost.Click("HudView(Clone)/homeImageButton"));
             EngineHost.RunSeconds(2);
             Assert.Equal(SceneMode.Decoration, game.Resolve<IScenesManager>().CurrentSceneMode);
@@ -305,11 +312,7 @@ namespace Game.Tests
         [Fact]
         public void AShopItemViewShownWithAGearItemShowsTheNextItemsStatusBonus()
         {
-            StartUntilShown<LandingViewDressUp>(out IContainer game);
-            Assert.True(EngineHost.Click("LandingViewDressUp(Clone)/startGameButton"));
-            EngineHost.RunSeconds(3);
-            Assert.True(EngineHost.Click("CharacterConversationView(Clone)/optionsPanel/DialogOptionView_OptionTypeNumber_1/optionButtonView/button"));
-            EngineHost.RunSeconds(3);
+            IContainer game = StartAndAnswerNick();
             Assert.True(EngineHost.Click("HudView(Clone)/homeImageButton"));
             EngineHost.RunSeconds(2);
             Assert.True(EngineHost.Click("SofaPin/PlayerImagePinButton(Clone)"));
@@ -328,11 +331,7 @@ namespace Game.Tests
         [Fact]
         public void AHideRequestWithNoShopOpenLeavesTheNextShopClosable()
         {
-            StartUntilShown<LandingViewDressUp>(out IContainer game);
-            Assert.True(EngineHost.Click("LandingViewDressUp(Clone)/startGameButton"));
-            EngineHost.RunSeconds(3);
-            Assert.True(EngineHost.Click("CharacterConversationView(Clone)/optionsPanel/DialogOptionView_OptionTypeNumber_1/optionButtonView/button"));
-            EngineHost.RunSeconds(3);
+            IContainer game = StartAndAnswerNick();
             game.Resolve<PlayerImageShopMediator>().HideShopPanel();
 
             Assert.True(EngineHost.Click("HudView(Clone)/homeImageButton"));
