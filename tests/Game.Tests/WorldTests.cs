@@ -171,6 +171,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheShippedBundlesAreLookedForInTheRunningPlatformsFolder()
+        {
+            StandInSettings.Platform = RuntimePlatform.IPhonePlayer;
+            Assert.Equal(Application.streamingAssetsPath + "/iOS/AssetBundles", AssetsLoadingConsts.GetDefaultMZAssetPath());
+            // A platform with no bundles of its own, as this player's, reads the Android ones.
+            StandInSettings.Platform = RuntimePlatform.LinuxPlayer;
+            Assert.Equal(Application.streamingAssetsPath + "/Android/AssetBundles", AssetsLoadingConsts.GetDefaultMZAssetPath());
+        }
+
+        [Fact]
         public void LocationSceneLoadsFromItsBundleAndASceneWithoutABundleFails()
         {
             RunUpdater(new StartupConfig { name = "Local" });

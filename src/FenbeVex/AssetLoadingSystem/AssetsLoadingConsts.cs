@@ -13,10 +13,14 @@ namespace FenbeVex.AssetLoadingSystem
         {
             get
             {
-                // Always resolves to Android; the first assignment is overwritten.
-                Platform result = Platform.StandaloneWindows;
-                result = Platform.Android;
-                return result;
+                // The running platform's bundle folder; a platform with no bundles of its own uses Android's.
+                switch (Application.platform)
+                {
+                    case RuntimePlatform.IPhonePlayer: return Platform.iOS;
+                    case RuntimePlatform.WebGLPlayer: return Platform.WebGL;
+                    case RuntimePlatform.WindowsPlayer: return Platform.StandaloneWindows;
+                    default: return Platform.Android;
+                }
             }
         }
 

@@ -20,11 +20,7 @@ namespace FenbeVex.LocationSystem
 	public class TempDataAbstractChangeLocationButtonViewUtility : IAbstractChangeLocationButtonViewUtility
 	{
 
-		/// <summary>
-		/// Assigning the parameter changes only the local copy, so the caller's location is left
-		/// unchanged.
-		/// </summary>
-		public void Init(LocationConfig location, LocationConfig tempLocation)
+		public void Init(ref LocationConfig location, LocationConfig tempLocation)
 		{
 			if (location != null && tempLocation != null)
 			{
@@ -36,7 +32,7 @@ namespace FenbeVex.LocationSystem
 	public class AbstractChangeLocationButtonViewUtility : IAbstractChangeLocationButtonViewUtility
 	{
 
-		public void Init(LocationConfig location, LocationConfig tempLocation)
+		public void Init(ref LocationConfig location, LocationConfig tempLocation)
 		{
 		}
 	}

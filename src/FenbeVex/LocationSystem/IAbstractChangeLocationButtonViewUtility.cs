@@ -7,6 +7,6 @@ namespace FenbeVex.LocationSystem
         /// <summary>
         /// The temp location sits alongside the real location.
         /// </summary>
-        void Init(LocationConfig location, LocationConfig tempLocation);
+        void Init(ref LocationConfig location, LocationConfig tempLocation);
     }
 }

@@ -16,10 +16,10 @@ namespace FenbeVex.Utilities
     public static class CloneExtension
     {
         /// <summary>
-        /// Emitted copy methods, keyed by the static type T. Each value is a Func&lt;T, T&gt;,
-        /// built on the first call for that T and reused afterwards.
+        /// Emitted copy methods, keyed by the static type T and the runtime type copied. Each value
+        /// is a Func&lt;T, T&gt;, built on the first call for that pair and reused afterwards.
         /// </summary>
-        private static Dictionary<Type, Delegate> _cachedIL = new Dictionary<Type, Delegate>();
+        private static Dictionary<Tuple<Type, Type>, Delegate> _cachedIL = new Dictionary<Tuple<Type, Type>, Delegate>();
 
         /// <summary>
         /// Deep copy by a Newtonsoft.Json round trip. Only members the serializer writes come back,
@@ -45,13 +45,14 @@ namespace FenbeVex.Utilities
 
         /// <summary>
         /// Shallow copy of every instance field, public or not. Reference fields end up shared by
-        /// the source and the copy. The method is emitted from the runtime type of the first object
-        /// passed but cached under T, so later calls for the same T reuse it.
+        /// the source and the copy. The method is emitted from the runtime type of the object passed
+        /// and cached under T and that type, so later calls for the same pair reuse it.
         /// </summary>
         public static T CloneReflection<T>(this T myObject)
         {
             Delegate myExec = null;
-            if (!_cachedIL.TryGetValue(typeof(T), out myExec))
+            var key = Tuple.Create(typeof(T), myObject.GetType());
+            if (!_cachedIL.TryGetValue(key, out myExec))
             {
                 // Create ILGenerator
                 DynamicMethod dymMethod = new DynamicMethod("DoClone", typeof(T), new Type[] {typeof(T)}, true);
@@ -87,7 +88,7 @@ namespace FenbeVex.Utilities
                 generator.Emit(OpCodes.Ret);
 
                 myExec = dymMethod.CreateDelegate(typeof(Func<T, T>));
-                _cachedIL.Add(typeof(T), myExec);
+                _cachedIL.Add(key, myExec);
             }
 
             return ((Func<T, T>) myExec)(myObject);
